@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised with no data to ask for a fresh random team.
+/// </summary>
+public class CreateNewTeam : UnityEngine.Events.UnityEvent
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Carries the team to copy as the template for the new one.
+/// </summary>
+public class DuplicateTeam : UnityEngine.Events.UnityEvent<SoccerTeam>
+{
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class SuperAvatarHead : MonoBehaviour
+{
+    public string m_staticAnimation = "static";
+    public GameObject[] m_stuffToHide;
+    public string[] m_controlsToReset;
+
+    /// <summary>
+    /// Deferred to Update so the Animator change happens on the next frame after HideStuff.
+    /// </summary>
+    public bool m_stopAnim = false;
+
+    public void HideStuff()
+    {
+        for (int i = 0; i < m_stuffToHide.Length; ++i)
+        {
+            m_stuffToHide[i].SetActive(false);
+        }
+
+        SuperAvatar superAvatar = GetComponent<SuperAvatar>();
+        for (int i=0; i<m_controlsToReset.Length; i++)
+        {
+            superAvatar.SetFloat(m_controlsToReset[i], 1f);
+        }
+
+        m_stopAnim = true;
+    }
+
+    public void Update()
+    {
+        if (m_stopAnim)
+        {
+            m_stopAnim = false;
+            GetComponentInChildren<Animator>().Play(m_staticAnimation);
+            // The Animator is frozen on the static pose and left disabled.
+            GetComponentInChildren<Animator>().enabled = false;
+        }
+    }
+
+}

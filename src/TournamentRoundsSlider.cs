@@ -1,0 +1,48 @@
+using UnityEngine;
+
+/// <summary>
+/// The value is rounds minus two, so the draw holds 2^(value+2) slots. Doubles is capped at a value
+/// of 1.
+/// </summary>
+public class TournamentRoundsSlider : SliderPlus
+{
+    public TournamentPlayersSlider players;
+
+    public override void OnEnable()
+    {
+        slider.maxValue = SceneSingleton<GameCommon>.Instance.IsDoubles() ? 1 : 2;
+        m_justEnabled = true;
+        slider.value = SceneSingleton<DataManager>.Instance.m_saveData.m_tnmtRounds;
+        slider.onValueChanged.Invoke(slider.value); // Invoke the callback
+        m_justEnabled = false;
+    }
+
+    public override void OnSliderValueChanged()
+    {
+        int nPlayers = (int)players.slider.value + 1;
+        int nTeams = (int)slider.value + 2;
+
+        int maxTeams = (int)Mathf.Pow(2f, nTeams) * (SceneSingleton<GameCommon>.Instance.IsDoubles() ? 2 : 1);
+
+        if (!m_justEnabled && maxTeams < nPlayers)
+        {
+            // Shrinking the draw lowers the player count to fit. The player slider value is count
+            // - 1.
+            players.slider.value = maxTeams - 1;
+        }
+
+        text.text = nTeams.ToString();
+
+        if (m_justEnabled)
+        {
+            m_justEnabled = false;
+        }
+        else
+        {
+            AudioHelper.PlayUIMove();
+        }
+
+        SceneSingleton<DataManager>.Instance.m_saveData.m_tnmtRounds = (int)slider.value;
+        SceneSingleton<GameCommon>.Instance.SetTournamentRounds(nTeams);
+    }
+}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using DalraNo;
 using I2.Loc;
 //====================================================================================================================
 public class GameplayManager : StateMachineSingleton<GameplayManager>

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[System.Serializable]
+public class HOCVector2 : HOCPrimitive<Vector2>
+{
+}

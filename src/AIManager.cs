@@ -387,11 +387,10 @@ public class AIManager : StateMachineSingleton<AIManager> {
 				 m_oPrediction.m_oPlayer1.popDebugText("cover (crazy hit)", "recheckAIs");
 				updateTeamCover(m_oPrediction.m_oPlayer1.m_oMyTeam, m_oPrediction.m_oPlayer2);
 			} else {
-				// Both players are sent to a contested ball. Player 2 uses player 1's reaction
-				// range.
+				// Both players are sent to a contested ball.
 				m_oPrediction.m_oPlayer1.receive(m_oShotPlayer, m_oPrediction.m_oPlayer1.AIstats.m_vReceiveReaction.range());
 				if (m_oPrediction.m_oPlayer2 != null) {
-					m_oPrediction.m_oPlayer2.receive(m_oShotPlayer, m_oPrediction.m_oPlayer1.AIstats.m_vReceiveReaction.range());
+					m_oPrediction.m_oPlayer2.receive(m_oShotPlayer, m_oPrediction.m_oPlayer2.AIstats.m_vReceiveReaction.range());
 				}
 			}
 		} else {
@@ -410,7 +409,7 @@ public class AIManager : StateMachineSingleton<AIManager> {
 		m_bMustRecheckAI = false;
 		// The held-back through receiver is told to receive last, after the prediction has been
 		// rebuilt without him.
-		if (m_oThroughReceiver != null) { m_oThroughReceiver.receive(m_oShotPlayer, m_oPrediction.m_oPlayer1.AIstats.m_vReceiveReaction.range()); }
+		if (m_oThroughReceiver != null) { m_oThroughReceiver.receive(m_oShotPlayer, m_oThroughReceiver.AIstats.m_vReceiveReaction.range()); }
 		m_oThroughReceiver = null;
 	}
 	/// <summary>

@@ -74,7 +74,7 @@ public class AssetPanel : MonoBehaviour
         }
 
         //Updating AssetPanel-children relations
-        string[] childControls = m_oAssetResource.GetChildControls();
+        string[] childControls = m_oAssetResource.GetChildControls().ToArray();
         foreach (string childControlName in childControls)
         {
             m_aoChildPanels.Add(SceneSingleton<AvatarEditor>.Instance.GetAssetPanel(childControlName));
@@ -132,7 +132,7 @@ public class AssetPanel : MonoBehaviour
                     m_oAssetResource_LINKED.GetResourceList(false)[resourceIndex]);
             }
 
-            if ((pageAssetIndex + i) == m_iCurrentAssetIndex)
+            if (resourceIndex == m_iCurrentAssetIndex)
                 SetSelected(m_aoButtonList[i].GetComponent<RectTransform>());
         }
     }
@@ -174,7 +174,7 @@ public class AssetPanel : MonoBehaviour
     /// Re-setups the current page based on the asset index
     private void UpdateCurrentPage()
     {
-        m_iCurrentPage = m_iCurrentAssetIndex / (maxRows * maxColumns);
+        m_iCurrentPage = m_order.IndexOf(m_iCurrentAssetIndex + 1) / (maxRows * maxColumns);
         UpdatePageMarker();
     }
 
@@ -183,14 +183,14 @@ public class AssetPanel : MonoBehaviour
     {
         if (m_assetIsIndex)
         {
-            m_iCurrentAssetIndex = UnityUtils.getIndexOfPointer<AssetButton>(m_aoButtonList, button);
+            m_iCurrentAssetIndex = m_order[m_iCurrentPage * m_iButtonsPerPage + UnityUtils.getIndexOfPointer<AssetButton>(m_aoButtonList, button)] - 1;
         }
         SetAssetToAvatar(button.getAssetName());
 
         if (m_avatarControlName_LINKED.Length > 0)
         {
-            int resourceIndex = (m_iCurrentPage * m_iButtonsPerPage) +
-                                UnityUtils.getIndexOfPointer<AssetButton>(m_aoButtonList, button);
+            int resourceIndex = m_order[(m_iCurrentPage * m_iButtonsPerPage) +
+                                UnityUtils.getIndexOfPointer<AssetButton>(m_aoButtonList, button)] - 1;
 
             UnityEngine.Object asset = m_oAssetResource_LINKED.GetResourceList(false)[resourceIndex];
 
@@ -206,8 +206,7 @@ public class AssetPanel : MonoBehaviour
     {
         if (m_assetIsIndex)
         {
-            int pageAssetIndex = m_iCurrentPage * m_iButtonsPerPage;
-            int resourceIndex = m_order[pageAssetIndex + m_iCurrentAssetIndex] - 1;
+            int resourceIndex = m_iCurrentAssetIndex;
             SceneSingleton<AvatarEditor>.Instance.m_oCurrentAvatar.SetFloat(avatarControlName, resourceIndex);
             asset = resourceIndex.ToString();
         }
@@ -329,9 +328,10 @@ public class AssetPanel : MonoBehaviour
                 return;
             }
 
-            if (m_iCurrentAssetIndex < m_aoButtonList.Count && m_iCurrentAssetIndex >= 0)
+            int iButton = m_order.IndexOf(m_iCurrentAssetIndex + 1) % m_iButtonsPerPage;
+            if (iButton < m_aoButtonList.Count && iButton >= 0)
             {
-                HightlightButton(m_aoButtonList[m_iCurrentAssetIndex].gameObject);
+                HightlightButton(m_aoButtonList[iButton].gameObject);
             }
         }
     }

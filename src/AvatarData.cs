@@ -5,7 +5,7 @@ using System.IO;
 
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using SuperAvatar;
+using static SuperAvatar;
 
 [Serializable]
 public class AvatarData
@@ -50,6 +50,8 @@ public class AvatarData
 
     public void FixStuff()
     {
+        if (m_flagIndex == -1)
+            m_flagIndex = SceneSingleton<FlagManager>.Instance.GetRandomIndex();
         bool didFind = false;
         for (int i = values.Length - 1; i >= 0; --i)
         {

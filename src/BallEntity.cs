@@ -660,7 +660,7 @@ public class BallEntity : GameEntity
 			return false;
 		}
 		Bounds bounds = collider.bounds;
-		UnityUtils.addBounds(bounds, collider2.bounds);
+		bounds = UnityUtils.addBounds(bounds, collider2.bounds);
 		bounds.Expand(this.m_fRadius * 8f);
 		Vector3 vector = this.m_vVelocity.normalized;
 		float magnitude = this.m_vVelocity.magnitude;
@@ -784,8 +784,7 @@ public class BallEntity : GameEntity
 		{
 			return;
 		}
-		// The clamp allows the value Length, so the ball type must map below the mesh count.
-		int num = UnityUtils.clamp((int)iBallType, 0, this.m_aoBallMeshes.Length);
+		int num = UnityUtils.clamp((int)iBallType, 0, this.m_aoBallMeshes.Length - 1);
 		componentInChildren.mesh = this.m_aoBallMeshes[num];
 	}
 }

@@ -41,7 +41,7 @@ public class ButtonSelector : MonoBehaviour
 		if (EventSystem.current.currentSelectedGameObject == base.gameObject && base.isActiveAndEnabled && this.m_aoOptions != null && this.m_aoOptions.Count > 0)
 		{
 			bool flag = false;
-			if (SceneSingleton<RewiredManager>.Instance.GetMenuPlayerActionDown("left"))
+			if (SceneSingleton<RewiredManager>.Instance.GetMenuPlayerActionDown("UILeft"))
 			{
 				this.m_iSelectedOption--;
 				if (this.m_iSelectedOption < 0 || this.m_iSelectedOption < this.m_vClamp.x)
@@ -53,14 +53,14 @@ public class ButtonSelector : MonoBehaviour
 				}
 				flag = true;
 			}
-			else if (SceneSingleton<RewiredManager>.Instance.GetMenuPlayerActionDown("right"))
+			else if (SceneSingleton<RewiredManager>.Instance.GetMenuPlayerActionDown("UIRight"))
 			{
 				this.m_iSelectedOption++;
 				if (this.m_iSelectedOption >= this.m_aoOptions.Count || this.m_iSelectedOption > this.m_vClamp.y)
 				{
-					// Without cycling, wrapping past the end gives the index modulo Count, and the
-					// clamp that follows caps it at m_vClamp.y.
-					this.m_iSelectedOption = (this.m_bCycleOptions ? 0 : (this.m_iSelectedOption % this.m_aoOptions.Count));
+					// Without cycling, the index stops at the last option, and the clamp that
+					// follows caps it at m_vClamp.y.
+					this.m_iSelectedOption = (this.m_bCycleOptions ? 0 : (this.m_aoOptions.Count - 1));
 					this.m_iSelectedOption = UnityUtils.clamp(this.m_iSelectedOption, this.m_vClamp.x, this.m_vClamp.y);
 				}
 				flag = true;
@@ -94,11 +94,11 @@ public class ButtonSelector : MonoBehaviour
 		}
 		if (this.m_oArrowRight != null)
 		{
-			this.m_oArrowRight.SetActive(num > 1 && (this.m_bCycleOptions || (this.m_iSelectedOption < num && this.m_iSelectedOption <= this.m_vClamp.y)));
+			this.m_oArrowRight.SetActive(num > 1 && (this.m_bCycleOptions || (this.m_iSelectedOption < num - 1 && this.m_iSelectedOption < this.m_vClamp.y)));
 		}
 		if (this.m_oArrowLeft != null)
 		{
-			this.m_oArrowLeft.SetActive(num > 1 && (this.m_bCycleOptions || (this.m_iSelectedOption > 0 && this.m_iSelectedOption >= this.m_vClamp.x)));
+			this.m_oArrowLeft.SetActive(num > 1 && (this.m_bCycleOptions || (this.m_iSelectedOption > 0 && this.m_iSelectedOption > this.m_vClamp.x)));
 		}
 	}
 
@@ -175,9 +175,7 @@ public class ButtonSelector : MonoBehaviour
 
 	public bool setSelectedOption(int iIndex)
 	{
-		// The upper bound is exclusive here, unlike the inclusive clamp used elsewhere, so
-		// m_vClamp.y itself cannot be chosen through this method.
-		if (iIndex >= this.m_vClamp.x && iIndex < this.m_vClamp.y && iIndex >= 0 && iIndex < this.m_aoOptions.Count)
+		if (iIndex >= this.m_vClamp.x && iIndex <= this.m_vClamp.y && iIndex >= 0 && iIndex < this.m_aoOptions.Count)
 		{
 			this.m_iSelectedOption = iIndex;
 			this.updateText();

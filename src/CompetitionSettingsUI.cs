@@ -123,9 +123,9 @@ public class CompetitionSettingsUI : SceneSingleton<CompetitionSettingsUI>
 
         if (m_bEnableVictorySelector)
         {
-            // Option 0 means random result each match, any other option golden goal.
+            // Option 0 allows draws, any other option golden goal.
             m_oConfig.m_iVictory = m_oGoldenGoalOrDraw.m_iSelectedOption == 0
-                                    ? Tournament.Victory.RandomEachMatch
+                                    ? Tournament.Victory.AllowDraw
                                     : Tournament.Victory.GoldenGoal;
 
         }

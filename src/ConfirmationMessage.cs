@@ -80,6 +80,7 @@ public class ConfirmationMessage : SceneSingleton<ConfirmationMessage>
         }
 		m_screen.SetActive (true);
 		m_message.text = message;
+		m_lastMessageMode = mode;
 	}
 
 	/// <summary>
@@ -180,8 +181,7 @@ public class ConfirmationMessage : SceneSingleton<ConfirmationMessage>
 		}
 		else if(!IsFinished())
 		{
-			// Cancel input only applies to Yes/No dialogs shown from the queue; a message shown
-			// directly keeps mode None here.
+			// Cancel input only applies to Yes/No dialogs.
 			if(SceneSingleton<RewiredManager>.Instance.GetMenuPlayerActionDown("UICancel") && m_lastMessageMode == ConfirmationButtons.YesNo)
 			{
 				Cancel();

@@ -22,7 +22,7 @@ public class CreateNewUserTournament : Behavior
         EventManager.Instance.StartListening("NameCancel", onNameCancel);
 
         VirtualKeyboard.Instance.SetInputText(LocalizationManager.GetTranslation(m_sNewTournamentLocalization));
-        VirtualKeyboard.Instance.ShowKeyboard();
+        VirtualKeyboard.Instance.ShowKeyboard(true);
     }
 
     private void deactivateListeners()

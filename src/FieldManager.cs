@@ -174,7 +174,7 @@ public class FieldManager : SceneSingleton<FieldManager> {
     public void checkForbiddenZones(Vector2 _vPrevious, PlayerEntity _oPlayer) {
          // Forbidden zones are enforced only in YANA mode; every other mode returns at once and
          // leaves the move untouched.
-         if (StateMachineSingleton<GameplayManager>.Instance.m_iMode != GameplayManager.eMode.YANA) return;
+         if (StateMachineSingleton<GameplayManager>.Instance.m_iMode != eGameplayMode.YANA) return;
 
          // FORBIDDEN ZONES
          Vector2 vMoveDir  = _oPlayer.posXZ() - _vPrevious;

@@ -273,7 +273,7 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
 
             m_oTournamentManager = SceneSingleton<TournamentManager>.Instance.getCurrentTournament() != null ? SceneSingleton<TournamentManager>.Instance : null;
             
-            SceneSingleton<GameCommon>.Instance.SetGameMode( m_oTournamentManager != null ? eGameMode.S_MATCH : eGameMode.QUICK_MATCH );
+            SceneSingleton<GameCommon>.Instance.SetGameMode( m_oTournamentManager != null ? eGameMode.Tournament : eGameMode.QuickMatch );
             SceneSingleton<GameCommon>.Instance.SetDifficulty(m_oMatchState.m_fDifficulty * 100);
         }
         else
@@ -406,9 +406,9 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
     //====================================================================================================================
     void initializeTeamsForKickOff( TeamEntity _oKickOffTeam )
     {
-        TeamEntity.Attack iTeam0Attack = (m_aoTeams[ 0 ] == _oKickOffTeam ? TeamEntity.Attack.Attacking : TeamEntity.Attack.Defending);
+        TeamEntity.Attack iTeam0Attack = (m_aoTeams[ 0 ] == _oKickOffTeam ? TeamEntity.Attack.Offensive : TeamEntity.Attack.Defensive);
         m_aoTeams[0].initializeTeam(m_aiInputsForTeam0, m_aiInputControlModeForTeam0,TeamEntity.ID.Team1, iTeam0Attack, m_oMatchState.m_aoSoccerTeam0);
-        TeamEntity.Attack iTeam1Attack = (m_aoTeams[ 1 ] == _oKickOffTeam ? TeamEntity.Attack.Attacking : TeamEntity.Attack.Defending);
+        TeamEntity.Attack iTeam1Attack = (m_aoTeams[ 1 ] == _oKickOffTeam ? TeamEntity.Attack.Offensive : TeamEntity.Attack.Defensive);
         m_aoTeams[1].initializeTeam(m_aiInputsForTeam1, m_aiInputControlModeForTeam1,TeamEntity.ID.Team2, iTeam1Attack, m_oMatchState.m_aoSoccerTeam1);
     }
     //====================================================================================================================
@@ -837,8 +837,8 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
         {
             // Team 0 is always predicted as possession Minus and team 1 as Plus. The Plus call
             // also passes the player in the last argument.
-            ePredictedPossession iInitialPossession = (_oPlayer.m_oMyTeam.m_iTeamIndex == 0 ? ePredictedPossession.Minus : ePredictedPossession.Plus);
-            if ( iInitialPossession == ePredictedPossession.Minus )
+            ePredictedPossession iInitialPossession = (_oPlayer.m_oMyTeam.m_iTeamIndex == 0 ? ePredictedPossession.Team1 : ePredictedPossession.Team2);
+            if ( iInitialPossession == ePredictedPossession.Team1 )
             {
                 StateMachineSingleton<AIManager>.Instance.m_oPrediction.set(iInitialPossession, 0.0f, _oPlayer.transform.position, _oPlayer);
             }
@@ -1386,8 +1386,8 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
             {
                 LocalizationGlobalParameters.Instance.SetParam("TEAM_1_NAME", m_oSoccerMatchSettings.m_oSoccerTeam0.m_oName);
                 LocalizationGlobalParameters.Instance.SetParam("TEAM_2_NAME", m_oSoccerMatchSettings.m_oSoccerTeam1.m_oName);
-                LocalizationGlobalParameters.Instance.SetParam("TEAM_1_CUT_NAME", m_oSoccerMatchSettings.m_oSoccerTeam0.m_oCutName);
-                LocalizationGlobalParameters.Instance.SetParam("TEAM_2_CUT_NAME", m_oSoccerMatchSettings.m_oSoccerTeam1.m_oCutName);
+                LocalizationGlobalParameters.Instance.SetParam("TEAM_1_CUT_NAME", m_oSoccerMatchSettings.m_oSoccerTeam0.getCutName());
+                LocalizationGlobalParameters.Instance.SetParam("TEAM_2_CUT_NAME", m_oSoccerMatchSettings.m_oSoccerTeam1.getCutName());
             }
             else
             {

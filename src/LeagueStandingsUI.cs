@@ -76,14 +76,14 @@ public class LeagueStandingsUI : MonoBehaviour
 			int iMaxScore = oResumes[0].m_iScore;
 			for (int iResume = 0; iResume < oResumes.Count; ++iResume)
 			{
-				if(oResumes[iResume].m_iScore == iMaxScore)
+				if(oResumes[iResume].m_iScore == iMaxScore && oResumes[iResume].m_iGoalDifference == oResumes[0].m_iGoalDifference)
 				{
 					aoTeamForTieBreak.Add(oResumes[iResume]);
 				}
 			}
 
-			// Two or more teams level on the top score means the title is decided by a random pick
-			// among them.
+			// Two or more teams level on points and goal difference at the top mean the title is
+			// decided by a random pick among them.
 			if(aoTeamForTieBreak.Count > 1) // TieBreak
 			{
 				// For now in league, random choose one that will win tie break

@@ -32,8 +32,10 @@ public class MenuVisuals : SceneSingleton<MenuVisuals>
 
     public void Start()
     {
+        m_tournamentAnimators = new Animator[m_tournamentPlayers.Length];
         for (int i = 0; i < m_tournamentPlayers.Length; i++)
         {
+            m_tournamentAnimators[i] = m_tournamentPlayers[i].GetComponentInChildren<Animator>(true);
         }
     }
 

@@ -50,8 +50,7 @@ public class OptionsBehavior : Behavior
         m_fullscreen.value = m_bFullScreen ? 1 : 0;
         m_qualityLevel.value = SceneSingleton<DataManager>.Instance.m_saveData.m_qualityLevel;
 
-        // maxValue is the count of screen resolutions, which is one more than the last index.
-        m_resolutions.maxValue = Screen.resolutions.Length;
+        m_resolutions.maxValue = SceneSingleton<DataManager>.Instance.GetResolutions().Count - 1;
         m_resolutions.value = m_iResoutionIndex;
 
         m_qualityLevel.onValueChanged.AddListener(SetQuality);

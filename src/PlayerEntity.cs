@@ -954,7 +954,7 @@ public class PlayerEntity : GameEntity
             for (int i = 0; i < m_aoMotionsGK.Count; i++)
             {
                 PlayerMotion oMotion = m_aoMotionsGK[i];
-                if (oMotion.m_eDirectionGK != PlayerMotionDirectionGK.Center)
+                if (oMotion.m_eDirectionGK != PlayerMotionDirectionGK.CENTER)
                 {
                     continue;
                 }
@@ -1652,7 +1652,7 @@ public class PlayerEntity : GameEntity
     /// at once. Otherwise the receive state starts after the delay, and any other teammate already
     /// receiving goes back to move.
     /// </summary>
-    public void receive(PlayerEntity _oHitPlayer, float _fDelay)
+    public void receive(PlayerEntity _oHitPlayer, float _fDelay = 0f)
     {
         if (m_bGoalkeeper && (_oHitPlayer == null || _oHitPlayer.m_oMyTeam != m_oMyTeam))
         {

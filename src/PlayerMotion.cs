@@ -442,7 +442,7 @@ public class PlayerMotion : State, IPlayerAutomated
         }
         else
         {
-            return m_oPlayer.GetSpeed(bDisailities: false, bUseSprintSpeed: m_bUseSprintSpeed);
+            return m_oPlayer.GetSpeed(false, m_bUseSprintSpeed);
         }
     }
 

@@ -11,7 +11,7 @@ public class SelectTeamBehavior : Behavior
 
 		// Listeners are cleared before being added, so activating again never fires a handler
 		// twice.
-		m_oSelectTeamUI = ((MenuScreenState)m_oState).m_screen.GetComponentInChildren<SelectTeamUI>();
+		m_oSelectTeamUI = ((MenuScreenState)m_oState).m_screen.GetComponentInChildren<SelectTeamUI>(true);
 		m_oSelectTeamUI.m_bAllowNewTeam = m_bAllowNewTeam;
 
 		m_oSelectTeamUI.m_oTeamSelectedEvent.RemoveAllListeners();

@@ -139,7 +139,7 @@ public class SelectTeamUI : MonoBehaviour
 		if(_oCurrentButton == m_oTeamButton)
 		{	
 			iButtons |= MenuNavigation.Button.Favorite;
-			iButtons |= bShowCreateNewTeamButton ? MenuNavigation.Button.Create : 0;
+			iButtons |= bShowCreateNewTeamButton ? MenuNavigation.Button.DuplicateAndEdit : 0;
 		}
 
 		m_oFavoriteMark.SetActive( bTeamFavorite );

@@ -930,7 +930,7 @@ public class SuperAvatar : MonoBehaviour
         SetAvatarData(_oAvatarData, false, false, true);
     }
 
-    public void SetAvatarData (AvatarData avatarData, bool animated = true, bool hideStuff = false, bool _bUndoMissing = true) {
+    public void SetAvatarData (AvatarData avatarData, bool animated = true, bool hideStuff = false, bool _bUndoMissing = false) {
         
         if ( animated )
         {

@@ -504,7 +504,7 @@ public class Tournament : ICloneable
 			if (m_iKnockoutStartIndex != -1)
 			{
 				// go to first advanced phase match
-				int firstAdvancedPhaseMatchIndexFrom = (int)Mathf.Pow(m_iKnockoutLevelsCount, 2);
+				int firstAdvancedPhaseMatchIndexFrom = (int)Mathf.Pow(2, m_iKnockoutLevelsCount);
 				firstAdvancedPhaseMatchIndexFrom /= 2;
 				int firstAdvancedPhaseMatchIndexTo = m_iKnockoutStartIndex + firstAdvancedPhaseMatchIndexFrom;
 

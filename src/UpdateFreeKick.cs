@@ -58,7 +58,7 @@ public class UpdateFreeKick : UpdateMatchState
 
     void start()
     {
-        Bounds oValidBounds = GameplayManager.Instance.getValidBoundsForBall();
+        Bounds oValidBounds = GameplayManager.Instance.getValidBoundsForBall(false);
         // The ball is raised 1.2 radii so it starts clear of the ground.
         m_oBall.transform.position = m_vShotPosition + Vector3.up * m_oBall.m_fRadius * 1.2f;
         m_oAttackTeam.m_bAttack = true;
@@ -67,7 +67,7 @@ public class UpdateFreeKick : UpdateMatchState
         // The taker stands 4 units behind the ball, clamped into the valid ball bounds.
         m_oPlayerThrows.transform.position = oValidBounds.ClosestPoint(m_vShotPosition - m_vShotDirection * 4);
         m_oBall.reset();
-        m_oPlayerThrows.m_oPlayerGoTo.goToAndWait(m_oPlayerThrows.transform.position, m_oPlayerThrows.GetSpeed(true));
+        m_oPlayerThrows.m_oPlayerGoTo.goToAndWait(m_oPlayerThrows.transform.position, m_oPlayerThrows.GetSpeed(true, false));
         m_oPlayerThrows.lookAt(m_vShotPosition);
         GameplayManager.Instance.m_oGameplayCamera.teleportCameraToBall();
         m_oPlayerThrows.m_oMyTeam.setInputIndexToCpuPlayer(-1, m_oPlayerThrows);
@@ -147,7 +147,7 @@ public class UpdateFreeKick : UpdateMatchState
                 vBarrierDirection *= Mathf.Sign(vBarrierDirection.z) != Mathf.Sign(vGoalPostPosition.z) ? 1 : -1;
             }
 
-            Bounds oValidBounds = GameplayManager.Instance.getValidBoundsForBall();
+            Bounds oValidBounds = GameplayManager.Instance.getValidBoundsForBall(false);
             for (int i = 0; i < m_iBarrierCount; ++i)
             {
                 var player_index = m_aoPlayerOrder[i];

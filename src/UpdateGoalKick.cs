@@ -42,7 +42,7 @@ public class UpdateGoalKick : UpdateMatchState
         m_oPlayerThrows.transform.position = (m_vGoalkeeperPosition);
         m_oPlayerThrows.stop();
         m_oPlayerThrows.lookAt(m_oBall.transform.position);
-        m_oPlayerThrows.m_oPlayerGoTo.goToAndWait(m_vGoalkeeperPosition, m_oPlayerThrows.GetSpeed(true));
+        m_oPlayerThrows.m_oPlayerGoTo.goToAndWait(m_vGoalkeeperPosition, m_oPlayerThrows.GetSpeed(true, false));
         GameplayManager.Instance.m_oGameplayCamera.teleportCameraToBall();
         if(!m_oPlayerThrows.m_oMyTeam.isCpuOnlyTeam())
         {

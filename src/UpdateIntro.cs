@@ -32,14 +32,14 @@ public class UpdateIntro : UpdateMatchState
             }
             pPlayer.transform.position = vInitialPosition;
 
-            pPlayer.SetFacingMovement();
+            pPlayer.SetFacingMovement(true);
             pPlayer.m_oLookAt.LookAt(null);
             pPlayer.SetWantedForward(Vector3.forward, false);
 
             pPlayer.m_oPlayerGoTo.goToAndWait(dest, -1);
 
             // The speed is random per player, scaled by the curve.
-            var speed = m_oRandomSpeedFactor.Evaluate(Random.value) * pPlayer.GetSpeed(false);
+            var speed = m_oRandomSpeedFactor.Evaluate(Random.value) * pPlayer.GetSpeed(false, false);
             pPlayer.m_oPlayerGoTo.SetSpeed(speed);
             pPlayer.m_oPlayerGoTo.DisableOrientWithVelocity();
         }

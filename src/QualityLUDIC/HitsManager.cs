@@ -112,7 +112,7 @@ namespace QualityLUDIC
             fScore += m_oNormalizedDistanceToScoreMultiplier.Evaluate(fPlayerDistance / m_fMotionDiscardDistance) * m_fDistancePoints;
             fScore -= _oMotion.m_fMotionDifficultyModifier;
             fScore += m_oAngleToScoreMultiplier.Evaluate(_fAngle) * m_fAnglePoints;
-            return 0;
+            return fScore;
         }
     }
 

@@ -15,6 +15,9 @@ namespace UnityEngine
         public static int Abs(int i) => Math.Abs(i);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
         public static float Sqrt(float f) => MathF.Sqrt(f);
+        public static float Sin(float f) => MathF.Sin(f);
+        public static float Cos(float f) => MathF.Cos(f);
+        public static float Tan(float f) => MathF.Tan(f);
         public static float Pow(float f, float p) => MathF.Pow(f, p);
         public static float Exp(float p) => MathF.Exp(p);
         public static float Log(float f, float p) => (float)Math.Log(f, p);

@@ -27,5 +27,8 @@ namespace UnityEngine
     public static class QualitySettings
     {
         public static float shadowDistance { get; set; } = 150f;
+        static int s_level = 2;
+        public static int GetQualityLevel() => s_level;
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) => s_level = index;
     }
 }

@@ -1,0 +1,13 @@
+/// <summary>
+/// The avatar editor's category screens: the avatar's parts first, then the kit's.
+/// </summary>
+public enum CustomizableCategoriesEnum
+{
+    Hair,
+    Accessories,
+    Body,
+    Shirt,
+    Shorts,
+    Socks,
+    Crest
+}

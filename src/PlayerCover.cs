@@ -1,0 +1,77 @@
+using UnityEngine;
+
+/// <summary>
+/// A CPU defender marks an opponent: the first coverer presses him, standing between him and the
+/// own goal, and tackles when the opponent has the ball within reach; the others mark goal-side at
+/// a distance. Intensity (the starting value plus the field intensity) makes him press closer and
+/// tackle more often.
+/// </summary>
+public class PlayerCover : PlayerBehavior
+{
+    [System.NonSerialized] public float m_fStartingIntensity;
+    [System.NonSerialized] public PlayerEntity m_oOpponent;
+
+    public float m_fPressDistance = 1.2f;
+    public float m_fMarkDistance = 3.0f;
+    public float m_fTackleDistance = 1.6f;
+    public float m_fSlideTackleDistance = 2.4f;
+    public float m_fMaxDistance = 25.0f;
+
+    bool m_bFirstCoverer;
+
+    //====================================================================================================================
+    // Starts covering _oToCover after the reaction time.
+    public void setup(PlayerEntity _oToCover, float _fReaction, bool _bFirstCoverer)
+    {
+        m_oOpponent = _oToCover;
+        m_bFirstCoverer = _bFirstCoverer;
+        m_oPlayer.changeStateDelayed(_fReaction, m_oState, null);
+    }
+    //====================================================================================================================
+    public override void activate()
+    {
+        base.activate();
+        m_oPlayer.SetFacingMovement(true);
+    }
+    //====================================================================================================================
+    public override void update()
+    {
+        base.update();
+        if (!m_oPlayer.isCpuControlled())
+        {
+            m_oPlayer.toMove(false);
+            return;
+        }
+        if (m_oOpponent == null || getPos().distance(m_oOpponent.transform.position.toVector2xz()) > m_fMaxDistance)
+        {
+            m_oPlayer.toFollowFormation();
+            return;
+        }
+        if (checkTakeBall())
+            return;
+
+        float fIntensity = m_fStartingIntensity + StateMachineSingleton<AIManager>.Instance.getFieldPlayIntensity(m_oPlayer);
+        Vector2 vOpponent = m_oOpponent.transform.position.toVector2xz();
+        float fDistance = getPos().distance(vOpponent);
+
+        if (m_bFirstCoverer && GameUtils.ball.m_oPlayerOwner == m_oOpponent)
+        {
+            float fBallDistance = getDistanceToBall();
+            if (fBallDistance < m_fSlideTackleDistance && m_oPlayer.AIstats.canTackle() && Random.Range(0.0f, 100.0f) < fIntensity)
+            {
+                if (fBallDistance < m_fTackleDistance)
+                    m_oPlayer.tackle(m_oState, m_fStartingIntensity);
+                else
+                    m_oPlayer.slideTackle(m_oState, m_fStartingIntensity);
+                return;
+            }
+        }
+
+        // Goal-side of the opponent; pressing closes in more with intensity.
+        float fGap = m_bFirstCoverer ? Mathf.Lerp(m_fMarkDistance, m_fPressDistance, fIntensity / 100.0f) : m_fMarkDistance;
+        Vector2 vTarget = vOpponent + (getGoal(true) - vOpponent).normalized * fGap;
+        runTo(vTarget, m_oPlayer.GetSpeed(false, fDistance > 5.0f), true, 0.3f);
+        if (fDistance < 5.0f)
+            m_oPlayer.SetWantedForward(m_oOpponent.transform.position - m_oPlayer.transform.position, false);
+    }
+}

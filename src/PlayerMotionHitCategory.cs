@@ -1,0 +1,7 @@
+public enum PlayerMotionHitCategory
+{
+    NORMAL = 0,
+    HEADER,
+    VOLLEY,
+    BICYCLE_KICK,
+}

@@ -1,0 +1,263 @@
+using System.IO;
+using Rewired;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+// Issue 7: the player (avatar) editor, driven through its screen: a new player, a team's kits, the dirty check.
+public class AvatarTests
+{
+    static AvatarEditor editor { get { return SceneSingleton<AvatarEditor>.Instance; } }
+    static SuperAvatar avatar { get { return editor.m_oCurrentAvatar; } }
+    static AvatarManager avatars { get { return SceneSingleton<AvatarManager>.Instance; } }
+    static ConfirmationMessage message { get { return SceneSingleton<ConfirmationMessage>.Instance; } }
+
+    static void press(string _sAction)
+    {
+        Player oPlayer = ReInput.players.GetPlayer(0);
+        oPlayer.SetButton(_sAction, true);
+        TestWorld.step();
+        oPlayer.SetButton(_sAction, false);
+        TestWorld.step();
+    }
+
+    static void click(Transform _oRoot, string _sPath)
+    {
+        _oRoot.Find(_sPath).GetComponent<Button>().onClick.Invoke();
+        TestWorld.step(2);
+    }
+
+    static void open(SoccerTeam _oTeam, int _iMember, AvatarEditor.Section _eSection)
+    {
+        AvatarEditor.loadWithConfig(_oTeam, _iMember, _eSection);
+        Scenes.s_oMainMenu.ChangeState(Scenes.s_oAvatarEditor);
+        TestWorld.step(2);
+    }
+
+    static Transform category(CustomizableCategoriesEnum _eCategory)
+    {
+        return System.Array.Find(editor.m_categoriesScreens, o => o.GetComponent<CustomizableCategory>().category == _eCategory).transform;
+    }
+
+    // The category's asset button showing the asset.
+    static Button assetButton(CustomizableCategoriesEnum _eCategory, string _sAsset)
+    {
+        foreach (AssetButton oButton in category(_eCategory).Find("Assets").GetComponentsInChildren<AssetButton>())
+            if (oButton.getAssetName() == _sAsset)
+                return oButton.GetComponent<Button>();
+        return null;
+    }
+
+    // Opens the colour picker from a colours button and picks a palette colour.
+    static void pickColor(CustomizableCategoriesEnum _eCategory, string _sPath, int _iColor)
+    {
+        click(category(_eCategory), _sPath);
+        ColorPicker oPicker = SceneSingleton<ColorPicker>.Instance;
+        Assert.True(oPicker.m_bIsOpen);
+        oPicker.OnButtonPressed(oPicker.m_oCanvas.transform.GetChild(_iColor + 2).GetComponent<Button>());
+        TestWorld.step(2);
+    }
+
+    static Color palette(int _iColor) { return SceneSingleton<AvatarResources>.Instance.m_aoPickerColors[_iColor]; }
+
+    [Fact]
+    public void NewPlayerIsEditedSavedListedAfterRestartAndDeleted()
+    {
+        TestWorld.boot();
+        open(null, 0, AvatarEditor.Section.Avatar);
+        Transform oMain = editor.m_mainScreen.transform;
+        Assert.True(avatar.IsMale());
+        Assert.False(editor.m_loadButton.interactable);
+
+        click(oMain, "Random");
+        TestWorld.step(15);
+        string sName = editor.m_avatarName.text;
+        Assert.Contains(sName.Split(' ')[0], File.ReadAllLines(Scenes.dataPath("Names/MaleNames.txt")));
+        Assert.Contains(sName.Split(' ')[1], File.ReadAllLines(Scenes.dataPath("Names/Surnames.txt")));
+        Assert.True(editor.m_oDirtyMarker.activeSelf);
+
+        // An asset, then its size slider on the modifiers tab, then its colour.
+        click(oMain, "AvatarButtons/Hair");
+        string sHair = avatar.GetAsset("hair") == "hair_curly" ? "hair_short" : "hair_curly";
+        assetButton(CustomizableCategoriesEnum.Hair, sHair).onClick.Invoke();
+        Assert.Equal(sHair, avatar.GetAsset("hair"));
+        SceneSingleton<TopButtons>.Instance.OnModifiersButtonPressed();
+        Slider oSize = editor.m_modifiers.transform.Find("SizeSlider").GetComponent<Slider>();
+        Assert.True(oSize.gameObject.activeInHierarchy);
+        oSize.value = 0.75f;
+        Assert.Equal(0.75f, avatar.GetFloat("hairSize"), 3);
+        SceneSingleton<TopButtons>.Instance.OnColorsButtonPressed();
+        pickColor(CustomizableCategoriesEnum.Hair, "Colors/hairColor", 2);
+        Assert.Equal(palette(2), avatar.GetColor("hairColor"));
+
+        // The hair colour copied, and pasted on the skin.
+        EventSystem.current.SetSelectedGameObject(category(CustomizableCategoriesEnum.Hair).Find("Colors/hairColor").gameObject);
+        press("UIRandom");
+        press("UICancel");
+        click(oMain, "AvatarButtons/Body");
+        SceneSingleton<TopButtons>.Instance.OnColorsButtonPressed();
+        EventSystem.current.SetSelectedGameObject(category(CustomizableCategoriesEnum.Body).Find("Colors/skinColor").gameObject);
+        press("UIDelete");
+        Assert.Equal(palette(2), avatar.GetColor("skinColor"));
+        press("UICancel");
+
+        // Saved under the generated name, through the keyboard.
+        click(oMain, "Save");
+        Assert.Equal(sName, SceneSingleton<VirtualKeyboard>.Instance.GetInputText());
+        SceneSingleton<VirtualKeyboard>.Instance.m_oEnter.onClick.Invoke();
+        TestWorld.step(2);
+        Assert.True(avatars.ExistsEditorAvatar(sName));
+        Assert.True(editor.m_loadButton.interactable);
+
+        TestWorld.restart();
+        open(null, 0, AvatarEditor.Section.Avatar);
+        click(oMain = editor.m_mainScreen.transform, "AvatarButtons/Load");
+        TestWorld.step(6);
+        AvatarLoadPanel oLoad = SceneSingleton<AvatarLoadPanel>.Instance;
+        Transform oFirst = oLoad.m_oPanel.transform.Find("Button0-0");
+        Assert.Equal(sName, oFirst.GetComponentInChildren<TextMeshProUGUI>().text);
+        Assert.Equal(sHair, oFirst.GetComponentInChildren<SuperAvatar>().GetAsset("hair"));
+        Assert.Equal(palette(2), oFirst.GetComponentInChildren<SuperAvatar>().GetColor("skinColor"));
+        Assert.False(oFirst.Find("Head/Body").gameObject.activeSelf);
+
+        press("UIDelete");
+        Assert.Contains(sName, message.m_message.text);
+        message.Accept();
+        TestWorld.step(4);
+        Assert.False(avatars.ExistsEditorAvatar(sName));
+        Assert.False(editor.m_loadButton.interactable);
+        TestWorld.restart();
+        Assert.Equal(0, avatars.GetEditorAvatarsCount());
+    }
+
+    [Fact]
+    public void TeamKitsAreEditedInTeamModeAndSavedToTheTeam()
+    {
+        TestWorld.boot();
+        SoccerTeamManager oTeams = SceneSingleton<SoccerTeamManager>.Instance;
+        SoccerTeam oTeam = oTeams.DuplicateTeam(oTeams.getTeams()[0]);
+        oTeams.setTeamInEditMode(oTeam);
+        open(oTeam, 10, AvatarEditor.Section.Outfit);
+        Transform oMain = editor.m_mainScreen.transform;
+        Assert.Same(editor.m_oAvatarPlayer, avatar);
+        Assert.Equal(oTeam.m_aoMembers[10].m_iShirtNumber.ToString(), avatar.GetAsset("playerNumber"));
+        Assert.False(oMain.Find("AvatarButtons").gameObject.activeSelf);
+
+        click(oMain, "KitButtons/Shirt");
+        pickColor(CustomizableCategoriesEnum.Shirt, "Colors/" + SuperAvatar.kTeamShirtColorPrimary, 3);
+        press("UICancel");
+        press("UIRandom");
+        Assert.Same(editor.m_oAvatarAwayColors, avatar);
+        click(oMain, "KitButtons/Shorts");
+        pickColor(CustomizableCategoriesEnum.Shorts, "Colors/shortsColor", 4);
+        press("UICancel");
+        press("UIRandom");
+        Assert.Same(editor.m_oAvatarGoalkeeper, avatar);
+        click(oMain, "KitButtons/Crest");
+        assetButton(CustomizableCategoriesEnum.Crest, "crest05").onClick.Invoke();
+        TestWorld.step(2);
+        Assert.Equal("crest05", editor.m_oAvatarPlayer.GetAsset(SuperAvatar.kTeamCrest));
+        press("UICancel");
+        click(oMain, "Save");
+        Assert.Equal(palette(3), new Color(oTeam.m_oAvatarTeamData.getControlValue(SuperAvatar.kTeamShirtColorPrimary).m_color[0],
+            oTeam.m_oAvatarTeamData.getControlValue(SuperAvatar.kTeamShirtColorPrimary).m_color[1],
+            oTeam.m_oAvatarTeamData.getControlValue(SuperAvatar.kTeamShirtColorPrimary).m_color[2], 1f));
+
+        TestWorld.restart();
+        SoccerTeam oSaved = SceneSingleton<SoccerTeamManager>.Instance.getTeams().Find(o => o.m_oName == oTeam.m_oName);
+        Assert.Equal(palette(4).r, oSaved.m_oAwayColorsTeamData.getControlValue("shortsColor").m_color[0]);
+        Assert.Equal("crest05", oSaved.m_oGoalkeeperTeamData.getControlValue(SuperAvatar.kTeamCrest).m_string);
+        Assert.Equal("crest05", oSaved.m_oAvatarTeamData.getControlValue(SuperAvatar.kTeamCrest).m_string);
+    }
+
+    [Fact]
+    public void LeavingWithUnsavedKitChangesAsks()
+    {
+        TestWorld.boot();
+        int iExits = 0;
+        UnityEngine.Events.UnityAction oExit = () => iExits++;
+        Singleton<EventManager>.Instance.StartListening("AvatarEditorExit", oExit);
+        SoccerTeam oTeam = SceneSingleton<SoccerTeamManager>.Instance.getTeams()[1];
+        open(oTeam, 10, AvatarEditor.Section.Outfit);
+        press("UICancel");
+        Assert.True(message.IsFinished());
+        Assert.Equal(1, iExits);
+        TestWorld.step(40);
+        Assert.False(editor.m_oAvatarPlayer.gameObject.activeInHierarchy);
+
+        open(oTeam, 10, AvatarEditor.Section.Outfit);
+        click(editor.m_mainScreen.transform, "KitButtons/Shorts");
+        pickColor(CustomizableCategoriesEnum.Shorts, "Colors/shortsColor", 7);
+        press("UICancel");
+        press("UICancel");
+        Assert.False(message.IsFinished());
+        message.Cancel();
+        TestWorld.step(4);
+        Assert.Equal(1, iExits);
+        press("UICancel");
+        message.Ignore();
+        TestWorld.step(4);
+        Assert.Equal(2, iExits);
+        Assert.NotEqual(palette(7).r, oTeam.m_oAvatarTeamData.getControlValue("shortsColor").m_color[0]);
+        Singleton<EventManager>.Instance.StopListening("AvatarEditorExit", oExit);
+    }
+
+    [Fact]
+    public void GenderSwitchKeepsAnAvatarAndNameForEachGender()
+    {
+        TestWorld.boot();
+        open(null, 0, AvatarEditor.Section.Avatar);
+        string sMale = editor.m_avatarName.text;
+        Slider oGender = editor.m_mainScreen.transform.Find("AvatarButtons/genderSlider").GetComponent<Slider>();
+        oGender.value = 1f;
+        Assert.False(avatar.IsMale());
+        Assert.Contains(editor.m_avatarName.text.Split(' ')[0], File.ReadAllLines(Scenes.dataPath("Names/FemaleNames.txt")));
+        oGender.value = 0f;
+        Assert.True(avatar.IsMale());
+        Assert.Equal(sMale, editor.m_avatarName.text);
+    }
+
+    [Fact]
+    public void AnAssetOnALaterPageIsMarkedWhenThePanelReopens()
+    {
+        TestWorld.boot();
+        open(SceneSingleton<SoccerTeamManager>.Instance.getTeams()[0], 10, AvatarEditor.Section.Outfit);
+        click(editor.m_mainScreen.transform, "KitButtons/Crest");
+        press("UIPageDown");
+        assetButton(CustomizableCategoriesEnum.Crest, "crest26").onClick.Invoke();
+        press("UICancel");
+        click(editor.m_mainScreen.transform, "KitButtons/Crest");
+        Assert.Equal("2/2", category(CustomizableCategoriesEnum.Crest).GetComponentInChildren<PageMarker>().pageText.text);
+        Assert.Equal("crest26", EventSystem.current.currentSelectedGameObject.GetComponent<AssetButton>().getAssetName());
+    }
+
+    [Fact]
+    public void TeamMembersWearTheirBuiltInAvatarsAndAPlayerInATeamIsNotDeleted()
+    {
+        TestWorld.boot();
+        SoccerTeamManager oTeams = SceneSingleton<SoccerTeamManager>.Instance;
+        foreach (SoccerTeam oTeam in oTeams.getTeams())
+            foreach (SoccerTeam.SoccerTeamMember oMember in oTeam.m_aoMembers)
+                Assert.True(avatars.ExistsGameAvatar(oMember.m_avatarName), oMember.m_avatarName);
+        SoccerTeam oSpain = oTeams.getTeams()[0];
+        AvatarData oKeeper = avatars.GetAvatar(oSpain.m_aoMembers[0].m_avatarName, SuperAvatar.eAvatarType.GAME);
+        Assert.InRange(oKeeper.GetFlagIndex(), 0, 3);
+        open(oSpain, 10, AvatarEditor.Section.Outfit);
+        Assert.Equal(oKeeper.getControlValue("hair").m_string, editor.m_oAvatarGoalkeeper.GetAsset("hair"));
+
+        avatars.SetEditorAvatar("Ana Ruiz", oKeeper);
+        SoccerTeam oMine = oTeams.DuplicateTeam(oSpain);
+        oMine.m_aoMembers[3].m_avatarName = "Ana Ruiz";
+        oMine.m_aoMembers[3].m_avatarType = SuperAvatar.eAvatarType.EDITOR;
+        open(null, 0, AvatarEditor.Section.Avatar);
+        click(editor.m_mainScreen.transform, "AvatarButtons/Load");
+        TestWorld.step(6);
+        press("UIDelete");
+        Assert.Contains(oMine.m_oName, message.m_message.text);
+        message.Accept();
+        TestWorld.step(4);
+        Assert.True(avatars.ExistsEditorAvatar("Ana Ruiz"));
+    }
+}

@@ -1,0 +1,212 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The match in a stadium from the host's builder, both teams CPU, started as the match set-up screens start it.
+public class MatchTests
+{
+    // Boots the game and starts a CPU-vs-CPU match of _iMinutes through StartMatchWithSettings.
+    static GameplayManager startMatch(int _iMinutes = 3, bool _bAllowDraw = true)
+    {
+        TestWorld.boot(30);
+        SoccerMatchSettings oSettings = GameplayManager.getSoccerMatchSettings(true);
+        List<SoccerTeam> aoTeams = SceneSingleton<SoccerTeamManager>.Instance.getTeams();
+        oSettings.m_oSoccerTeam0 = aoTeams[0];
+        oSettings.m_oSoccerTeam1 = aoTeams[1];
+        oSettings.m_iMatchLength = _iMinutes;
+        oSettings.m_bAllowDrawMatch = _bAllowDraw;
+        new GameObject("Start").AddComponent<StartMatchWithSettings>().play();
+        return stepUntil(() => StateMachineSingleton<GameplayManager>.Instance != null, 300) ? StateMachineSingleton<GameplayManager>.Instance : null;
+    }
+
+    static bool stepUntil(System.Func<bool> _oCondition, int _iMaxFrames)
+    {
+        for (int i = 0; i < _iMaxFrames && !_oCondition(); i++)
+            TestWorld.step();
+        return _oCondition();
+    }
+
+    // A match in open play, the ball loose and still at _vPosition, last touched by _oToucher.
+    static GameplayManager inPlay(Vector3 _vPosition, out PlayerEntity _oToucher, int _iToucherTeam = 0, int _iToucherIndex = 9)
+    {
+        GameplayManager oManager = startMatch();
+        Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive, 900));
+        _oToucher = oManager.m_aoTeams[_iToucherTeam].m_aoPlayers[_iToucherIndex];
+        placeBall(_vPosition, _oToucher);
+        return oManager;
+    }
+
+    static void placeBall(Vector3 _vPosition, PlayerEntity _oToucher)
+    {
+        BallEntity oBall = GameUtils.ball;
+        oBall.releaseBall();
+        oBall.stop();
+        oBall.transform.position = _vPosition;
+        oBall.m_oLastPlayerWhoTouchMe = _oToucher;
+    }
+
+    //====================================================================================================================
+    [Fact]
+    public void QuickMatchPlaysBothHalvesToFullTime()
+    {
+        GameplayManager oManager = startMatch(1);
+        Assert.True(oManager.m_oIntro.m_bActive);
+        Assert.True(stepUntil(() => oManager.m_oKickOff.m_bActive, 600));
+        Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive && GameplayManager.BallInPlay, 900));
+
+        Assert.True(stepUntil(() => oManager.m_oFirstHalfEnded.m_bActive, 60 * 60 * 2));
+        Assert.Equal(MatchState.Period.FIRST_HALF, oManager.m_oMatchState.m_iPeriod);
+        Assert.True(stepUntil(() => oManager.m_oKickOff.m_bActive, 600));
+        Assert.Equal(MatchState.Period.SECOND_HALF, oManager.m_oMatchState.m_iPeriod);
+        Assert.False(oManager.m_aoTeams[0].m_bLeftOrRightSide);
+
+        Assert.True(stepUntil(() => oManager.m_oMatchEnd.m_bActive, 60 * 60 * 2));
+        Assert.Equal(MatchState.Period.END_MATCH, oManager.m_oMatchState.getNextPeriod());
+        Assert.StartsWith("9", oManager.m_oMatchState.m_sTime);
+        Assert.Equal(oManager.m_oMatchState.getEventCountForTeamIndex(MatchState.Event.ID.GOAL, 0), oManager.m_aoTeams[0].m_iScore);
+    }
+
+    //====================================================================================================================
+    [Fact]
+    public void GoalCountsForTheRivalAndTheConcedingTeamKicksOff()
+    {
+        PlayerEntity oScorer;
+        GameplayManager oManager = inPlay(new Vector3(-53.0f, 0.5f, 0.0f), out oScorer, 1);
+        TestWorld.step();
+
+        Assert.True(oManager.m_oGoalIn.m_bActive);
+        Assert.Equal(0, oManager.m_aoTeams[0].m_iScore);
+        Assert.Equal(1, oManager.m_aoTeams[1].m_iScore);
+        Assert.Equal("0 - 1", SceneSingleton<InGameUI>.Instance.m_oScore.text);
+
+        Assert.True(stepUntil(() => oManager.m_oKickOff.m_bActive, 300));
+        Assert.Equal(oManager.m_aoTeams[0], GameUtils.ball.m_oPlayerOwner.m_oMyTeam);
+    }
+
+    //====================================================================================================================
+    [Theory]
+    [InlineData(10.0f, 35.0f, 0, "ThrowIn", 1)]     // touchline: the other team throws
+    [InlineData(53.0f, 10.0f, 0, "GoalKick", 1)]    // attackers last: goal kick, by the defenders' keeper
+    [InlineData(53.0f, 10.0f, 1, "CornerKick", 0)]  // defenders last: corner for the attackers
+    public void BallOutRestartsByWhoTouchedItLast(float _fX, float _fZ, int _iToucherTeam, string _sState, int _iTakerTeam)
+    {
+        PlayerEntity oToucher;
+        GameplayManager oManager = inPlay(new Vector3(_fX, 0.11f, _fZ), out oToucher, _iToucherTeam);
+        TestWorld.step();
+
+        Assert.Equal(_sState, oManager.getActiveChildState().name);
+        Assert.False(GameplayManager.BallInPlay);
+        TestWorld.step(5);
+        Assert.Equal(oManager.m_aoTeams[_iTakerTeam], GameUtils.ball.m_oLastPlayerWhoTouchMe.m_oMyTeam);
+        Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive && GameplayManager.BallInPlay, 60 * 15));
+    }
+
+    //====================================================================================================================
+    [Fact]
+    public void OffsideReceiverGivesTheRivalsAFreeKick()
+    {
+        PlayerEntity oPasser;
+        GameplayManager oManager = inPlay(new Vector3(0, 0.11f, 0), out oPasser, 0, 6);
+        PlayerEntity oReceiver = oManager.m_aoTeams[0].m_aoPlayers[9];
+        oReceiver.transform.position = new Vector3(45.0f, 0, 5.0f);
+        oManager.markOffsidePlayers(oPasser);
+        Assert.True(oReceiver.m_bIsOffside);
+
+        Assert.True(oManager.checkOffside(oReceiver));
+        Assert.True(oManager.m_oFreeKick.m_bActive);
+        Assert.Single(oManager.m_oMatchState.getEventsOfType(MatchState.Event.ID.OFFSIDE));
+        TestWorld.step(2);
+        Assert.Same(SceneSingleton<InGameUI>.Instance.m_oMessageOffside, StateMachineSingleton<GameplayMessages>.Instance.m_oShownMessage);
+        Assert.Equal(oManager.m_aoTeams[1], GameUtils.ball.m_oLastPlayerWhoTouchMe.m_oMyTeam);
+    }
+
+    //====================================================================================================================
+    [Fact]
+    public void FoulNearTheAreaBuildsAWallAndInTheAreaGivesAPenalty()
+    {
+        PlayerEntity oCulprit;
+        GameplayManager oManager = inPlay(new Vector3(20, 0.11f, 0), out oCulprit, 1, 6);
+        PlayerEntity oVictim = oManager.m_aoTeams[0].m_aoPlayers[9];
+        oVictim.transform.position = new Vector3(30.0f, 0, 0);
+
+        Assert.True(oManager.foul(oCulprit, oVictim));
+        Assert.True(oManager.m_oFreeKick.m_bActive);
+        TestWorld.step(3);
+        int iWall = 0;
+        foreach (PlayerEntity oPlayer in oManager.m_aoTeams[1].m_aoPlayers)
+            iWall += oPlayer.m_oPlayerBarrier.m_oState.m_bActive ? 1 : 0;
+        Assert.InRange(iWall, 2, 6);
+        Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive && GameplayManager.BallInPlay, 60 * 15));
+
+        // Team2 defends the right goal in the first half: a foul in its area is a penalty.
+        oVictim.transform.position = new Vector3(45.0f, 0, 3.0f);
+        Assert.True(oManager.foul(oCulprit, oVictim));
+        Assert.True(oManager.m_oPenalty.m_bActive);
+        Assert.Single(oManager.m_oMatchState.getEventsOfType(MatchState.Event.ID.PENALTY));
+    }
+
+    //====================================================================================================================
+    [Fact]
+    public void DrawWithoutDrawsAllowedGoesToGoldenGoal()
+    {
+        GameplayManager oManager = startMatch(1, false);
+        Assert.Equal(Tournament.Victory.GoldenGoal, oManager.m_oMatchState.m_iVictory);
+        oManager.m_bGoalInEnabled = false;
+        Assert.True(stepUntil(() => oManager.m_oSecondHalfEnded.m_bActive, 60 * 60 * 4));
+        Assert.True(stepUntil(() => oManager.m_oKickOff.m_bActive, 600));
+        Assert.Equal(MatchState.Period.FIRST_EXTRA, oManager.m_oMatchState.m_iPeriod);
+
+        oManager.m_bGoalInEnabled = true;
+        Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive && GameplayManager.BallInPlay, 900));
+        placeBall(new Vector3(53.0f, 0.5f, 0.0f), oManager.m_aoTeams[1].m_aoPlayers[9]);
+        TestWorld.step();
+        Assert.True(oManager.m_oGoldenGoalIn.m_bActive);
+        Assert.True(stepUntil(() => oManager.m_oMatchEnd.m_bActive, 300));
+    }
+
+    //====================================================================================================================
+    [Fact]
+    public void PauseStopsTheClockAndRestartReloadsTheMatch()
+    {
+        GameplayManager oManager = startMatch();
+        Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive && GameplayManager.BallInPlay, 900));
+        TestWorld.step(30);
+        Singleton<EventManager>.Instance.TriggerEvent("PauseGame");
+        TestWorld.step(2);
+        Assert.True(Scenes.s_oPauseScreen.activeSelf);
+        string sTime = oManager.m_oMatchState.m_sTime;
+        TestWorld.step(120);
+        Assert.Equal(sTime, oManager.m_oMatchState.m_sTime);
+
+        Singleton<EventManager>.Instance.TriggerEvent("unpause");
+        TestWorld.step(120);
+        Assert.False(Scenes.s_oPauseScreen.activeSelf);
+        Assert.NotEqual(sTime, oManager.m_oMatchState.m_sTime);
+
+        Scenes.s_oRestartButton.onClick.Invoke();
+        Assert.True(stepUntil(() => oManager == null, 300));
+        Assert.True(stepUntil(() => StateMachineSingleton<GameplayManager>.Instance != null, 300));
+        oManager = StateMachineSingleton<GameplayManager>.Instance;
+        TestWorld.step(2);
+        Assert.True(oManager.m_oIntro.m_bActive);
+        Assert.Equal(3, oManager.m_oMatchState.m_fMatchTimeInMinutes);
+    }
+
+    //====================================================================================================================
+    [Fact]
+    public void TrainingStartsThePrototypeWithAnEndlessClock()
+    {
+        TestWorld.boot(30);
+        new GameObject("Training").AddComponent<LaunchTrainingEvent>().play();
+        Assert.True(stepUntil(() => StateMachineSingleton<GameplayManager>.Instance != null, 300));
+        GameplayManager oManager = StateMachineSingleton<GameplayManager>.Instance;
+        Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive && GameplayManager.BallInPlay, 900));
+
+        Assert.IsType<PrototypeMode>(oManager.m_oMode);
+        Assert.True(oManager.m_aoTeams[0].isHumanTeam());
+        Assert.True(oManager.m_aoTeams[1].isCpuOnlyTeam());
+        TestWorld.step(600);
+        Assert.Equal(MatchState.Period.FIRST_HALF, oManager.m_oMatchState.m_iPeriod);
+        Assert.True(oManager.m_oMatchState.m_fPeriodTotalTime > 1e9f);
+    }
+}

@@ -1,0 +1,243 @@
+using System.Linq;
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+// Players, ball and AI in a stadium from the host's builder.
+public class PlayerTests
+{
+    // A quick match until the ball is in play; team 0 on pad 0 when _bHuman.
+    static GameplayManager startMatch(bool _bHuman)
+    {
+        TestWorld.boot();
+        SoccerMatchSettings oSettings = GameplayManager.getSoccerMatchSettings(true);
+        var aoTeams = SceneSingleton<SoccerTeamManager>.Instance.getTeams();
+        oSettings.m_oSoccerTeam0 = aoTeams[0];
+        oSettings.m_oSoccerTeam1 = aoTeams[1];
+        oSettings.m_aoPlayerInputsForTeam0 = _bHuman ? new[] { new SoccerMatchSettings.PlayerInput { m_iInputId = 0 } } : new SoccerMatchSettings.PlayerInput[0];
+        oSettings.m_aoPlayerInputsForTeam1 = new SoccerMatchSettings.PlayerInput[0];
+        GameplayManager.startWithSettings(oSettings);
+        for (int i = 0; i < 1200 && (GameplayManager.Instance == null || !GameplayManager.BallInPlay); i++)
+            TestWorld.step();
+        Assert.True(GameplayManager.BallInPlay);
+        return GameplayManager.Instance;
+    }
+
+    static Player pad()
+    {
+        return ReInput.players.GetPlayer(0);
+    }
+
+    // _oPlayer gets the ball at his feet, at _vPosition, facing _vForward.
+    static void giveBall(PlayerEntity _oPlayer, Vector3 _vPosition, Vector3 _vForward)
+    {
+        BallEntity oBall = GameUtils.ball;
+        oBall.m_bExternalUpdate = false;
+        oBall.stop();
+        _oPlayer.transform.position = _vPosition;
+        _oPlayer.stop();
+        _oPlayer.SetWantedForward(_vForward, true);
+        _oPlayer.m_oVisual.forward = _vForward;
+        oBall.transform.position = _vPosition + _vForward * 0.6f + Vector3.up * 0.13f;
+        _oPlayer.toMoveBall();
+        TestWorld.step(2);
+    }
+
+    static string stateOf(PlayerEntity _oPlayer)
+    {
+        State oState = _oPlayer.m_oActions.getActiveChildState();
+        return oState == null ? "" : oState.name;
+    }
+
+    [Fact]
+    public void HumanRunsWithTheStickAndSprints()
+    {
+        GameplayManager oManager = startMatch(true);
+        PlayerEntity oPlayer = oManager.m_aoTeams[0].m_aoPlayers.First(p => p.isHuman());
+        GameUtils.ball.stop();
+        GameUtils.ball.transform.position = new Vector3(0, 0.13f, 30);
+        oPlayer.transform.position = new Vector3(-20, 0, -10);
+        oPlayer.toMove(true);
+
+        pad().SetAxis("left horizontal", 1.0f);
+        TestWorld.step(60);
+        Vector3 vStart = oPlayer.transform.position;
+        TestWorld.step(60);
+        float fRun = (oPlayer.transform.position - vStart).magnitude / (60 * Program.FRAME_TIME);
+        pad().SetButton("sprint", true);
+        TestWorld.step(60);
+        vStart = oPlayer.transform.position;
+        TestWorld.step(60);
+        float fSprint = (oPlayer.transform.position - vStart).magnitude / (60 * Program.FRAME_TIME);
+        pad().SetAxis("left horizontal", 0.0f);
+        pad().SetButton("sprint", false);
+        TestWorld.step(60);
+
+        Assert.Equal("move", stateOf(oPlayer));
+        Assert.InRange(fRun, oPlayer.stats.MAXSPEED * 0.9f, oPlayer.stats.MAXSPEED * 1.05f);
+        Assert.InRange(fSprint, oPlayer.stats.SPRINT_MAXSPEED * 0.9f, oPlayer.stats.SPRINT_MAXSPEED * 1.05f);
+        Assert.True(oPlayer.m_vVelocity.magnitude < 0.5f);
+    }
+
+    // A human with the ball holds a kick button and lets go: the kick goes off with the charge of the hold.
+    [Theory]
+    [InlineData("action1", eHitBall.Pass, 0.0f, 1.5f)]
+    [InlineData("action3", eHitBall.LobPass, 4.0f, 30.0f)]
+    [InlineData("action2", eHitBall.Shot, 0.0f, 5.0f)]
+    public void HumanChargedKickFlies(string _sButton, eHitBall _iKick, float _fMinHeight, float _fMaxHeight)
+    {
+        GameplayManager oManager = startMatch(true);
+        PlayerEntity oPlayer = oManager.m_aoTeams[0].m_aoPlayers.First(p => p.isHuman());
+        Vector3 vAttack = oPlayer.m_oMyTeam.getAttackDirection().toYAt(0).normalized;
+        giveBall(oPlayer, vAttack * 20.0f + Vector3.forward * 20.0f, vAttack);
+        Assert.Equal("moveBall", stateOf(oPlayer));
+
+        pad().SetButton(_sButton, true);
+        TestWorld.step(30);
+        pad().SetButton(_sButton, false);
+        float fMaxHeight = 0.0f, fMaxSpeed = 0.0f;
+        for (int i = 0; i < 60; i++)
+        {
+            TestWorld.step();
+            fMaxHeight = Mathf.Max(fMaxHeight, GameUtils.ball.transform.position.y);
+            fMaxSpeed = Mathf.Max(fMaxSpeed, GameUtils.ball.m_vVelocity.magnitude);
+        }
+
+        Assert.Equal(_iKick, GameUtils.ball.m_eLastHitType);
+        Assert.Equal(oPlayer, GameUtils.ball.m_oLastPlayerWhoTouchMe);
+        Assert.InRange(oPlayer.m_fChargeValue, 0.4f, 0.6f);
+        Assert.InRange(fMaxHeight, _fMinHeight, _fMaxHeight);
+        Assert.True(Vector3.Dot(GameUtils.ball.m_vVelocity, vAttack) > 0.0f);
+        Assert.True(fMaxSpeed > 10.0f);
+    }
+
+    // The kicked ball flies, comes down and slows on the ground until it stops.
+    [Fact]
+    public void KickedBallBouncesRollsAndStops()
+    {
+        GameplayManager oManager = startMatch(false);
+        PlayerEntity oPlayer = oManager.m_aoTeams[0].m_aoPlayers[5];
+        BallEntity oBall = GameUtils.ball;
+        oBall.m_bRecheckAIsAfterShot = false;
+        oBall.stop();
+        oBall.transform.position = new Vector3(0, 0.5f, 20);
+        oPlayer.SetLastKick(eHitBall.LobPass);
+        GameUtils.shot(oBall, oPlayer, new Vector3(10, 8, 0), Vector3.zero);
+        float fFirstSpeed = oBall.m_vVelocity.magnitude;
+        bool bLanded = false;
+        for (int i = 0; i < 60 * 12 && !oBall.m_vVelocity.isZero(); i++)
+        {
+            if (oBall.transform.position.y < oBall.m_fRadius + 0.05f)
+                bLanded = true;
+            TestWorld.step();
+        }
+        Assert.True(bLanded);
+        Assert.True(oBall.m_vVelocity.isZero());
+        Assert.InRange(oBall.transform.position.y, 0.0f, 0.3f);
+        Assert.True(oBall.transform.position.x > 10.0f && fFirstSpeed > 12.0f);
+    }
+
+    // After a kick, the player of each team predicted to reach the loose ball first goes for it;
+    // the others keep to their formation or mark.
+    [Fact]
+    public void PredictedQuickestCpuPlayerGoesForTheBall()
+    {
+        GameplayManager oManager = startMatch(false);
+        PlayerEntity oKicker = oManager.m_aoTeams[0].m_aoPlayers[6];
+        GameUtils.ball.stop();
+        GameUtils.ball.transform.position = new Vector3(0, 0.2f, 0);
+        oKicker.SetLastKick(eHitBall.Pass);
+        GameUtils.shot(GameUtils.ball, oKicker, new Vector3(0, 0, 12), Vector3.zero);
+        TestWorld.step(30);
+
+        PredictionResult oPrediction = StateMachineSingleton<AIManager>.Instance.m_oPrediction;
+        PlayerEntity oReceiver = oPrediction.m_iPossession == ePredictedPossession.Team2 ? oPrediction.m_oPlayer2 : oPrediction.m_oPlayer1;
+        Assert.NotNull(oReceiver);
+        string sState = stateOf(oReceiver);
+        Assert.True(sState == "receiving" || sState == "motionsControl" || sState == "moveBall", sState);
+        string[] asOthers = oManager.m_aoPlayers.Where(p => !p.m_bGoalkeeper && p != oPrediction.m_oPlayer1 && p != oPrediction.m_oPlayer2).Select(stateOf).ToArray();
+        Assert.DoesNotContain("receiving", asOthers);
+        Assert.True(asOthers.Count(s => s == "followFormation") > asOthers.Length / 2);
+    }
+
+    [Fact]
+    public void CpuTeamScoresAgainstAnEmptyGoal()
+    {
+        GameplayManager oManager = startMatch(false);
+        TeamEntity oTeam = oManager.m_aoTeams[0];
+        PlayerEntity oKeeper = oTeam.getRivalTeam().m_aoPlayers[0];
+        Vector3 vAttack = oTeam.getAttackDirection().toYAt(0).normalized;
+        giveBall(oTeam.m_aoPlayers[9], vAttack * 35.0f + Vector3.forward * 5.0f, vAttack);
+        for (int i = 0; i < 60 * 10 && oTeam.m_iScore == 0; i++)
+        {
+            oKeeper.transform.position = new Vector3(0, 0, -60);
+            TestWorld.step();
+        }
+        Assert.Equal(1, oTeam.m_iScore);
+    }
+
+    // A shot at the keeper: he catches one he can hold and parries one too fast to hold; a caught
+    // ball is kicked out after he has held it.
+    [Theory]
+    [InlineData(0.0f, 18.0f, true)]
+    [InlineData(1.2f, 32.0f, false)]
+    public void GoalkeeperStopsAShotAtHim(float _fSide, float _fSpeed, bool _bCatch)
+    {
+        GameplayManager oManager = startMatch(false);
+        PlayerEntity oKeeper = oManager.m_aoTeams[1].m_aoPlayers[0];
+        PlayerEntity oShooter = oManager.m_aoTeams[0].m_aoPlayers[9];
+        Vector3 vKeeper = oKeeper.transform.position;
+        Vector3 vFrom = vKeeper - oManager.m_aoTeams[1].getAttackDirection().toYAt(0).normalized * -16.0f;
+        Vector3 vTarget = vKeeper + Vector3.forward * _fSide + Vector3.up * 1.0f;
+        oShooter.transform.position = vFrom + Vector3.forward * 3.0f;
+        GameUtils.ball.stop();
+        GameUtils.ball.transform.position = vFrom + Vector3.up * 0.5f;
+        oShooter.SetLastKick(eHitBall.Shot);
+        GameUtils.shot(GameUtils.ball, oShooter, (vTarget - GameUtils.ball.transform.position).normalized * _fSpeed, Vector3.zero);
+
+        bool bCaught = false;
+        for (int i = 0; i < 90 && GameUtils.ball.m_oLastPlayerWhoTouchMe != oKeeper; i++)
+        {
+            TestWorld.step();
+            bCaught |= GameUtils.ball.m_bInHands;
+        }
+        Assert.Equal(oKeeper, GameUtils.ball.m_oLastPlayerWhoTouchMe);
+        Assert.Equal(_bCatch, GameUtils.ball.m_bInHands);
+        if (!_bCatch)
+            return;
+
+        TestWorld.step(60 * 3);
+        Assert.False(GameUtils.ball.m_bInHands);
+        Assert.Equal(oKeeper, GameUtils.ball.m_oLastPlayerWhoTouchMe);
+        Assert.True(Vector3.Dot(GameUtils.ball.m_vVelocity, oManager.m_aoTeams[1].getAttackDirection()) > 0.0f);
+    }
+
+    // A tackle from the front takes the ball and floors the carrier; a slide from behind is a foul.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TackleTakesTheBallOrFoulsFromBehind(bool _bFromBehind)
+    {
+        GameplayManager oManager = startMatch(false);
+        PlayerEntity oCarrier = oManager.m_aoTeams[1].m_aoPlayers[7];
+        PlayerEntity oTackler = oManager.m_aoTeams[0].m_aoPlayers[6];
+        Vector3 vForward = oCarrier.m_oMyTeam.getAttackDirection().toYAt(0).normalized;
+        giveBall(oCarrier, new Vector3(0, 0, 15), vForward);
+        oTackler.transform.position = oCarrier.transform.position + vForward * (_bFromBehind ? -1.0f : 1.4f);
+        if (_bFromBehind)
+            oTackler.slideTackle(oTackler.m_oPlayerMove.m_oState);
+        else
+            oTackler.tackle(oTackler.m_oPlayerMove.m_oState);
+        TestWorld.step(20);
+
+        if (_bFromBehind)
+        {
+            Assert.Equal(oManager.m_oFreeKick, oManager.getActiveChildState());
+            Assert.False(GameplayManager.BallInPlay);
+            return;
+        }
+        Assert.Equal(oTackler, GameUtils.ball.m_oPlayerOwner);
+        Assert.Equal(eHitBall.Tackle, oTackler.m_iLastHitType);
+        Assert.Equal("tackleFall", stateOf(oCarrier));
+    }
+}

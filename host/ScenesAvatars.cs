@@ -75,7 +75,7 @@ public static partial class Scenes
         var asNames = new string[34];
         for (int i = 0; i < asNames.Length; i++)
             asNames[i] = "crest" + (i + 1).ToString("00");
-        return avatarTextures(asNames);
+        return Array.ConvertAll(asNames, s => (Object)new Texture2D(SoccerCrestManager.CREST_SIZE, SoccerCrestManager.CREST_SIZE) { name = s });
     }
 
     static AvatarResources.AvatarResource avatarResource(string _sControl, bool _bEmpty, Object[] _aoAll, Object[] _aoMale = null, Object[] _aoFemale = null)

@@ -141,10 +141,11 @@ public static partial class Scenes
     }
 
     //====================================================================================================================
-    // A left/right option button with its text.
+    // A left/right option button with its text: left and right change the option, up and down navigate.
     public static ButtonSelector buildButtonSelector(Transform _oParent, string _sName)
     {
         GameObject o = uiNode(_oParent, _sName, typeof(Animator), typeof(Button), typeof(ButtonSelector));
+        o.GetComponent<Button>().navigation = new Navigation { mode = Navigation.Mode.Vertical };
         uiNode(o.transform, "Text", typeof(TextMeshProUGUI));
         return o.GetComponent<ButtonSelector>();
     }

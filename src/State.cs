@@ -141,7 +141,12 @@ public class State : Behavior
 
         for (int i = 0; i < m_aoBehaviors.Count; i++)
         {
-            m_aoBehaviors[i].activate();
+            // Active before its own activate(), which overrides may run without calling the base.
+            Behavior oBehavior = m_aoBehaviors[i];
+            oBehavior.initializeOnce();
+            oBehavior.m_bActive = true;
+            oBehavior.enabled = true;
+            oBehavior.activate();
             if (!m_bActive)
                 return;
         }

@@ -16,7 +16,8 @@ public class MatchTests
         oSettings.m_iMatchLength = _iMinutes;
         oSettings.m_bAllowDrawMatch = _bAllowDraw;
         new GameObject("Start").AddComponent<StartMatchWithSettings>().play();
-        return stepUntil(() => StateMachineSingleton<GameplayManager>.Instance != null, 300) ? StateMachineSingleton<GameplayManager>.Instance : null;
+        stepUntil(() => StateMachineSingleton<GameplayManager>.Instance != null && StateMachineSingleton<GameplayManager>.Instance.m_oMatchState != null, 300);
+        return StateMachineSingleton<GameplayManager>.Instance;
     }
 
     static bool stepUntil(System.Func<bool> _oCondition, int _iMaxFrames)
@@ -117,7 +118,8 @@ public class MatchTests
         Assert.Single(oManager.m_oMatchState.getEventsOfType(MatchState.Event.ID.OFFSIDE));
         TestWorld.step(2);
         Assert.Same(SceneSingleton<InGameUI>.Instance.m_oMessageOffside, StateMachineSingleton<GameplayMessages>.Instance.m_oShownMessage);
-        Assert.Equal(oManager.m_aoTeams[1], GameUtils.ball.m_oLastPlayerWhoTouchMe.m_oMyTeam);
+        Assert.Equal(0, oManager.m_oMatchState.getEventsOfType(MatchState.Event.ID.OFFSIDE)[0].m_iTeamIndex);
+        Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive && GameplayManager.BallInPlay, 60 * 15));
     }
 
     //====================================================================================================================
@@ -198,6 +200,10 @@ public class MatchTests
     {
         TestWorld.boot(30);
         new GameObject("Training").AddComponent<LaunchTrainingEvent>().play();
+        // Training names no teams (SoccerMatchSettings starts without them): the two first are put in before the load.
+        List<SoccerTeam> aoTeams = SceneSingleton<SoccerTeamManager>.Instance.getTeams();
+        GameplayManager.getSoccerMatchSettings().m_oSoccerTeam0 = aoTeams[0];
+        GameplayManager.getSoccerMatchSettings().m_oSoccerTeam1 = aoTeams[1];
         Assert.True(stepUntil(() => StateMachineSingleton<GameplayManager>.Instance != null, 300));
         GameplayManager oManager = StateMachineSingleton<GameplayManager>.Instance;
         Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive && GameplayManager.BallInPlay, 900));

@@ -1,19 +1,54 @@
 using System.IO;
 using System.Linq;
+using Rewired;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
+// Issue 6: the team model, the team picker and editor screens, the match set-up screens and the formation editor,
+// driven through the Rewired stand-in.
 public class TeamTests
 {
     static SoccerTeamManager teams { get { return SceneSingleton<SoccerTeamManager>.Instance; } }
+    static SoccerMatchSettings saved { get { return SceneSingleton<DataManager>.Instance.m_saveData.m_matchSettings; } }
+    static GameObject selected { get { return EventSystem.current.currentSelectedGameObject; } }
 
-    static void press(string _sAction)
+    static void press(string _sAction, int _iPlayer = 0, int _iTimes = 1)
     {
-        Rewired.ReInput.players.GetPlayer(0).SetButton(_sAction, true);
-        TestWorld.step();
-        Rewired.ReInput.players.GetPlayer(0).SetButton(_sAction, false);
+        for (int i = 0; i < _iTimes; i++)
+        {
+            ReInput.players.GetPlayer(_iPlayer).SetButton(_sAction, true);
+            TestWorld.step();
+            ReInput.players.GetPlayer(_iPlayer).SetButton(_sAction, false);
+            TestWorld.step();
+        }
+    }
+
+    // Submit held while the cursor moves down: the squad editor swaps the two rows.
+    static void dragDown()
+    {
+        ReInput.players.GetPlayer(0).SetButton("UISubmit", true);
+        press("UIDown");
+        ReInput.players.GetPlayer(0).SetButton("UISubmit", false);
         TestWorld.step();
     }
+
+    // The keyboard's text typed, then entered.
+    static void type(string _sText)
+    {
+        TestWorld.step();
+        SceneSingleton<VirtualKeyboard>.Instance.SetInputText(_sText);
+        press("UIStart");
+        TestWorld.step(2);
+    }
+
+    static void enter(MenuScreenState _oScreen)
+    {
+        Scenes.s_oMainMenu.ChangeState(_oScreen);
+        TestWorld.step(2);
+    }
+
+    static T ui<T>(MenuScreenState _oScreen) where T : Component { return _oScreen.m_screen.GetComponentInChildren<T>(true); }
 
     static int[] numbers(SoccerTeam _oTeam) { return _oTeam.m_aoMembers.Select(m => m.m_iShirtNumber).ToArray(); }
 
@@ -38,109 +73,247 @@ public class TeamTests
     }
 
     [Fact]
-    public void CreatedDuplicatedRenamedRegroupedAndDeletedTeamsSurviveRestart()
+    public void TwoTeamsAreChosenByGroupAndAFavouriteShowsInFavourites()
     {
         TestWorld.boot();
-        SoccerTeam oNew = teams.createRandomTeam();
-        teams.AddTeam(oNew);
-        teams.saveTeams();
-        SoccerTeam oSpain = teams.getTeamNoRandom("Spain");
-        oSpain.m_bFavorite = true;
-        SoccerTeam oCopy = teams.DuplicateTeam(oSpain);
-        Assert.Equal("Spain 2", oCopy.m_oName);
-        Assert.Equal(oSpain.m_iId, oCopy.m_iCopyOfId);
-        Assert.True(oCopy.isUserTeam() && !oSpain.isUserTeam());
-        teams.setTeamInEditMode(oCopy);
-        oCopy.m_oName = "Furia";
-        oCopy.m_oGroup = "Mine";
-        teams.saveTeamInEditMode();
+        enter(Scenes.s_oSelectTwoTeams);
+        SelectTeamUI[] aoUI = Scenes.s_oSelectTwoTeams.GetComponent<SelectTwoTeamsBehavior>().m_aoTeamSelector;
+        Assert.Same(aoUI[0].m_oGroupButton, selected);
+        press("UIRight");
+        Assert.Equal("Americas", aoUI[0].m_oGroupButtonSelector.getSelectedOption());
+        press("UISubmit");
+        press("UIRight");
+        press("UISubmit");
 
-        TestWorld.restart();
-        Assert.NotNull(teams.getTeamNoRandom(oNew.m_oName, SoccerTeamManager.NEW_TEAMS_GROUP));
-        SoccerTeam oFuria = teams.getTeamNoRandom("Furia", "Mine");
-        Assert.Equal(1, oFuria.m_iCopyOfId);
-        Assert.Equal(new[] { "Spain" }, teams.getTeamNamesFromGroup(SoccerTeamManager.FAVOURITES_GROUP));
-        teams.RemoveTeam(oFuria);
-        teams.saveTeams();
-
-        TestWorld.restart();
-        Assert.Null(teams.getTeamNoRandom("Furia"));
-        Assert.Equal(35, teams.getTeamCount());
-    }
-
-    [Fact]
-    public void TeamPickerTogglesAFavouriteThatThenShowsInFavourites()
-    {
-        TestWorld.boot();
-        Scenes.s_oMainMenu.ChangeState(Scenes.s_oSelectTeam);
-        TestWorld.step(3);
-        SelectTeamUI oUI = TestWorld.find<SelectTeamUI>();
-        Assert.Equal("Spain", oUI.m_oSelectedTeam.m_oName);
-        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(oUI.m_oTeamButton);
+        Assert.Same(aoUI[1].m_oGroupButton, selected);
+        press("UIDown");
         press("UIRandom");
-        Assert.True(teams.getTeamNoRandom("Spain").m_bFavorite);
-        Assert.True(oUI.m_oFavoriteMark.activeSelf);
-
-        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(oUI.m_oGroupButton);
+        string sFavourite = aoUI[1].m_oSelectedTeam.m_oName;
+        Assert.True(aoUI[1].m_oFavoriteMark.activeSelf);
+        press("UIUp");
         press("UILeft");
-        Assert.Equal(SoccerTeamManager.FAVOURITES_GROUP, oUI.m_oGroupButtonSelector.getSelectedOption());
-        Assert.Equal("Spain", oUI.m_oTeamButtonSelector.getSelectedOption());
-    }
+        Assert.Equal(SoccerTeamManager.FAVOURITES_GROUP, aoUI[1].m_oGroupButtonSelector.getSelectedOption());
+        Assert.Equal(sFavourite, aoUI[1].m_oTeamButtonSelector.getSelectedOption());
+        press("UISubmit", 0, 2);
 
-    [Theory]
-    [InlineData(1, 5, true)]    // 5 belongs to another member: the two swap
-    [InlineData(1, 77, false)]  // a free number is simply taken
-    public void ShirtNumbersStayUnique(int _iMember, int _iNumber, bool _bSwapped)
-    {
-        TestWorld.boot();
-        SoccerTeam oTeam = teams.createRandomTeam();
-        Assert.Equal(_bSwapped, oTeam.setMemberShirtNumber(_iMember, _iNumber));
-        Assert.Equal(_iNumber, oTeam.m_aoMembers[_iMember].m_iShirtNumber);
-        Assert.Equal(11, numbers(oTeam).Distinct().Count());
+        SoccerMatchSettings oSettings = GameplayManager.getSoccerMatchSettings();
+        Assert.Equal("Argentina", oSettings.m_oSoccerTeam0.m_oName);
+        Assert.Equal(sFavourite, oSettings.m_oSoccerTeam1.m_oName);
+        Assert.Equal("Americas/Argentina", saved.m_sVsTeamName0);
+        Assert.Equal("Europe/" + sFavourite, saved.m_sVsTeamName1);
+        Assert.True(Scenes.s_oPickTeam.m_bActive);
     }
 
     [Fact]
-    public void SquadEditsAreDirtyRevertAndSave()
+    public void TeamsCreatedDuplicatedRenamedRegroupedAndDeletedSurviveRestart()
     {
         TestWorld.boot();
-        SoccerTeam oTeam = teams.getTeamNoRandom("Italy");
-        string sKeeper = oTeam.m_aoMembers[0].m_avatarName;
-        teams.setTeamInEditMode(oTeam);
-        Assert.False(teams.isTeamInEditModeDirty());
-        (oTeam.m_aoMembers[0], oTeam.m_aoMembers[1]) = (oTeam.m_aoMembers[1], oTeam.m_aoMembers[0]);
-        Assert.True(teams.isTeamInEditModeDirty());
-        teams.revertChangesInTeamEdited();
-        Assert.Equal(sKeeper, oTeam.m_aoMembers[0].m_avatarName);
-        Assert.False(teams.isTeamInEditModeDirty());
+        enter(Scenes.s_oSelectTeam);
+        SelectTeamUI oPicker = ui<SelectTeamUI>(Scenes.s_oSelectTeam);
+        TeamEditorBehavior oEditor = Scenes.s_oTeamEditor.GetComponent<TeamEditorBehavior>();
+        press("UIDown", 0, 2);
+        Assert.Same(oPicker.m_oCreateNewTeam, selected);
+        press("UISubmit");
+        Assert.True(Scenes.s_oTeamName.m_bActive);     // a new team is named first
+        type("Rayo");
+        Assert.Equal("Rayo", oEditor.m_oTeamName.text);
+        press("UIDown");
+        press("UISubmit");
+        Assert.True(Scenes.s_oTeamGroup.m_bActive);
+        type("Mine");
+        Assert.Equal("Mine", oEditor.m_oGroupName.text);
+        press("UIDelete");                              // renamed again: saved with its group
+        type("Rayo FC");
+        press("UICancel");
 
-        oTeam.setMemberShirtNumber(3, 99);
-        teams.saveTeams();
+        Assert.True(Scenes.s_oSelectTeam.m_bActive);
+        EventSystem.current.SetSelectedGameObject(oPicker.m_oTeamButton);
+        Assert.Equal("Spain", oPicker.m_oSelectedTeam.m_oName);
+        press("UIDelete");
+        Assert.Equal("Spain 2", oEditor.m_oTeamName.text);
+        Assert.Equal(1, teams.getTeamInEditMode().m_iCopyOfId);
+
         TestWorld.restart();
-        Assert.Equal(99, teams.getTeamNoRandom("Italy").m_aoMembers[3].m_iShirtNumber);
+        Assert.NotNull(teams.getTeamNoRandom("Rayo FC", "Mine"));
+        Assert.True(teams.getTeamNoRandom("Spain 2", "Europe").isUserTeam());
+        enter(Scenes.s_oSelectTeam);
+        oPicker = ui<SelectTeamUI>(Scenes.s_oSelectTeam);
+        press("UILeft", 0, 2);
+        Assert.Equal("Mine", oPicker.m_oGroupButtonSelector.getSelectedOption());
+        press("UIDown", 0, 3);
+        Assert.Same(oPicker.m_oDeleteUserTeam, selected);
+        press("UISubmit");
+        TestWorld.step(2);
+        press("UISubmit");                              // Yes
+
+        TestWorld.restart();
+        Assert.Null(teams.getTeamNoRandom("Rayo FC"));
+        Assert.NotNull(teams.getTeamNoRandom("Spain 2"));
     }
 
     [Fact]
-    public void DuplicateRestoresToItsOriginalAndKeepsItsPaintedCrest()
+    public void SquadEditorSwapsRenumbersPicksRevertsAndSaves()
     {
         TestWorld.boot();
-        SoccerTeam oCopy = teams.DuplicateTeam(teams.getTeamNoRandom("Brazil"));
-        teams.setTeamInEditMode(oCopy);
-        oCopy.m_aoMembers[4].m_avatarName = "Somebody";
-        oCopy.setMemberShirtNumber(4, 50);
-        teams.teamInEditModeToOrigialState();
-        Assert.Equal(teams.getTeamNoRandom("Brazil").getPlayerNames(), oCopy.getPlayerNames());
+        enter(Scenes.s_oSelectTeam);
+        press("UIDown");
+        press("UISubmit");                              // Spain to the editor
+        press("UISubmit");                              // its squad
+        SquadEditorUI oSquad = ui<SquadEditorUI>(Scenes.s_oSquadEditor);
+        SoccerTeam oSpain = teams.getTeamInEditMode();
+        string[] asNames = oSpain.getPlayerNames().ToArray();
+        int[] aiNumbers = numbers(oSpain);
+        press("UIUp", 0, 10);
+
+        dragDown();
+        Assert.Equal(new[] { asNames[1], asNames[0] }, oSpain.getPlayerNames().Take(2));
+        Assert.Equal(asNames[1], oSquad.m_aoPlayers[0].m_oName.text);
+        press("UIDown");
+        press("UILeft");                                // 6 → 5, which the 7th member gives up
+        Assert.Equal(5, oSpain.m_aoMembers[2].m_iShirtNumber);
+        Assert.Equal(6, oSpain.m_aoMembers[6].m_iShirtNumber);
+        Assert.Equal(11, numbers(oSpain).Distinct().Count());
+
+        press("UIDelete");
+        Assert.True(Scenes.s_oSelectPlayer.m_bActive);
+        SelectPlayerUI oPlayers = ui<SelectPlayerUI>(Scenes.s_oSelectPlayer);
+        TestWorld.step(2);
+        press("UIDown", 0, 2);
+        Assert.Same(oPlayers.m_oPlayerSelector.gameObject, selected);
+        press("UIRight");
+        press("UISubmit");                              // the 4th member takes the 3rd one's place
+        TestWorld.step();
+        Assert.True(Scenes.s_oSquadEditor.m_bActive);
+        Assert.Equal(asNames[3], oSpain.m_aoMembers[2].m_avatarName);
+        Assert.Equal(asNames[2], oSpain.m_aoMembers[3].m_avatarName);
+
+        press("UICancel");
+        TestWorld.step(2);
+        press("UIRight");
+        press("UISubmit");                              // Ignore
+        Assert.True(Scenes.s_oTeamEditor.m_bActive);
+        Assert.Equal(asNames, oSpain.getPlayerNames());
+        Assert.Equal(aiNumbers, numbers(oSpain));
+
+        press("UISubmit");
+        dragDown();
+        press("UICancel");
+        TestWorld.step(2);
+        press("UISubmit");                              // Save
+        Assert.True(Scenes.s_oTeamEditor.m_bActive);
+        TestWorld.restart();
+        Assert.Equal(asNames[2], teams.getTeamNoRandom("Spain").m_aoMembers[3].m_avatarName);
+    }
+
+    [Fact]
+    public void DuplicateIsRestoredToItsOriginalAndGetsItsPaintedCrest()
+    {
+        TestWorld.boot();
+        enter(Scenes.s_oSelectTeam);
+        press("UIRight");
+        press("UIDown");
+        press("UIDelete");                              // Brazil duplicated, to the editor
+        SoccerTeam oCopy = teams.getTeamInEditMode();
+        SoccerTeam oBrazil = teams.getTeamNoRandom("Brazil");
+        press("UISubmit");
+        press("UIUp", 0, 10);
+        dragDown();
+        press("UICancel");
+        TestWorld.step(2);
+        press("UISubmit");                              // saved
+        TestWorld.step(2);
+        Assert.NotEqual(oBrazil.getPlayerNames(), oCopy.getPlayerNames());
+
+        press("UIRandom");
+        TestWorld.step(2);
+        press("UISubmit");                              // restore: yes
+        Assert.Equal(oBrazil.getPlayerNames(), oCopy.getPlayerNames());
         Assert.Equal("Brazil 2", oCopy.m_oName);
 
-        Texture2D oPainted = SoccerCrestManager.newCrestTexture();
-        oPainted.SetPixel(3, 4, Color.red);
-        SceneSingleton<SoccerCrestManager>.Instance.setCrest(oCopy.m_oName, oPainted);
-        SceneSingleton<SoccerCrestManager>.Instance.saveCrests();
-        teams.saveTeams();
+        press("UIDown", 0, 3);
+        press("UISubmit");                              // the crest editor
+        TestWorld.step(2);
+        Assert.True(Scenes.s_oCrestEditor.m_bActive);
+        press("UIDelete");                              // a stamp
+        press("UICancel");
+        TestWorld.step(2);
+        press("UISubmit");                              // Save
+        Assert.Equal("Brazil 2", oCopy.m_oAvatarTeamData.getControlValue(SuperAvatar.kTeamCrest).m_string);
 
         TestWorld.restart();
-        Texture2D oCrest = teams.getTeamNoRandom("Brazil 2").getCrest().texture;
-        Assert.Equal(Color.red, oCrest.GetPixel(3, 4));
+        Assert.Equal("Brazil 2", teams.getTeamNoRandom("Brazil 2").getCrest().texture.name);
         Assert.Equal("crest11", teams.getTeamNoRandom("Brazil").getCrest().texture.name);
+    }
+
+    [Fact]
+    public void QuickMatchSettingsSidesPerControllerAndVersus()
+    {
+        TestWorld.boot();
+        press("UIDown", 0, 2);
+        press("UISubmit");                              // Quick match
+        TestWorld.step(2);
+        MatchSettingsBehavior oSettingsUI = Scenes.s_oMatchSettings.GetComponent<MatchSettingsBehavior>();
+        Assert.Equal("Medium", oSettingsUI.m_oTextDifficulty.text);
+        press("UIRight");
+        press("UIDown");
+        press("UIRight");
+        press("UIDown");
+        press("UIRight");
+        press("UIDown");
+        press("UIRight", 0, 2);
+        Assert.Equal("Hard", oSettingsUI.m_oTextDifficulty.text);
+        Assert.Equal("Arena", oSettingsUI.m_oStadiumPreview.sprite.name);
+        Assert.Equal("Star", oSettingsUI.m_oBallMeshFilter.sharedMesh.name);
+        press("UISubmit");
+        SoccerMatchSettings oSettings = GameplayManager.getSoccerMatchSettings();
+        Assert.Equal(SoccerMatchSettings.eDifficulty.Hard, oSettings.m_iDifficulty);
+        Assert.Equal(new[] { 5, 1, 2 }, new[] { oSettings.m_iMatchLength, oSettings.m_iStadiumType, oSettings.m_iBallType });
+        Assert.True(oSettings.m_bAllowDrawMatch);
+
+        press("UISubmit", 0, 4);                        // the two teams offered
+        Assert.True(Scenes.s_oPickTeam.m_bActive);
+        PickTeamUI oPick = ui<PickTeamUI>(Scenes.s_oPickTeam);
+        Assert.Equal(oSettings.m_oSoccerTeam0.m_oName, oPick.m_oLeftGroupName.text);
+        press("UIRight");
+        press("UIStart", 1);                            // a second controller joins
+        press("UILeft", 1);
+        press("UIRandom", 1);
+        press("UISubmit");
+        Assert.Equal(1, oSettings.m_aoPlayerInputsForTeam0.Single().m_iInputId);
+        Assert.Equal(SoccerMatchSettings.eControlMode.Evolution, oSettings.m_aoPlayerInputsForTeam0[0].m_iControlMode);
+        Assert.Equal(0, oSettings.m_aoPlayerInputsForTeam1.Single().m_iInputId);
+
+        Assert.True(Scenes.s_oVersus.m_bActive);
+        VersusInfoBehavior oVersus = Scenes.s_oVersus.GetComponent<VersusInfoBehavior>();
+        Assert.Equal(new[] { oSettings.m_oSoccerTeam0.m_oName, oSettings.m_oSoccerTeam1.m_oName }, oVersus.m_aoTeamNames.Select(t => t.text));
+        Assert.Equal("crest11", oVersus.m_aoTeamCrests[1].GetAsset(SuperAvatar.kTeamCrest));
+        press("UIRandom");
+        Assert.True(oSettings.m_bUseAwayColorsTeam1);
+
+        TestWorld.restart();
+        Assert.Equal(new[] { (int)SoccerMatchSettings.eDifficulty.Hard, 5, 1, 2, 1 },
+            new[] { (int)saved.m_iDifficulty, saved.m_iMatchLength, saved.m_iStadiumType, saved.m_iBallType, saved.m_aiControlMode[1] });
+    }
+
+    [Fact]
+    public void FormationEditorMovesASpotInAZoneAndMirrorsItsZone()
+    {
+        TestWorld.boot();
+        enter(Scenes.s_oFormationEditor);
+        FormationEditor oEditor = ui<FormationEditor>(Scenes.s_oFormationEditor);
+        Transform oMarker = oEditor.transform.Find("Player05");
+        oEditor.selectZoneAtPosition(new Vector3(0.0f, 0.0f, -22.0f));
+        // Dragged as the marker does: moved, then put where the formation stored it (snapped to the grid).
+        oMarker.localPosition = new Vector3(10.0f, 0.0f, -20.0f);
+        oMarker.localPosition = oEditor.positionUpdated(5);
+        Vector3 vMoved = oMarker.localPosition;
+
+        oEditor.selectZoneAtPosition(Vector3.zero);
+        Assert.NotEqual(vMoved, oMarker.localPosition);
+        oEditor.selectZoneAtPosition(new Vector3(0.0f, 0.0f, 22.0f));
+        Assert.Equal(new Vector3(vMoved.x, 0.0f, -vMoved.z), oMarker.localPosition);
+        oEditor.selectZoneAtPosition(new Vector3(0.0f, 0.0f, -22.0f));
+        Assert.Equal(vMoved, oMarker.localPosition);
     }
 
     [Theory]

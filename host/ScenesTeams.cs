@@ -256,7 +256,7 @@ public static partial class Scenes
     }
     //====================================================================================================================
     // The crest painter: its render camera (off, rendered on demand into a crest-sized target), the stamp shape, the
-    // canvas quad and the Save button. The team in edit mode is handed to it once the screen is up.
+    // canvas quad and the Save button. The team in edit mode is handed to it once the screen is up; Cancel leaves.
     public static CrestEditor buildCrestEditorScreen()
     {
         Transform oScreen = s_oCrestEditor.m_screen.transform;
@@ -269,6 +269,10 @@ public static partial class Scenes
         oCrest.m_oCanvas = withMaterial(sceneNode(oCrest.transform, "Canvas", typeof(MeshRenderer)).GetComponent<MeshRenderer>(), "Crest");
         oCrest.m_oValidArea = sceneNode(oCrest.transform, "ValidArea", typeof(BoxCollider)).GetComponent<BoxCollider>();
         buildButton(oScreen, "Save", -300.0f, oCrest.onSavePressed);
+        // The screen slides: it is still up in the frame Cancel leaves it, when the painter asks to save.
+        Animator oSlide = s_oCrestEditor.m_screen.AddComponent<Animator>();
+        foreach (string sClip in new[] { "menuRightToCentre", "menuCentreToRight", "menuCentreToLeft", "menuLeftToCentre" })
+            oSlide.SetStateLength(sClip, 0.1f);
 
         InvokeEvent oSetTeam = s_oCrestEditor.gameObject.AddComponent<InvokeEvent>();
         oSetTeam.m_fTime = 0.001f;

@@ -6,9 +6,10 @@ using Xunit;
 public class MatchTests
 {
     // Boots the game and starts a CPU-vs-CPU match of _iMinutes through StartMatchWithSettings.
-    static GameplayManager startMatch(int _iMinutes = 3, bool _bAllowDraw = true)
+    static GameplayManager startMatch(int _iMinutes = 3, bool _bAllowDraw = true, bool _bBoot = true)
     {
-        TestWorld.boot(30);
+        if (_bBoot)
+            TestWorld.boot(30);
         SoccerMatchSettings oSettings = GameplayManager.getSoccerMatchSettings(true);
         List<SoccerTeam> aoTeams = SceneSingleton<SoccerTeamManager>.Instance.getTeams();
         oSettings.m_oSoccerTeam0 = aoTeams[0];
@@ -65,6 +66,26 @@ public class MatchTests
         Assert.Equal(MatchState.Period.END_MATCH, oManager.m_oMatchState.getNextPeriod());
         Assert.StartsWith("9", oManager.m_oMatchState.m_sTime);
         Assert.Equal(oManager.m_oMatchState.getEventCountForTeamIndex(MatchState.Event.ID.GOAL, 0), oManager.m_aoTeams[0].m_iScore);
+    }
+
+    //====================================================================================================================
+    [Fact]
+    public void FullTimeInACompetitionRecordsTheResult()
+    {
+        TestWorld.boot(30);
+        TournamentManager oTournaments = SceneSingleton<TournamentManager>.Instance;
+        oTournaments.setCurrentTournament(oTournaments.getTournamentList(true)[0]);
+        Tournament.State oState = oTournaments.getCurrentTournament();
+        int iMatch = oState.m_iNextMatchIndex;
+        GameplayManager oManager = startMatch(3, true, false);
+        Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive, 900));
+        placeBall(new Vector3(53.0f, 0.5f, 0.0f), oManager.m_aoTeams[0].m_aoPlayers[9]);
+        TestWorld.step();
+
+        oManager.endMatch();
+        Assert.True(oState.m_aoMatches[iMatch].m_bFinished);
+        Assert.Equal(1, oState.m_aoMatches[iMatch].m_iGoalCountTeam0);
+        Assert.Equal(0, oState.m_aoMatches[iMatch].m_iGoalCountTeam1);
     }
 
     //====================================================================================================================

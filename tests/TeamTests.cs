@@ -191,15 +191,19 @@ public class TeamTests
         TestWorld.step(2);
         press("UIRight");
         press("UISubmit");                              // Ignore
+        TestWorld.step(2);
         Assert.True(Scenes.s_oTeamEditor.m_bActive);
         Assert.Equal(asNames, oSpain.getPlayerNames());
         Assert.Equal(aiNumbers, numbers(oSpain));
 
         press("UISubmit");
+        TestWorld.step(2);
         dragDown();
         press("UICancel");
         TestWorld.step(2);
-        press("UISubmit");                              // Save
+        press("UILeft");                                // from Ignore, the last answer, to Save
+        press("UISubmit");
+        TestWorld.step(2);
         Assert.True(Scenes.s_oTeamEditor.m_bActive);
         TestWorld.restart();
         Assert.Equal(asNames[2], teams.getTeamNoRandom("Spain").m_aoMembers[3].m_avatarName);
@@ -286,7 +290,7 @@ public class TeamTests
         Assert.True(Scenes.s_oVersus.m_bActive);
         VersusInfoBehavior oVersus = Scenes.s_oVersus.GetComponent<VersusInfoBehavior>();
         Assert.Equal(new[] { oSettings.m_oSoccerTeam0.m_oName, oSettings.m_oSoccerTeam1.m_oName }, oVersus.m_aoTeamNames.Select(t => t.text));
-        Assert.Equal("crest11", oVersus.m_aoTeamCrests[1].GetAsset(SuperAvatar.kTeamCrest));
+        Assert.Equal(oSettings.m_oSoccerTeam1.m_oAvatarTeamData.getControlValue(SuperAvatar.kTeamCrest).m_string, oVersus.m_aoTeamCrests[1].GetAsset(SuperAvatar.kTeamCrest));
         press("UIRandom");
         Assert.True(oSettings.m_bUseAwayColorsTeam1);
 

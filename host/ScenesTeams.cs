@@ -47,14 +47,12 @@ public static partial class Scenes
         s_oStartMatch = add<State>("StartMatch", s_oMenuMachine.transform);
         s_oStartMatch.gameObject.AddComponent<StartMatchWithSettings>();
 
-        Transform oMain = s_oMainMenu.m_screen.transform;
-        buildButton(oMain, "QuickMatch", -200.0f, () => Singleton<EventManager>.Instance.TriggerEvent("QuickMatch"));
-        buildButton(oMain, "Teams", -300.0f, () => Singleton<EventManager>.Instance.TriggerEvent("Teams"));
+        eventButton(s_oMainMenu.m_screen.transform, "QuickMatch", -200.0f, "QuickMatch");
+        eventButton(s_oMainMenu.m_screen.transform, "Teams", -300.0f, "Teams");
         onEvent(s_oMainMenu, "QuickMatch", s_oMatchSettings);
         onEvent(s_oMainMenu, "Teams", s_oSelectTeam);
-
-        VirtualKeyboard oKeyboard = UnityEngine.Object.FindObjectOfType<VirtualKeyboard>();
-        oKeyboard.m_oKeyboard.AddComponent<KeyboardOutClip>();
+        // The group screen waits for the keyboard to close, which its out animation does.
+        UnityEngine.Object.FindObjectOfType<VirtualKeyboard>().m_oKeyboard.AddComponent<KeyboardOutClip>();
 
         buildSelectTeamScreen();
         buildTeamEditorScreens();

@@ -216,7 +216,7 @@ public class SteamManager : SceneSingleton<SteamManager>
 			// Stat names must match the stats defined for this app on Steam; the values come from
 			// the save data.
 			SteamUserStats.SetStat( "Goals", SceneSingleton<DataManager>.Instance.m_saveData.m_goalsScored );
-			SteamUserStats.SetStat( "UniqueWTTournaments", UnityUtils.numberOfBitsSetInMask(SceneSingleton<DataManager>.Instance.m_saveData.m_uniqueWTTournaments) );
+			SteamUserStats.SetStat( "UniqueWTTournaments", SceneSingleton<DataManager>.Instance.m_saveData.m_uniqueWTTournaments );
 			SteamUserStats.SetStat( "WoodHits", SceneSingleton<DataManager>.Instance.m_saveData.m_woodHits );
 			SteamUserStats.SetStat( "AvatarsCreated", SceneSingleton<DataManager>.Instance.m_saveData.m_avatarsCreated );
 

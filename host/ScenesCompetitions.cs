@@ -19,6 +19,7 @@ public static partial class Scenes
         buildCompetitionListUI(addScreen("UserCompetitions"), false);
         buildCompetitionSettingsUI(addScreen("CompetitionSettings"));
         buildEditCompetitionTeamsUI(addScreen("EditCompetitionTeams"));
+        buildCompetitionSelectTeam(addScreen("CompetitionSelectTeam"));
         buildCreateNewUserTournament(addScreen("NameCompetition"));
         buildCompetitionTeamsUI(addScreen("CompetitionTeams"));
         buildOngoingCompetitionUI(addScreen("OngoingCompetition"));
@@ -27,6 +28,58 @@ public static partial class Scenes
         buildKnockoutUI(addScreen("Knockout"));
         buildLeaguePlusKnockoutUI(addScreen("LeaguePlusKnockout"));
         buildWinTournamentPopUp(s_oCanvas);
+        wireCompetitionScreens();
+    }
+    //====================================================================================================================
+    // The flows between the screens, on the events their code triggers: main menu → a list → (a new competition)
+    // its teams, where the humans are picked, or (a started one) its progress → the state screen of its kind →
+    // "Accept" → the sides of the match (PickTeam) → the match; "TournamentEnd" → the main menu. The state screens
+    // save the menu checkpoint that the main menu replays when the game comes back from the match.
+    // The user list's "NewTournament" → kind → settings → teams ("AddTeam": a team picker) → name → the user list.
+    static void wireCompetitionScreens()
+    {
+        Func<string, MenuScreenState> screen = s => s_oMenuMachine.transform.Find(s).GetComponent<MenuScreenState>();
+        MenuScreenState oKind = screen("CompetitionKind"), oSettings = screen("CompetitionSettings"), oEdit = screen("EditCompetitionTeams"),
+            oTeams = screen("CompetitionTeams"), oOngoing = screen("OngoingCompetition");
+        string[] asShow = { "ShowLeagueState", "ShowKnockoutState", "ShowGroupsPlusKnockoutState" };
+        MenuScreenState[] aoStates = { screen("LeagueStandings"), screen("Knockout"), screen("LeaguePlusKnockout") };
+
+        s_oMainMenu.m_iCheckpointAction = MenuScreenState.CheckpointAction.Restore;
+        for (int i = 0; i < 2; i++)
+        {
+            MenuScreenState oList = screen(i == 0 ? "GameCompetitions" : "UserCompetitions");
+            string sEvent = oList.name;
+            buildButton(s_oMainMenu.m_screen.transform, sEvent, -400.0f - i * 100.0f, () => Singleton<EventManager>.Instance.TriggerEvent(sEvent));
+            addEventTransition(s_oMainMenu, oList.name, oList);
+            addEventTransition(oList, "ContinueTournament", oOngoing);
+            foreach (string sShow in asShow)
+                addEventTransition(oList, sShow, oTeams);
+            compBack(oList, "");
+        }
+        addEventTransition(screen("UserCompetitions"), "NewTournament", oKind);
+
+        foreach (Button oKindButton in oKind.m_screen.GetComponentsInChildren<Button>(true))
+            oKindButton.onClick.AddListener(() => Singleton<EventManager>.Instance.TriggerEvent("Continue"));
+        addEventTransition(oKind, "Continue", oSettings);
+        addEventTransition(oSettings, "SelectTeams", oEdit);
+        addEventTransition(oEdit, "AddTeam", screen("CompetitionSelectTeam"));
+        oEdit.m_screen.GetComponent<EditCompetitionTeamsUI>().m_oContinueButton.GetComponent<Button>().onClick.AddListener(() => Singleton<EventManager>.Instance.TriggerEvent("Continue"));
+        addEventTransition(oEdit, "Continue", screen("NameCompetition"));
+        foreach (MenuScreenState o in new[] { oKind, oSettings, oEdit, oTeams, screen("LeagueFixture") })
+            compBack(o, "");
+
+        // The teams' Continue goes on as the progress screen's does: to the state screen of the competition's kind.
+        oTeams.m_screen.GetComponent<CompetitionTeamsUI>().m_oContinueButton.GetComponent<Button>().onClick.AddListener(oOngoing.m_screen.GetComponent<OngoingCompetitionUI>().onContinue);
+        compBack(oOngoing, "Back");
+        for (int i = 0; i < 3; i++)
+        {
+            addEventTransition(oTeams, asShow[i], aoStates[i]);
+            addEventTransition(oOngoing, asShow[i], aoStates[i]);
+            aoStates[i].m_iCheckpointAction = MenuScreenState.CheckpointAction.Save;
+            addEventTransition(aoStates[i], "Accept", s_oPickTeam);
+            addEventTransition(aoStates[i], "TournamentEnd", s_oMainMenu);
+            compBack(aoStates[i], "Back", false);
+        }
     }
     //====================================================================================================================
     // The built-in competitions as the game ships them, one serialized Tournament each, from Data/Tournaments.csv:
@@ -106,6 +159,15 @@ public static partial class Scenes
         oEdit.m_oAddTeamButton = oAdd.gameObject;
         oEdit.m_oContinueButton = compButton(oCanvas.transform, "Continue").gameObject;
         return oEdit;
+    }
+    //====================================================================================================================
+    // The team picker the teams screen opens to add or change a team: picking one goes back with it.
+    public static SelectTeamBehavior buildCompetitionSelectTeam(MenuScreenState _oScreen)
+    {
+        SelectTeamUI oUI = buildSelectTeamUI(compCanvas(_oScreen).transform, "SelectTeamUI");
+        _oScreen.m_screen.GetComponent<MenuCanvas>().firstItem = oUI.m_oGroupButton.GetComponent<Button>();
+        compBack(_oScreen, "");
+        return _oScreen.gameObject.AddComponent<SelectTeamBehavior>();
     }
     //====================================================================================================================
     // Naming the new competition on the keyboard: back to the teams on cancel, on to the user competitions when named.
@@ -223,6 +285,14 @@ public static partial class Scenes
         foreach (Type t in _aoTypes)
             unityDefaults(oCanvas.AddComponent(t));
         return oCanvas;
+    }
+
+    // Back to the previous screen on the named event and/or the pad's cancel.
+    static void compBack(State _oState, string _sEvent, bool _bPadCancel = true)
+    {
+        MenuBackBehavior oBack = _oState.gameObject.AddComponent<MenuBackBehavior>();
+        oBack.m_listenToEvent = _sEvent;
+        oBack.m_bReadPadCancel = _bPadCancel;
     }
 
     static MenuScreenState compSibling(MenuScreenState _oScreen, string _sName)

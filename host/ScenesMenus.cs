@@ -217,6 +217,9 @@ public static partial class Scenes
     public static MenuScreenState buildSuperBlastScreen()
     {
         MenuScreenState oState = addScreen("SuperBlast");
+        // A quick match from the main menu: out of any competition left current (not on the main menu itself, which
+        // the game comes back to from a competition's match).
+        oState.gameObject.AddComponent<ClearCurrentTournament>();
         BlastMenuBehavior oBlast = oState.gameObject.AddComponent<BlastMenuBehavior>();
         Transform oScreen = oState.m_screen.transform;
         MenuCanvas oCanvas = addCanvas(oState.m_screen, MenuNavigation.Button.Back | MenuNavigation.Button.Select | MenuNavigation.Button.Continue);

@@ -279,10 +279,12 @@ public static partial class Scenes
         return oCrest;
     }
     //====================================================================================================================
-    // Difficulty, length, stadium (with its preview picture) and ball (with a preview ball).
+    // Difficulty, length, stadium (with its preview picture) and ball (with a preview ball). A quick match leaves any
+    // competition first.
     public static MatchSettingsBehavior buildMatchSettingsScreen()
     {
         Transform oScreen = s_oMatchSettings.m_screen.transform;
+        comp<ClearCurrentTournament>(s_oMatchSettings);
         MatchSettingsBehavior oSettings = comp<MatchSettingsBehavior>(s_oMatchSettings);
         oSettings.m_oSliderDifficulty = slider(oScreen, "Difficulty", 200.0f, 3.0f, out oSettings.m_oTextDifficulty);
         oSettings.m_oSliderMatchLength = slider(oScreen, "MatchLength", 150.0f, SoccerMatchSettings.m_aiMatchLengthInMinutes.Length - 1, out oSettings.m_oTextMatchLength);
@@ -321,10 +323,11 @@ public static partial class Scenes
     }
     //====================================================================================================================
     // The controllers' lobby: the two teams' names and crests, the three columns (left, none, right) and a marker a
-    // controller with its control mode labels and arrows. A quick match lets each side be picked, none required.
+    // controller with its control mode labels and arrows. A quick match (its two-teams screen) lets each side be
+    // picked, none required; a competition sets its own rules before it opens this screen.
     public static PickTeamUI buildPickTeamScreen()
     {
-        ConfigurePickTeamUI oConfig = comp<ConfigurePickTeamUI>(s_oPickTeam);
+        ConfigurePickTeamUI oConfig = comp<ConfigurePickTeamUI>(s_oSelectTwoTeams);
         oConfig.m_bCanSelectTeamLeft = oConfig.m_bCanSelectTeamRight = true;
 
         Transform oScreen = s_oPickTeam.m_screen.transform;

@@ -22,18 +22,26 @@ public class CompetitionTests
             EventManager.Instance.StartListening(s, () => m_asEvents.Add(s));
     }
 
-    // The menu moves to the screen (as the scene's transitions do); its UI component.
-    static T open<T>(string _sScreen) where T : Component
+    static string active => Scenes.s_oMenuMachine.getActiveChildState().name;
+
+    // The shown screen's UI component.
+    static T ui<T>() where T : Component
     {
-        var oScreen = Scenes.s_oMenuMachine.transform.Find(_sScreen).GetComponent<MenuScreenState>();
-        if (Scenes.s_oMenuMachine.getActiveChildState() == oScreen)
-        {
-            oScreen.ChangeState(Scenes.s_oMainMenu);
-            TestWorld.step(2);
-        }
-        Scenes.s_oMenuMachine.getActiveChildState().ChangeState(oScreen);
-        TestWorld.step(2);
-        return oScreen.m_screen.GetComponentInChildren<T>();
+        return ((MenuScreenState)Scenes.s_oMenuMachine.getActiveChildState()).m_screen.GetComponentInChildren<T>();
+    }
+
+    // A main menu button pressed.
+    static void menu(string _sButton)
+    {
+        select(Scenes.s_oMainMenu.m_screen.transform.Find(_sButton).gameObject);
+        press("UISubmit");
+    }
+
+    // The menu scene loaded again, as at the end of a match: the main menu replays the checkpoint to the state screen.
+    static void menuAgain()
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.MENU);
+        TestWorld.step(5);
     }
 
     static void press(string _sAction)
@@ -41,7 +49,7 @@ public class CompetitionTests
         ReInput.players.GetPlayer(0).SetButton(_sAction, true);
         TestWorld.step();
         ReInput.players.GetPlayer(0).SetButton(_sAction, false);
-        TestWorld.step();
+        TestWorld.step(2);
     }
 
     static void select(GameObject _oObject)
@@ -53,7 +61,7 @@ public class CompetitionTests
     static void answerYes()
     {
         TestWorld.find<ConfirmationMessage>().Accept();
-        TestWorld.step(2);
+        TestWorld.step(3);
     }
 
     // A user competition of the kind with the first built-in teams, saved as the creation screens do.
@@ -65,10 +73,10 @@ public class CompetitionTests
         return oTournament;
     }
 
-    // Picks the competition on its list and makes the teams human on the teams screen.
+    // Picks the competition on its list, makes the teams human on its teams screen and goes on to its state screen.
     void start(Tournament _oTournament, params int[] _aiHumanTeams)
     {
-        open<CompetitionListUI>(_oTournament.m_bUserCreated ? "UserCompetitions" : "GameCompetitions");
+        menu(_oTournament.m_bUserCreated ? "UserCompetitions" : "GameCompetitions");
         for (int i = manager.getTournamentList(!_oTournament.m_bUserCreated).IndexOf(_oTournament); i > 0; i--)
         {
             press("UIRight");
@@ -77,23 +85,25 @@ public class CompetitionTests
         press("UISubmit");
         Assert.Same(_oTournament, current.getTournament());
 
-        var oTeams = open<CompetitionTeamsUI>("CompetitionTeams");
+        Assert.Equal("CompetitionTeams", active);
+        var oTeams = ui<CompetitionTeamsUI>();
         foreach (int i in _aiHumanTeams)
         {
             select(oTeams.m_oItemsAnchor.transform.GetChild(i).gameObject);
             press("UISubmit");
         }
         Assert.Equal(_aiHumanTeams.Length, current.getHumanPlayerCount());
-        Assert.True(oTeams.m_oContinueButton.activeSelf);
+        select(oTeams.m_oContinueButton);
+        press("UISubmit");
     }
 
-    // The state screen of the competition's kind shows; Continue on it sets up the next human match, which ends
-    // with the given score as the match manager reports it. False once the competition is over.
+    // The state screen of the competition's kind shows; Continue on it sets up the next human match and goes to its
+    // sides' screen; the match ends with the given score as the match manager reports it, and the game comes back
+    // to the menu. False once the competition is over.
     bool playNext(Func<Tournament.MatchState, (int, int)> _oScore)
     {
-        string sScreen = current.getTournament().m_iType == Tournament.Type.League ? "LeagueStandings"
-            : current.getTournament().m_iType == Tournament.Type.Knockout ? "Knockout" : "LeaguePlusKnockout";
-        open<Component>(sScreen);
+        Assert.Equal(current.getTournament().m_iType == Tournament.Type.League ? "LeagueStandings"
+            : current.getTournament().m_iType == Tournament.Type.Knockout ? "Knockout" : "LeaguePlusKnockout", active);
         if (current.isFinished())
             return false;
 
@@ -101,9 +111,12 @@ public class CompetitionTests
         Assert.True(oMatch.m_bIsHumanTeam0 || oMatch.m_bIsHumanTeam1);
         press("UISubmit");
         Assert.Equal("Accept", m_asEvents[m_asEvents.Count - 1]);
+        Assert.Equal("PickTeam", active);
         Assert.Same(oMatch.m_oTeam0, GameplayManager.getSoccerMatchSettings().m_oSoccerTeam0);
+        Assert.Equal(oMatch.m_bIsHumanTeam1, PickTeamUI.m_oConfig.m_bCanSelectTeamRight);
         (int iScore0, int iScore1) = _oScore(oMatch);
         manager.endMatch(iScore0, iScore1);
+        menuAgain();
         return true;
     }
 
@@ -131,17 +144,20 @@ public class CompetitionTests
     public void CreatesACompetitionOfEachKind(Tournament.Type _eType, int _iKindButton, string _sTeams, Tournament.Victory _eVictory)
     {
         boot();
-        var oKinds = Scenes.s_oMenuMachine.transform.Find("CompetitionKind").GetComponent<MenuScreenState>();
-        oKinds.m_screen.transform.GetChild(_iKindButton).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-        var oSettings = open<CompetitionSettingsUI>("CompetitionSettings");
+        menu("UserCompetitions");
+        press("UISubmit");
+        Assert.Equal("NewTournament", m_asEvents[m_asEvents.Count - 1]);
+        select(ui<RectTransform>().GetChild(_iKindButton).gameObject);
+        press("UISubmit");
+        var oSettings = ui<CompetitionSettingsUI>();
         Assert.Equal(_eType != Tournament.Type.Knockout, oSettings.m_oGoldenGoalOrDraw.gameObject.activeSelf);
         Assert.True(oSettings.m_oTeamsCount.setSelectedOption(oSettings.m_oTeamsCount.m_aoOptions.IndexOf(_sTeams)));
         oSettings.m_oGoldenGoalOrDraw.setSelectedOption(_eVictory == Tournament.Victory.GoldenGoal ? 1 : 0);
         press("UISubmit");
         Assert.Contains("SelectTeams", m_asEvents);
 
-        // Random teams fill the slots from the add button; one is removed, then filled again.
-        var oEdit = open<EditCompetitionTeamsUI>("EditCompetitionTeams");
+        // Random teams fill the slots from the add button; one is removed, then picked again on the team picker.
+        var oEdit = ui<EditCompetitionTeamsUI>();
         int iTeams = int.Parse(_sTeams);
         for (int i = 0; i < iTeams; i++)
         {
@@ -155,10 +171,16 @@ public class CompetitionTests
         Assert.True(oEdit.m_oAddTeamButton.activeSelf);
         Assert.Null(EditCompetitionTeamsUI.m_oConfig.m_aoTeamNames[iTeams - 1]);
         select(oEdit.m_oAddTeamButton);
-        press("UIRandom");
+        press("UISubmit");
+        Assert.Equal("CompetitionSelectTeam", active);
+        press("UISubmit");
+        press("UISubmit");
+        Assert.Equal("EditCompetitionTeams", active);
         Assert.Equal(iTeams, new HashSet<string>(EditCompetitionTeamsUI.m_oConfig.m_aoTeamNames).Count - 1);
 
-        open<Component>("NameCompetition");
+        select(oEdit.m_oContinueButton);
+        press("UISubmit");
+        Assert.Equal("NameCompetition", active);
         VirtualKeyboard.Instance.SetInputText("My Cup");
         EventManager.Instance.TriggerEvent("NameEntered");
         TestWorld.step(2);
@@ -188,20 +210,28 @@ public class CompetitionTests
         Assert.True(playNext(homeWins));
         for (int i = 0; i < current.m_iNextMatchIndex; i++)
             Assert.True(current.m_aoMatches[i].m_bFinished);
-        var oFixture = open<LeagueFixtureUI>("LeagueFixture");
-        Assert.Equal(12, oFixture.m_oItemsAnchor.childCount);
+        // The table shows "see all fixtures", which no code handles: the fixtures screen is entered and left directly.
+        var oFixtures = Scenes.s_oMenuMachine.transform.Find("LeagueFixture").GetComponent<MenuScreenState>();
+        Scenes.s_oMenuMachine.getActiveChildState().ChangeState(oFixtures);
+        TestWorld.step(2);
+        Assert.Equal(12, ui<LeagueFixtureUI>().m_oItemsAnchor.childCount);
+        oFixtures.BackToPreviousState();
+        TestWorld.step(2);
 
         SoccerTeam oWinner = playToWinner(homeWins);
         var aoTable = current.getTeamResume();
         Assert.Equal(oWinner, aoTable[0].getSoccerTeam());
         Assert.All(aoTable, o => Assert.Equal(6, o.m_iWinCount + o.m_iDrawCount + o.m_iLoseCount));
-        var oStandings = TestWorld.find<LeagueStandingsUI>();
+        var oStandings = ui<LeagueStandingsUI>();
         Assert.Equal(oWinner.m_oName, oStandings.m_oItemsAnchor.GetChild(0).GetComponent<LeagueStandingsUITeamplateItem>().m_oTeamName.text);
 
-        // Continue on the finished table ends it: the state is dropped.
+        // Continue on the finished table ends it: the state is dropped, the menu is back at its start.
         press("UISubmit");
         Assert.Equal("TournamentEnd", m_asEvents[m_asEvents.Count - 1]);
         Assert.Null(manager.getState(oLeague));
+        Assert.Equal("MainMenu", active);
+        menuAgain();
+        Assert.Equal("MainMenu", active);
     }
 
     //====================================================================================================================
@@ -233,7 +263,7 @@ public class CompetitionTests
                 Assert.Equal(current.m_aoMatches[iFeeder + 1].getWinnerTeamIndex(), oMatch.m_iIndexTeam1);
             }
         }
-        var oBracket = _eType == Tournament.Type.Knockout ? open<KnockoutUI>("Knockout").m_oItemsAnchor : open<LeaguePlusKnockoutUI>("LeaguePlusKnockout").m_oKnockoutAnchor;
+        var oBracket = _eType == Tournament.Type.Knockout ? ui<KnockoutUI>().m_oItemsAnchor : ui<LeaguePlusKnockoutUI>().m_oKnockoutAnchor;
         Assert.Equal(oWinner.m_oName, oBracket.GetComponentInChildren<KnockoutUITemplateItemWinner>().m_oTeamName.text);
     }
 
@@ -250,7 +280,8 @@ public class CompetitionTests
 
         TestWorld.restart();
         oCup = manager.getTournament("Cup");
-        var oList = open<CompetitionListUI>("UserCompetitions");
+        menu("UserCompetitions");
+        var oList = ui<CompetitionListUI>();
         Assert.True(oList.m_oItemsAnchor.GetComponentInChildren<CompetitionListUITemplateItem>().m_oContinueMark.activeSelf);
         press("UISubmit");
         Assert.Equal("ContinueTournament", m_asEvents[m_asEvents.Count - 1]);
@@ -258,7 +289,7 @@ public class CompetitionTests
         Assert.Equal(aoMatches, current.m_aoMatches);
         Assert.True(current.m_abTeamIsPlayer[0]);
 
-        var oOngoing = open<OngoingCompetitionUI>("OngoingCompetition");
+        var oOngoing = ui<OngoingCompetitionUI>();
         Assert.Equal($"{(int)((float)iNext / 12f * 100)} %", oOngoing.m_oCompetitionProgress.text);
         oOngoing.onRestart();
         answerYes();
@@ -267,10 +298,15 @@ public class CompetitionTests
         Assert.Equal(0, current.m_iNextMatchIndex);
         Assert.Null(manager.getState(oCup));
 
-        open<CompetitionListUI>("UserCompetitions");
+        Assert.Equal("UserCompetitions", active);
         press("UIDelete");
         answerYes();
         Assert.Empty(manager.getTournamentList(false));
+        // Out to the main menu and into a quick match (Super Blast): out of the competition left current.
+        press("UICancel");
+        Assert.NotNull(current);
+        menu("SuperBlast");
+        Assert.Null(current);
         TestWorld.restart();
         Assert.Empty(manager.getTournamentList(false));
     }
@@ -334,7 +370,7 @@ public class CompetitionTests
         // Each opening of the finished table may pick again among teams level on everything.
         for (int i = 0; i < 5; i++)
         {
-            open<LeagueStandingsUI>("LeagueStandings");
+            menuAgain();
             SoccerTeam oWinner = current.getWinner(out _);
             Assert.Equal(oWinner.m_oName, Singleton<LocalizationGlobalParameters>.Instance.GetParameterValue("WINNER_TEAM"));
             Assert.Equal(oWinner, current.getTeamResume()[0].getSoccerTeam());

@@ -416,4 +416,35 @@ public class MenuTests
         Assert.Equal("b", oSelector.getSelectedOption());
         Assert.True(oSelector.m_oArrowRight.activeSelf);
     }
+
+    // A CPU match started in a stadium from the host's builder, played on to its kick-off; its gameplay camera.
+    static GameplayCamera kickOff()
+    {
+        SoccerMatchSettings oSettings = GameplayManager.getSoccerMatchSettings(true);
+        oSettings.m_oSoccerTeam0 = SceneSingleton<SoccerTeamManager>.Instance.getTeams()[0];
+        oSettings.m_oSoccerTeam1 = SceneSingleton<SoccerTeamManager>.Instance.getTeams()[1];
+        new GameObject("Start").AddComponent<StartMatchWithSettings>().play();
+        for (int i = 0; i < 900 && !(StateMachineSingleton<GameplayManager>.Instance?.m_oKickOff?.m_bActive ?? false); i++)
+            TestWorld.step();
+        return StateMachineSingleton<GameplayManager>.Instance.m_oGameplayCamera;
+    }
+
+    [Fact]
+    public void CameraFOVLevelSetOnThePauseScreenMovesTheCameraAndIsSaved()
+    {
+        TestWorld.boot(30);
+        GameplayCamera oCamera = kickOff();
+        press("pause");
+        Assert.True(Scenes.s_oPauseScreen.activeSelf);
+        int iLevel = oCamera.getFOVLevel() + 1;
+        press("UIRight");
+        Assert.Equal(iLevel, oCamera.getFOVLevel());
+        Assert.Equal(oCamera.m_afFovLevels[iLevel], oCamera.getCamera().fieldOfView);
+        Assert.Equal(iLevel, save.m_iCameraFOVLevel);
+
+        // On disk with the game's next save; the next start's match camera takes it up.
+        SceneSingleton<DataManager>.Instance.SaveGame();
+        TestWorld.restart(30);
+        Assert.Equal(oCamera.m_afFovLevels[iLevel], kickOff().getCamera().fieldOfView);
+    }
 }

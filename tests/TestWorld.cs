@@ -23,6 +23,8 @@ public static class TestWorld
     public static void restart(int _iFrames = 5)
     {
         EngineLoop.Reset();
+        // A new process starts with the menu's static checkpoint empty.
+        MenuScreenState.clearCheckpoint();
         Scenes.registerAll();
         SceneManager.LoadScene(Scenes.MENU);
         step(_iFrames);

@@ -516,6 +516,8 @@ public static partial class Scenes
         // Half time: the next period starts after a pause (gotoNextMatchPeriod changes to the kick-off).
         call(oManager.m_oFirstHalfEnded, 3.0f, oManager.gotoNextMatchPeriod);
         call(oManager.m_oSecondHalfEnded, 3.0f, oManager.gotoNextMatchPeriod);
+        // The result stays on the HUD. WinScreen is not here: it shows a tennis tournament's winners from GameCommon,
+        // which no soccer code fills, and fails in a competition match.
         crowd(oManager.m_oMatchEnd, UVCrowds.eAnimation.Cheer);
         return oManager;
     }

@@ -35,6 +35,7 @@ public static class GameUtils
     // Kicks the ball: the velocity and the effect (x side, y up, z forward, relative to the kick) are set and the flight is predicted.
     public static void shot(BallEntity _oBall, PlayerEntity _oPlayer, Vector3 _vVelocity, Vector3 _vEffect, eChargeBarState _iState = eChargeBarState.None)
     {
+        _oBall.m_bExternalUpdate = false;
         _oBall.m_vVelocity = _vVelocity;
         _oBall.setRelativeEffectForce(_vEffect, _vVelocity.toVector2xz());
         _oBall.executeShot(_oPlayer, _iState);

@@ -323,8 +323,6 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
         
         SceneSingleton<CrowdManager>.Instance.startMatch();
         SceneSingleton<AIDifficultyManager>.Instance.applyTiers();
-
-        updateTextParams();
     }
     //====================================================================================================================
     void OnDestroy()
@@ -402,6 +400,7 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
 
         m_oUpdateKickOff.setKickOffTeam(oKickFirst);
         SceneSingleton<InGameUI>.Instance.initialize();
+        updateTextParams();
     }
     //====================================================================================================================
     void initializeTeamsForKickOff( TeamEntity _oKickOffTeam )
@@ -1384,10 +1383,10 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
 
             if (m_oSoccerMatchSettings != null)
             {
-                LocalizationGlobalParameters.Instance.SetParam("TEAM_1_NAME", m_oSoccerMatchSettings.m_oSoccerTeam0.m_oName);
-                LocalizationGlobalParameters.Instance.SetParam("TEAM_2_NAME", m_oSoccerMatchSettings.m_oSoccerTeam1.m_oName);
-                LocalizationGlobalParameters.Instance.SetParam("TEAM_1_CUT_NAME", m_oSoccerMatchSettings.m_oSoccerTeam0.getCutName());
-                LocalizationGlobalParameters.Instance.SetParam("TEAM_2_CUT_NAME", m_oSoccerMatchSettings.m_oSoccerTeam1.getCutName());
+                LocalizationGlobalParameters.Instance.SetParam("TEAM_1_NAME", m_oMatchState.m_aoSoccerTeam0.m_oName);
+                LocalizationGlobalParameters.Instance.SetParam("TEAM_2_NAME", m_oMatchState.m_aoSoccerTeam1.m_oName);
+                LocalizationGlobalParameters.Instance.SetParam("TEAM_1_CUT_NAME", m_oMatchState.m_aoSoccerTeam0.getCutName());
+                LocalizationGlobalParameters.Instance.SetParam("TEAM_2_CUT_NAME", m_oMatchState.m_aoSoccerTeam1.getCutName());
             }
             else
             {

@@ -5,20 +5,13 @@ using Xunit;
 // The match in a stadium from the host's builder, both teams CPU, started as the match set-up screens start it.
 public class MatchTests
 {
-    // Boots the game and starts a CPU-vs-CPU match of _iMinutes through StartMatchWithSettings.
+    // Boots the game and starts a CPU-vs-CPU match of _iMinutes as the start (Program) does.
     static GameplayManager startMatch(int _iMinutes = 3, bool _bAllowDraw = true, bool _bBoot = true)
     {
         if (_bBoot)
             TestWorld.boot(30);
-        SoccerMatchSettings oSettings = GameplayManager.getSoccerMatchSettings(true);
-        List<SoccerTeam> aoTeams = SceneSingleton<SoccerTeamManager>.Instance.getTeams();
-        oSettings.m_oSoccerTeam0 = aoTeams[0];
-        oSettings.m_oSoccerTeam1 = aoTeams[1];
-        oSettings.m_iMatchLength = _iMinutes;
-        oSettings.m_bAllowDrawMatch = _bAllowDraw;
-        new GameObject("Start").AddComponent<StartMatchWithSettings>().play();
-        stepUntil(() => StateMachineSingleton<GameplayManager>.Instance != null && StateMachineSingleton<GameplayManager>.Instance.m_oMatchState != null, 300);
-        return StateMachineSingleton<GameplayManager>.Instance;
+        Program.quickMatchSettings(_iMinutes).m_bAllowDrawMatch = _bAllowDraw;
+        return Program.startMatch();
     }
 
     static bool stepUntil(System.Func<bool> _oCondition, int _iMaxFrames)
@@ -49,23 +42,32 @@ public class MatchTests
 
     //====================================================================================================================
     [Fact]
-    public void QuickMatchPlaysBothHalvesToFullTime()
+    public void TheStartPlaysAQuickMatchToFullTimeAndPrintsItsScore()
     {
-        GameplayManager oManager = startMatch(1);
-        Assert.True(oManager.m_oIntro.m_bActive);
-        Assert.True(stepUntil(() => oManager.m_oKickOff.m_bActive, 600));
-        Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive && GameplayManager.BallInPlay, 900));
+        TestWorld.boot(30);
+        System.IO.TextWriter oConsole = System.Console.Out;
+        System.IO.StringWriter oOut = new System.IO.StringWriter();
+        System.Console.SetOut(oOut);
+        try { Assert.True(Program.playQuickMatch(1)); }
+        finally { System.Console.SetOut(oConsole); }
 
-        Assert.True(stepUntil(() => oManager.m_oFirstHalfEnded.m_bActive, 60 * 60 * 2));
-        Assert.Equal(MatchState.Period.FIRST_HALF, oManager.m_oMatchState.m_iPeriod);
-        Assert.True(stepUntil(() => oManager.m_oKickOff.m_bActive, 600));
-        Assert.Equal(MatchState.Period.SECOND_HALF, oManager.m_oMatchState.m_iPeriod);
+        GameplayManager oManager = StateMachineSingleton<GameplayManager>.Instance;
+        MatchState oMatch = oManager.m_oMatchState;
+        Assert.True(oManager.m_oMatchEnd.m_bActive);
+        Assert.Equal(MatchState.Period.END_MATCH, oMatch.getNextPeriod());
         Assert.False(oManager.m_aoTeams[0].m_bLeftOrRightSide);
-
-        Assert.True(stepUntil(() => oManager.m_oMatchEnd.m_bActive, 60 * 60 * 2));
-        Assert.Equal(MatchState.Period.END_MATCH, oManager.m_oMatchState.getNextPeriod());
-        Assert.StartsWith("9", oManager.m_oMatchState.m_sTime);
-        Assert.Equal(oManager.m_oMatchState.getEventCountForTeamIndex(MatchState.Event.ID.GOAL, 0), oManager.m_aoTeams[0].m_iScore);
+        string sOut = oOut.ToString();
+        int iLast = -1;
+        foreach (string sLine in new[] { " Kick-off, first half", " Half time", " Kick-off, second half", " Full time" })
+        {
+            iLast = sOut.IndexOf(sLine, iLast + 1);
+            Assert.True(iLast >= 0, sLine + " missing in:\n" + sOut);
+        }
+        Assert.Equal('9', sOut[iLast - 5]);
+        int iGoals0 = oMatch.getEventCountForTeamIndex(MatchState.Event.ID.GOAL, 0), iGoals1 = oMatch.getEventCountForTeamIndex(MatchState.Event.ID.GOAL, 1);
+        List<SoccerTeam> aoTeams = SceneSingleton<SoccerTeamManager>.Instance.getTeams();
+        Assert.EndsWith("Final score: " + aoTeams[0].m_oName + " " + iGoals0 + " - " + iGoals1 + " " + aoTeams[1].m_oName, sOut.TrimEnd());
+        Assert.Equal(iGoals0 + " - " + iGoals1, SceneSingleton<InGameUI>.Instance.m_oScore.text);
     }
 
     //====================================================================================================================
@@ -221,10 +223,6 @@ public class MatchTests
     {
         TestWorld.boot(30);
         new GameObject("Training").AddComponent<LaunchTrainingEvent>().play();
-        // Training names no teams (SoccerMatchSettings starts without them): the two first are put in before the load.
-        List<SoccerTeam> aoTeams = SceneSingleton<SoccerTeamManager>.Instance.getTeams();
-        GameplayManager.getSoccerMatchSettings().m_oSoccerTeam0 = aoTeams[0];
-        GameplayManager.getSoccerMatchSettings().m_oSoccerTeam1 = aoTeams[1];
         Assert.True(stepUntil(() => StateMachineSingleton<GameplayManager>.Instance != null, 300));
         GameplayManager oManager = StateMachineSingleton<GameplayManager>.Instance;
         Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive && GameplayManager.BallInPlay, 900));

@@ -49,6 +49,15 @@ public class PlayerCover : PlayerBehavior
         }
         if (checkTakeBall())
             return;
+        // A loose ball he is predicted to reach before the rival is his (AIManager's quick steal sends only players in
+        // formation).
+        PredictionResult oPrediction = StateMachineSingleton<AIManager>.Instance.m_oPrediction;
+        if (GameUtils.ball.m_oPlayerOwner == null && m_oPlayer.m_oMyTeam.isCpuOnlyTeam() && (m_oPlayer == oPrediction.m_oPlayer1
+            ? oPrediction.m_fTime1 < oPrediction.m_fTime2 : m_oPlayer == oPrediction.m_oPlayer2 && oPrediction.m_fTime2 < oPrediction.m_fTime1))
+        {
+            m_oPlayer.receive(null);
+            return;
+        }
 
         float fIntensity = m_fStartingIntensity + StateMachineSingleton<AIManager>.Instance.getFieldPlayIntensity(m_oPlayer);
         Vector2 vOpponent = m_oOpponent.transform.position.toVector2xz();

@@ -160,6 +160,33 @@ public class PlayerTests
         Assert.True(asOthers.Count(s => s == "followFormation") > asOthers.Length / 2);
     }
 
+    // A still loose ball a covering CPU player is predicted to reach before a rival near it: he goes for it even while
+    // covering (the match stalls otherwise).
+    [Fact]
+    public void PredictedQuickestGoesForALooseBallEvenWhenCovering()
+    {
+        GameplayManager oManager = startMatch(false);
+        PlayerEntity oCoverer = oManager.m_aoTeams[1].m_aoPlayers[9], oRival = oManager.m_aoTeams[0].m_aoPlayers[4];
+        Vector3 vRival = new Vector3(5, 0, 3);
+        Vector3 vOwnGoal = (oCoverer.m_oMyTeam.getGoalPosition() - vRival).toYAt(0).normalized;
+        BallEntity oBall = GameUtils.ball;
+        oBall.releaseBall();
+        oBall.stop();
+        oBall.transform.position = vRival + vOwnGoal * 2.0f + Vector3.Cross(vOwnGoal, Vector3.up) * 1.6f + Vector3.up * 0.11f;
+        oCoverer.transform.position = vRival + vOwnGoal * 2.0f;
+        oCoverer.stop();
+        oCoverer.m_oAICover.setup(oRival, 0.0f, true);
+        for (int i = 0; i < 180 && oBall.m_oPlayerOwner == null; i++)
+        {
+            oRival.transform.position = vRival;
+            oRival.stop();
+            TestWorld.step();
+            if (i == 1)
+                Assert.Equal("cover", stateOf(oCoverer));
+        }
+        Assert.Equal(oCoverer, oBall.m_oPlayerOwner);
+    }
+
     [Fact]
     public void CpuTeamScoresAgainstAnEmptyGoal()
     {

@@ -26,6 +26,14 @@ public static class Program
             Console.WriteLine("The match did not reach full time.");
             return 1;
         }
+        // Continue on the result screen goes back to the menu.
+        Scenes.s_oResultScreen.transform.Find("Continue").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        if (!boot())
+        {
+            Console.WriteLine("The game did not go back to the main menu.");
+            return 1;
+        }
+        Console.WriteLine("Back to the main menu");
         return 0;
     }
     //====================================================================================================================
@@ -130,7 +138,7 @@ public static class Program
             else if (oState == _oManager.m_oMatchEnd)
             {
                 Console.WriteLine(time(oMatch) + " Full time");
-                Console.WriteLine("Final score: " + score(_oManager));
+                Console.WriteLine("Final score: " + Scenes.s_oResultText.text);
                 return true;
             }
             else if (restartName(_oManager, oState) != null)

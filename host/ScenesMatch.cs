@@ -21,6 +21,9 @@ public static partial class Scenes
     // The pause menu's screen, for tests.
     public static GameObject s_oPauseScreen;
     public static Button s_oRestartButton;
+    // The full-time screen and its result text, for the start and tests.
+    public static GameObject s_oResultScreen;
+    public static TextMeshProUGUI s_oResultText;
     //====================================================================================================================
     public static void buildStadium()
     {
@@ -516,10 +519,26 @@ public static partial class Scenes
         // Half time: the next period starts after a pause (gotoNextMatchPeriod changes to the kick-off).
         call(oManager.m_oFirstHalfEnded, 3.0f, oManager.gotoNextMatchPeriod);
         call(oManager.m_oSecondHalfEnded, 3.0f, oManager.gotoNextMatchPeriod);
-        // The result stays on the HUD. WinScreen is not here: it shows a tennis tournament's winners from GameCommon,
-        // which no soccer code fills, and fails in a competition match.
         crowd(oManager.m_oMatchEnd, UVCrowds.eAnimation.Cheer);
+        buildResultScreen(oManager);
         return oManager;
+    }
+    //====================================================================================================================
+    // Full time: the result from the TEAM_x parameters the manager sets, and Continue back to the menu (where a
+    // running competition goes on). WinScreen is not here: it shows a tennis tournament's winners from GameCommon,
+    // which no soccer code fills, and fails in a competition match.
+    static void buildResultScreen(GameplayManager _oManager)
+    {
+        s_oResultScreen = new GameObject("ResultScreen");
+        s_oResultScreen.transform.SetParent(_oManager.transform, false);
+        s_oResultScreen.SetActive(false);
+        s_oResultText = text("Result", s_oResultScreen.transform);
+        BasicLocalize oResult = s_oResultText.gameObject.AddComponent<BasicLocalize>();
+        oResult.m_sCategory = "gameplay";
+        oResult.m_sTerm = "result";
+        MenuHelper oHelper = add<MenuHelper>("MenuHelper", s_oResultScreen.transform);
+        add<Button>("Continue", s_oResultScreen.transform).onClick.AddListener(() => oHelper.LoadScene(MENU));
+        show(_oManager.m_oMatchEnd, s_oResultScreen, true);
     }
     //====================================================================================================================
     // The pause menu: "PauseGame" stops the clock and shows it, "unpause" hides it; restart reloads the match.

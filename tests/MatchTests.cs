@@ -68,6 +68,11 @@ public class MatchTests
         List<SoccerTeam> aoTeams = SceneSingleton<SoccerTeamManager>.Instance.getTeams();
         Assert.EndsWith("Final score: " + aoTeams[0].m_oName + " " + iGoals0 + " - " + iGoals1 + " " + aoTeams[1].m_oName, sOut.TrimEnd());
         Assert.Equal(iGoals0 + " - " + iGoals1, SceneSingleton<InGameUI>.Instance.m_oScore.text);
+
+        // The result screen's Continue goes back to the main menu.
+        Assert.True(Scenes.s_oResultScreen.activeSelf);
+        Scenes.s_oResultScreen.transform.Find("Continue").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.True(Program.boot());
     }
 
     //====================================================================================================================

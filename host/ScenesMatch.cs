@@ -168,6 +168,8 @@ public static partial class Scenes
         oBall.m_fMass = 0.43f;
         oBall.m_fFriction = 0.1f;
         oBall.m_fRollingDeceleration = 3.0f;
+        // A ball set down 1 cm above its radius lands at about 0.45 m/s: slower landings roll.
+        oBall.m_fToRollVelocityY = 1.0f;
         oBall.m_oVelocityToNormalizedRollingDecelerationMultiplier = AnimationCurve.Linear(0, 1, 1, 1);
         oBall.m_vBodyCollisionRestitution = new Vector2(0.3f, 0.5f);
         oBall.m_aoBallMeshes = new Mesh[] { new Mesh { name = "Classic" }, new Mesh { name = "Retro" }, new Mesh { name = "Star" }, new Mesh { name = "Neon" } };

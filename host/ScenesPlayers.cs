@@ -227,12 +227,12 @@ public static partial class Scenes
         oVolley.m_ePlayerMotionHitWhen = PlayerMotionHitWhen.VOLLEY;
         oVolley.m_fPriority = 1.0f;
 
-        PlayerMotion oCatch = addMotion(_oPlayer.m_oMotionsGkRoot, "catchCenter", PlayerMotionType.CATCH, anim("gkCatch", new Vector3(0.0f, 1.0f, 0.5f), 0.7f), 0.8f, 0.25f, new Vector2(-0.9f, 0.5f), new Vector2(0.0f, 1.0f), _oGkIdle, true);
+        PlayerMotion oCatch = addMotion(_oPlayer.m_oMotionsGkRoot, "catchCenter", PlayerMotionType.CATCH, anim("gkCatch", new Vector3(0.0f, 0.5f, 0.5f), 0.7f), 0.8f, 0.25f, new Vector2(-0.4f, 1.0f), new Vector2(0.0f, 1.0f), _oGkIdle, true);
         oCatch.m_eDirectionGK = PlayerMotionDirectionGK.CENTER;
         for (int i = 0; i < 2; i++)
         {
             bool bLeft = i == 0;
-            PlayerMotion oDive = addMotion(_oPlayer.m_oMotionsGkRoot, bLeft ? "diveLeft" : "diveRight", PlayerMotionType.CATCH, anim(bLeft ? "gkDiveLeft" : "gkDiveRight", new Vector3(bLeft ? -1.2f : 1.2f, 0.8f, 0.3f), 0.8f), 1.0f, 0.3f, new Vector2(-0.7f, 0.6f), new Vector2(0.5f, 1.5f), _oGkIdle, true);
+            PlayerMotion oDive = addMotion(_oPlayer.m_oMotionsGkRoot, bLeft ? "diveLeft" : "diveRight", PlayerMotionType.CATCH, anim(bLeft ? "gkDiveLeft" : "gkDiveRight", new Vector3(bLeft ? -1.2f : 1.2f, 0.5f, 0.3f), 0.8f), 1.0f, 0.3f, new Vector2(-0.4f, 0.9f), new Vector2(0.5f, 1.5f), _oGkIdle, true);
             oDive.m_eDirectionGK = bLeft ? PlayerMotionDirectionGK.LEFT : PlayerMotionDirectionGK.RIGHT;
             oDive.m_bDeflectOrCatch = false;
             oDive.m_fPriority = 1.0f;

@@ -61,10 +61,12 @@ public class GoalkeeperIdle : PlayerBehavior
         runTo(vTarget, m_oPlayer.stats.GK_MAXSPEED, true, 0.2f);
     }
     //====================================================================================================================
-    // A new hit by someone else that sends the ball toward this keeper's goal.
+    // A new hit by someone else that sends the ball toward this keeper's goal. It waits for the hit's AI recheck,
+    // which runs after the players this frame and would interrupt a motion launched now.
     bool isShotAtMe(BallEntity _oBall)
     {
-        if (UnityUtils.approximately(_oBall.m_fHitTime, m_fCheckedHitTime) || _oBall.m_oLastPlayerWhoTouchMe == m_oPlayer)
+        if (UnityUtils.approximately(_oBall.m_fHitTime, m_fCheckedHitTime) || _oBall.m_oLastPlayerWhoTouchMe == m_oPlayer
+            || StateMachineSingleton<AIManager>.Instance.m_bMustRecheckAI)
             return false;
         float fTowardGoal = (getGoal(true) - getBallPos()).x * _oBall.m_vVelocity.x;
         return fTowardGoal > 0.0f && _oBall.getSpeedXZ() > 3.0f;

@@ -2,10 +2,17 @@ using UnityEngine;
 
 /// <summary>
 /// While play is stopped the player stands, slowing to a halt; when the ball is back in play he
-/// returns to free movement (or to carrying the ball, if it is his).
+/// returns to free movement (or to carrying the ball, if it is his). A change still pending from
+/// play (a receive due after its reaction time) is dropped.
 /// </summary>
 public class PlayerGameStopped : PlayerBehavior
 {
+    public override void activate()
+    {
+        base.activate();
+        m_oPlayer.clearPendingTransitions();
+    }
+
     public override void update()
     {
         base.update();

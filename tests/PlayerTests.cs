@@ -57,6 +57,8 @@ public class PlayerTests
         GameUtils.ball.stop();
         GameUtils.ball.transform.position = new Vector3(0, 0.13f, 30);
         oPlayer.transform.position = new Vector3(-20, 0, -10);
+        // The receive of the kick-off pass, due after a reaction time, no longer applies.
+        oPlayer.clearPendingTransitions();
         oPlayer.toMove(true);
 
         pad().SetAxis("left horizontal", 1.0f);
@@ -119,6 +121,12 @@ public class PlayerTests
         PlayerEntity oPlayer = oManager.m_aoTeams[0].m_aoPlayers[5];
         BallEntity oBall = GameUtils.ball;
         oBall.m_bRecheckAIsAfterShot = false;
+        // Nobody in its way.
+        foreach (PlayerEntity oOther in oManager.m_aoPlayers)
+        {
+            oOther.changeState(oOther.m_oGameStopped);
+            oOther.transform.position = new Vector3(oOther.transform.position.x, 0, -30);
+        }
         oBall.stop();
         oBall.transform.position = new Vector3(0, 0.5f, 20);
         oPlayer.SetLastKick(eHitBall.LobPass);
@@ -203,11 +211,11 @@ public class PlayerTests
         Assert.Equal(1, oTeam.m_iScore);
     }
 
-    // A shot at the keeper: he catches one he can hold and parries one too fast to hold; a caught
-    // ball is kicked out after he has held it.
+    // A shot at the keeper: he catches one at him and dives to parry one wide of him; a caught ball is
+    // kicked out after he has held it.
     [Theory]
     [InlineData(0.0f, 18.0f, true)]
-    [InlineData(1.2f, 32.0f, false)]
+    [InlineData(2.5f, 20.0f, false)]
     public void GoalkeeperStopsAShotAtHim(float _fSide, float _fSpeed, bool _bCatch)
     {
         GameplayManager oManager = startMatch(false);

@@ -27,7 +27,7 @@ public static class Program
             return 1;
         }
         // Continue on the result screen goes back to the menu.
-        Scenes.s_oResultScreen.transform.Find("Continue").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Scenes.s_oContinueButton.onClick.Invoke();
         if (!boot())
         {
             Console.WriteLine("The game did not go back to the main menu.");

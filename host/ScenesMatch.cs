@@ -21,9 +21,10 @@ public static partial class Scenes
     // The pause menu's screen, for tests.
     public static GameObject s_oPauseScreen;
     public static Button s_oRestartButton;
-    // The full-time screen and its result text, for the start and tests.
+    // The full-time screen, its result text and its Continue button, for the start and tests.
     public static GameObject s_oResultScreen;
     public static TextMeshProUGUI s_oResultText;
+    public static Button s_oContinueButton;
     //====================================================================================================================
     public static void buildStadium()
     {
@@ -539,7 +540,8 @@ public static partial class Scenes
         oResult.m_sCategory = "gameplay";
         oResult.m_sTerm = "result";
         MenuHelper oHelper = add<MenuHelper>("MenuHelper", s_oResultScreen.transform);
-        add<Button>("Continue", s_oResultScreen.transform).onClick.AddListener(() => oHelper.LoadScene(MENU));
+        s_oContinueButton = add<Button>("Continue", s_oResultScreen.transform);
+        s_oContinueButton.onClick.AddListener(() => oHelper.LoadScene(MENU));
         show(_oManager.m_oMatchEnd, s_oResultScreen, true);
     }
     //====================================================================================================================

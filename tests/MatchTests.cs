@@ -71,7 +71,7 @@ public class MatchTests
 
         // The result screen's Continue goes back to the main menu.
         Assert.True(Scenes.s_oResultScreen.activeSelf);
-        Scenes.s_oResultScreen.transform.Find("Continue").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Scenes.s_oContinueButton.onClick.Invoke();
         Assert.True(Program.boot());
     }
 

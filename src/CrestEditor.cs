@@ -233,6 +233,9 @@ public class CrestEditor : SceneSingleton<CrestEditor>
 			if (oControlValue != null) {
 				oControlValue.m_string = name;
             }
+			// The crest value goes to disk with the team, and the crest counts as saved.
+			SceneSingleton<SoccerTeamManager>.Instance.saveTeamInEditMode();
+			m_iNumStamps = 0;
 		}
 	}
 
@@ -241,6 +244,9 @@ public class CrestEditor : SceneSingleton<CrestEditor>
 		// Clears the chosen shape so a new team starts without a stamp ready.
 		AvatarEditor.Instance.m_oCurrentAvatar.SetAsset("shapeTexture", null);
 		m_oSoccerTeam = oTeam;
+		// The other team's history and stamps do not carry over.
+		m_aoUndoMemory.Clear();
+		m_iNumStamps = 0;
 		if (m_oSoccerTeam != null)		
 		{
 			m_oCanvasTexture = m_oSoccerTeam.getCrest().texture;

@@ -22,7 +22,7 @@ public class MenuBackBehavior : Behavior
 
 	public override void update()
 	{
-		if (this.m_back || (this.m_bReadPadCancel && SceneSingleton<RewiredManager>.Instance.GetMenuPlayerActionDown("UICancel")))
+		if (this.m_back || (this.m_bReadPadCancel && SceneSingleton<ConfirmationMessage>.Instance.IsFinished() && SceneSingleton<RewiredManager>.Instance.GetMenuPlayerActionDown("UICancel")))
 		{
 			// The flag is cleared before the state change, so one press never triggers two backs.
 			this.m_back = false;

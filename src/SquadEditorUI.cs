@@ -131,6 +131,10 @@ public class SquadEditorUI : MonoBehaviour
   //----------------------------------------------------
   void Update() 
   { 
+    // A press meant for the save dialog does not act on the squad.
+    if (!SceneSingleton<ConfirmationMessage>.Instance.IsFinished())
+      return;
+
     int iOldIndex = m_iSelectedPlayerIndex;
 
     // Movemos el indicador de jugador seleccionado
@@ -189,6 +193,7 @@ public class SquadEditorUI : MonoBehaviour
       // member with the row just left.
       m_oSoccerTeam.m_aoMembers[m_iSelectedPlayerIndex] = m_oSoccerTeam.m_aoMembers[iOldIndex];
       m_oSoccerTeam.m_aoMembers[iOldIndex] = temPlayer;
+      backupNumbers();
     }
     else
     {

@@ -57,6 +57,10 @@ public class TeamEditorBehavior : Behavior
   {
     base.update();
 
+    // A press meant for an open confirmation message does not act on this screen.
+    if (!SceneSingleton<ConfirmationMessage>.Instance.IsFinished())
+      return;
+
     if (SceneSingleton<RewiredManager>.Instance.GetMenuPlayerActionDown("UIDelete") 
     || ms_bTeamJustCreated)
     {

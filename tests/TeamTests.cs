@@ -144,6 +144,12 @@ public class TeamTests
         Assert.Same(oPicker.m_oDeleteUserTeam, selected);
         press("UISubmit");
         TestWorld.step(2);
+        press("UICancel");                              // No, and the picker stays
+        TestWorld.step(4);
+        Assert.True(Scenes.s_oSelectTeam.m_bActive);
+        Assert.NotNull(teams.getTeamNoRandom("Rayo FC"));
+        press("UISubmit");
+        TestWorld.step(2);
         press("UISubmit");                              // Yes
 
         TestWorld.restart();
@@ -168,6 +174,8 @@ public class TeamTests
         dragDown();
         Assert.Equal(new[] { asNames[1], asNames[0] }, oSpain.getPlayerNames().Take(2));
         Assert.Equal(asNames[1], oSquad.m_aoPlayers[0].m_oName.text);
+        press("UIRight");                               // 1 → 2, which the 10th member gives up
+        Assert.Equal(new[] { 12, 2, 6, 14, 3, 4, 5, 13, 11, 1, 10 }, numbers(oSpain));
         press("UIDown");
         press("UILeft");                                // 6 → 5, which the 7th member gives up
         Assert.Equal(5, oSpain.m_aoMembers[2].m_iShirtNumber);
@@ -201,12 +209,14 @@ public class TeamTests
         dragDown();
         press("UICancel");
         TestWorld.step(2);
+        string[] asShown = oSquad.m_aoPlayers.Select(o => o.m_oNumber.text).ToArray();
         press("UILeft");                                // from Ignore, the last answer, to Save
         press("UISubmit");
         TestWorld.step(2);
         Assert.True(Scenes.s_oTeamEditor.m_bActive);
         TestWorld.restart();
         Assert.Equal(asNames[2], teams.getTeamNoRandom("Spain").m_aoMembers[3].m_avatarName);
+        Assert.Equal(asShown, numbers(teams.getTeamNoRandom("Spain")).Select(i => i.ToString()));
     }
 
     [Fact]
@@ -230,6 +240,12 @@ public class TeamTests
 
         press("UIRandom");
         TestWorld.step(2);
+        press("UICancel");                              // restore: no, the editor stays
+        TestWorld.step(4);
+        Assert.True(Scenes.s_oTeamEditor.m_bActive);
+        Assert.NotEqual(oBrazil.getPlayerNames(), oCopy.getPlayerNames());
+        press("UIRandom");
+        TestWorld.step(2);
         press("UISubmit");                              // restore: yes
         Assert.Equal(oBrazil.getPlayerNames(), oCopy.getPlayerNames());
         Assert.Equal("Brazil 2", oCopy.m_oName);
@@ -243,9 +259,31 @@ public class TeamTests
         TestWorld.step(2);
         press("UISubmit");                              // Save
         Assert.Equal("Brazil 2", oCopy.m_oAvatarTeamData.getControlValue(SuperAvatar.kTeamCrest).m_string);
+        CrestEditor oCrest = TestWorld.find<CrestEditor>();
+        Assert.False(oCrest.m_bIsDirty);
+
+        press("UISubmit");                              // a stamp left unsaved, then another copy's crest
+        TestWorld.step(2);
+        press("UIDelete");
+        press("UICancel");
+        TestWorld.step(2);
+        press("UIRight");
+        press("UISubmit");                              // Ignore
+        TestWorld.step(2);
+        press("UICancel");
+        press("UIDelete");
+        press("UIDown", 0, 3);
+        press("UISubmit");
+        TestWorld.step(2);
+        Assert.NotSame(oCopy, teams.getTeamInEditMode());
+        Assert.False(oCrest.m_bIsDirty);
+        Texture oCanvas = oCrest.m_oCanvas.material.GetTexture("_MainTex");
+        press("UIRandom");                              // nothing to undo
+        Assert.Same(oCanvas, oCrest.m_oCanvas.material.GetTexture("_MainTex"));
 
         TestWorld.restart();
         Assert.Equal("Brazil 2", teams.getTeamNoRandom("Brazil 2").getCrest().texture.name);
+        Assert.Equal("Brazil 2", teams.getTeamNoRandom("Brazil 2").m_oAvatarTeamData.getControlValue(SuperAvatar.kTeamCrest).m_string);
         Assert.Equal("crest11", teams.getTeamNoRandom("Brazil").getCrest().texture.name);
     }
 

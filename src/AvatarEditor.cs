@@ -895,7 +895,7 @@ public class AvatarEditor : SceneSingleton<AvatarEditor>
     {
         if (m_eCurrentSection == Section.Avatar)
         {
-            m_oCurrentAvatar.SetAvatarData(m_oAvatarEditorKit, false);
+            m_oCurrentAvatar.SetTeamData(m_oAvatarEditorKit);
         }
     }
 

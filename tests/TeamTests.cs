@@ -254,36 +254,35 @@ public class TeamTests
         press("UISubmit");                              // the crest editor
         TestWorld.step(2);
         Assert.True(Scenes.s_oCrestEditor.m_bActive);
-        press("UIDelete");                              // a stamp
-        press("UICancel");
-        TestWorld.step(2);
-        press("UISubmit");                              // Save
-        Assert.Equal("Brazil 2", oCopy.m_oAvatarTeamData.getControlValue(SuperAvatar.kTeamCrest).m_string);
         CrestEditor oCrest = TestWorld.find<CrestEditor>();
-        Assert.False(oCrest.m_bIsDirty);
-
-        press("UISubmit");                              // a stamp left unsaved, then another copy's crest
-        TestWorld.step(2);
-        press("UIDelete");
+        press("UIDelete");                              // a stamp, left unsaved
         press("UICancel");
         TestWorld.step(2);
         press("UIRight");
         press("UISubmit");                              // Ignore
         TestWorld.step(2);
         press("UICancel");
-        press("UIDelete");
+        press("UIDelete");                              // another copy, its crest opens clean
         press("UIDown", 0, 3);
         press("UISubmit");
         TestWorld.step(2);
-        Assert.NotSame(oCopy, teams.getTeamInEditMode());
+        SoccerTeam oOther = teams.getTeamInEditMode();
+        Assert.NotSame(oCopy, oOther);
         Assert.False(oCrest.m_bIsDirty);
         Texture oCanvas = oCrest.m_oCanvas.material.GetTexture("_MainTex");
         press("UIRandom");                              // nothing to undo
         Assert.Same(oCanvas, oCrest.m_oCanvas.material.GetTexture("_MainTex"));
+        press("UIDelete");
+        press("UICancel");
+        TestWorld.step(2);
+        press("UILeft");
+        press("UISubmit");                              // Save
+        Assert.Equal(oOther.m_oName, oOther.m_oAvatarTeamData.getControlValue(SuperAvatar.kTeamCrest).m_string);
+        Assert.False(oCrest.m_bIsDirty);
 
         TestWorld.restart();
-        Assert.Equal("Brazil 2", teams.getTeamNoRandom("Brazil 2").getCrest().texture.name);
-        Assert.Equal("Brazil 2", teams.getTeamNoRandom("Brazil 2").m_oAvatarTeamData.getControlValue(SuperAvatar.kTeamCrest).m_string);
+        Assert.Equal(oOther.m_oName, teams.getTeamNoRandom(oOther.m_oName).getCrest().texture.name);
+        Assert.Equal(oOther.m_oName, teams.getTeamNoRandom(oOther.m_oName).m_oAvatarTeamData.getControlValue(SuperAvatar.kTeamCrest).m_string);
         Assert.Equal("crest11", teams.getTeamNoRandom("Brazil").getCrest().texture.name);
     }
 

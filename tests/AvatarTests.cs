@@ -102,6 +102,9 @@ public class AvatarTests
         press("UIDelete");
         Assert.Equal(palette(2), avatar.GetColor("skinColor"));
         press("UICancel");
+        click(oMain, "AvatarButtons/Accessories");
+        assetButton(CustomizableCategoriesEnum.Accessories, "glasses").onClick.Invoke();
+        press("UICancel");
 
         // Saved under the generated name, through the keyboard.
         click(oMain, "Save");
@@ -121,7 +124,13 @@ public class AvatarTests
         Assert.Equal(sHair, oFirst.GetComponentInChildren<SuperAvatar>().GetAsset("hair"));
         Assert.Equal(palette(2), oFirst.GetComponentInChildren<SuperAvatar>().GetColor("skinColor"));
         Assert.False(oFirst.Find("Head/Body").gameObject.activeSelf);
+        oFirst.GetComponent<Button>().onClick.Invoke();  // loaded into the editor
+        TestWorld.step(6);
+        Assert.Equal("glasses", avatar.GetAsset("headAccesory"));
+        Assert.Equal(sHair, avatar.GetAsset("hair"));
 
+        click(oMain, "AvatarButtons/Load");
+        TestWorld.step(6);
         press("UIDelete");
         Assert.Contains(sName, message.m_message.text);
         message.Accept();
@@ -210,6 +219,9 @@ public class AvatarTests
         TestWorld.boot();
         open(null, 0, AvatarEditor.Section.Avatar);
         string sMale = editor.m_avatarName.text;
+        click(editor.m_mainScreen.transform, "AvatarButtons/Accessories");
+        assetButton(CustomizableCategoriesEnum.Accessories, "cap").onClick.Invoke();
+        press("UICancel");
         Slider oGender = editor.m_mainScreen.transform.Find("AvatarButtons/genderSlider").GetComponent<Slider>();
         oGender.value = 1f;
         Assert.False(avatar.IsMale());
@@ -217,6 +229,7 @@ public class AvatarTests
         oGender.value = 0f;
         Assert.True(avatar.IsMale());
         Assert.Equal(sMale, editor.m_avatarName.text);
+        Assert.Equal("cap", avatar.GetAsset("headAccesory"));
     }
 
     [Fact]

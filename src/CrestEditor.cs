@@ -35,7 +35,7 @@ public class CrestEditor : SceneSingleton<CrestEditor>
 
     int     m_iNumStamps = 0;
 	/// <summary>
-	/// Counts stamps since the editor opened, so undoing every stamp makes the crest clean again.
+	/// Counts stamps since the editor opened or saved, so undoing every stamp makes the crest clean again.
 	/// </summary>
 	public bool m_bIsDirty { get { return m_iNumStamps > 0; } }
     

@@ -67,6 +67,11 @@ public static partial class Scenes
         addEventTransition(oEdit, "Continue", screen("NameCompetition"));
         foreach (MenuScreenState o in new[] { oKind, oSettings, oEdit, oTeams, screen("LeagueFixture") })
             compBack(o, "");
+        // The table's "see all fixtures" prompt, clicked, shows every fixture; Back returns to the table.
+        Button oSeeAll = UnityEngine.Object.FindObjectOfType<MenuNavigation>().transform.Find("SeeAllFixtures").gameObject.AddComponent<Button>();
+        oSeeAll.navigation = new Navigation { mode = Navigation.Mode.None };
+        oSeeAll.onClick.AddListener(() => Singleton<EventManager>.Instance.TriggerEvent("SeeAllFixtures"));
+        addEventTransition(aoStates[0], "SeeAllFixtures", screen("LeagueFixture"));
 
         // The teams' Continue goes on as the progress screen's does: to the state screen of the competition's kind.
         oTeams.m_screen.GetComponent<CompetitionTeamsUI>().m_oContinueButton.GetComponent<Button>().onClick.AddListener(oOngoing.m_screen.GetComponent<OngoingCompetitionUI>().onContinue);

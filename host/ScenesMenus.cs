@@ -137,8 +137,17 @@ public static partial class Scenes
             oHelper.SetGameModeQuickMatch();
             oHelper.TriggerEvent("SuperBlast");
         });
+        // The screens of other areas listen to these events where they are built.
+        buildButton(oScreen.transform, "Players", -600.0f, () => oHelper.TriggerEvent("Players"));
+        buildButton(oScreen.transform, "Achievements", -700.0f, () => oHelper.TriggerEvent("Achievements"));
+        buildButton(oScreen.transform, "Training", -800.0f, () => oHelper.TriggerEvent("Training"));
+        buildButton(oScreen.transform, "Formations", -900.0f, () => oHelper.TriggerEvent("Formations"));
         addEventTransition(_oMainMenu, "Options", s_oOptions);
         addEventTransition(_oMainMenu, "SuperBlast", s_oSuperBlast);
+        // Training: a state that plays the training launch, which loads the prototype scene.
+        State oTraining = add<State>("Training", s_oMenuMachine.transform);
+        oTraining.gameObject.AddComponent<LaunchTrainingEvent>();
+        addEventTransition(_oMainMenu, "Training", oTraining);
     }
     //====================================================================================================================
     static void addEventTransition(State _oState, string _sEvent, State _oTarget)

@@ -11,6 +11,9 @@ public static partial class Scenes
         Transform oScreen = oState.m_screen.transform;
         AchievementsBehavior oBehavior = oState.gameObject.AddComponent<AchievementsBehavior>();
         oBehavior.m_menuCanvas = oScreen.gameObject.AddComponent<MenuCanvas>();
+        oBehavior.m_menuCanvas.m_iNavigationButtons = MenuNavigation.Button.Back;
+        addEventTransition(s_oMainMenu, "Achievements", oState);
+        oState.gameObject.AddComponent<MenuBackBehavior>();
 
         // The grid's template item, cloned once per achievement.
         Transform oGrid = new GameObject("Grid").transform;

@@ -11,7 +11,7 @@ public static partial class Scenes
 {
     public static MenuScreenState s_oSelectTeam, s_oTeamEditor, s_oTeamName, s_oTeamGroup, s_oSquadEditor, s_oSelectPlayer,
         s_oCrestEditor, s_oMatchSettings, s_oSelectTwoTeams, s_oPickTeam, s_oVersus, s_oStageSelection, s_oMatchRules,
-        s_oTeamSelection, s_oVSScreen, s_oFormationEditor;
+        s_oTeamSelection, s_oVSScreen, s_oFormationEditor, s_oPlayers;
     public static State s_oStartMatch;
 
     //====================================================================================================================
@@ -44,6 +44,7 @@ public static partial class Scenes
         s_oTeamSelection = addScreen("TeamSelection");
         s_oVSScreen = addScreen("VSScreen");
         s_oFormationEditor = addScreen("FormationEditor");
+        s_oPlayers = addScreen("Players");
         s_oStartMatch = add<State>("StartMatch", s_oMenuMachine.transform);
         s_oStartMatch.gameObject.AddComponent<StartMatchWithSettings>();
 
@@ -57,7 +58,9 @@ public static partial class Scenes
         buildSelectTeamScreen();
         buildTeamEditorScreens();
         buildSquadEditorScreen();
-        buildSelectPlayerScreen();
+        comp<SelectPlayerForSquadBehavior>(s_oSelectPlayer).m_oSelectPlayerUI = buildSelectPlayerScreen(s_oSelectPlayer);
+        backOn(s_oSelectPlayer, "playerSelected", true);
+        buildPlayersScreen();
         buildCrestEditorScreen();
         buildMatchSettingsScreen();
         buildSelectTwoTeamsScreen();
@@ -229,11 +232,11 @@ public static partial class Scenes
         return oSquad;
     }
     //====================================================================================================================
-    // The avatar picker for a squad slot: group, team and player selectors (their change events wired as in the
-    // scene), the crest and the avatar previews.
-    public static SelectPlayerUI buildSelectPlayerScreen()
+    // The avatar picker (for a squad slot, or the main menu's players): group, team and player selectors (their change
+    // events wired as in the scene), the New Player button, the crest and the avatar previews.
+    public static SelectPlayerUI buildSelectPlayerScreen(MenuScreenState _oState)
     {
-        Transform oScreen = s_oSelectPlayer.m_screen.transform;
+        Transform oScreen = _oState.m_screen.transform;
         SelectPlayerUI oUI = node(oScreen, "SelectPlayerUI", 0.0f, 0.0f, typeof(SelectPlayerUI)).GetComponent<SelectPlayerUI>();
         oUI.m_oGroupSelector = buildButtonSelector(oUI.transform, "Group");
         oUI.m_oTeamSelector = buildButtonSelector(oUI.transform, "Team");
@@ -247,9 +250,20 @@ public static partial class Scenes
         oUI.m_oNewPlayerButton = buildButton(oUI.transform, "NewPlayer", -150.0f, oUI.onNewPlayer);
         oUI.m_oCrest = buildAvatar(oUI.transform, "Crest", true);
         oUI.m_oSuperAvatar = buildAvatar(oUI.transform, "Avatar");
-        canvas(s_oSelectPlayer, oUI.m_oGroupSelector.GetComponent<Button>());
-        comp<SelectPlayerForSquadBehavior>(s_oSelectPlayer).m_oSelectPlayerUI = oUI;
-        backOn(s_oSelectPlayer, "playerSelected", true);
+        canvas(_oState, oUI.m_oGroupSelector.GetComponent<Button>());
+        return oUI;
+    }
+    //====================================================================================================================
+    // The main menu's players: a player picked, or a new one, goes to the avatar editor.
+    public static SelectPlayerUI buildPlayersScreen()
+    {
+        SelectPlayerUI oUI = buildSelectPlayerScreen(s_oPlayers);
+        oUI.m_bAllowNewPlayer = true;
+        comp<SelectAvatarBehavior>(s_oPlayers);
+        onEvent(s_oMainMenu, "Players", s_oPlayers);
+        onEvent(s_oPlayers, "createNewPlayer", s_oAvatarEditor);
+        onEvent(s_oPlayers, "playerSelected", s_oAvatarEditor);
+        backOn(s_oPlayers, "", true);
         return oUI;
     }
     //====================================================================================================================
@@ -450,14 +464,15 @@ public static partial class Scenes
     }
     //====================================================================================================================
     // The developer's formation editor: the marker template, the pitch (its scale is the field size in metres), the
-    // selected zone's box, the opponents' root and the tool's buttons with their labels.
+    // selected zone's box, the opponents' root, the camera and the tool's buttons with their labels.
     public static FormationEditor buildFormationEditorScreen()
     {
         Transform oScreen = s_oFormationEditor.m_screen.transform;
         FormationEditor oEditor = sceneNode(oScreen, "FormationEditor", typeof(FormationEditor)).GetComponent<FormationEditor>();
 
-        GameObject oMarker = sceneNode(oEditor.transform, "FormationPosition", typeof(MeshRenderer), typeof(FormationPosition));
+        GameObject oMarker = sceneNode(oEditor.transform, "FormationPosition", typeof(MeshRenderer), typeof(SphereCollider), typeof(FormationPosition));
         withMaterial(oMarker.GetComponent<MeshRenderer>(), "Marker");
+        oMarker.GetComponent<SphereCollider>().radius = 1.5f;
         FormationPosition oPosition = oMarker.GetComponent<FormationPosition>();
         oPosition.m_oMaterialDefault = material("Player");
         oPosition.m_oMaterialGoalkeeper = material("Goalkeeper");
@@ -474,6 +489,13 @@ public static partial class Scenes
         oEditor.m_oFormationName = node(oScreen, "FormationName", 500.0f, 0.0f, typeof(InputField)).GetComponent<InputField>();
         oEditor.m_oAttackOrDefense = node(oScreen, "AttackOrDefense", 450.0f, 0.0f, typeof(InputField)).GetComponent<InputField>();
         oEditor.m_oOpponentPlayers = sceneNode(oEditor.transform, "Opponents");
+        // The main camera, looking down on the pitch: the markers are dragged with the mouse through it.
+        Camera oCamera = sceneNode(oEditor.transform, "Camera", typeof(Camera)).GetComponent<Camera>();
+        oCamera.gameObject.tag = "MainCamera";
+        oCamera.orthographic = true;
+        oCamera.orthographicSize = 40.0f;
+        oCamera.transform.localPosition = new Vector3(0.0f, 100.0f, 0.0f);
+        oCamera.transform.localRotation = Quaternion.Euler(90.0f, 0.0f, 0.0f);
 
         Func<string, UnityAction, Text> tool = (s, a) =>
         {
@@ -491,6 +513,7 @@ public static partial class Scenes
         tool("Load", oEditor.buttonLoad);
         tool("Save", oEditor.buttonSave);
         backOn(s_oFormationEditor, "", true);
+        onEvent(s_oMainMenu, "Formations", s_oFormationEditor);
         return oEditor;
     }
 }

@@ -8,6 +8,14 @@ public class SelectAvatarBehavior : Behavior
 		Singleton<EventManager>.Instance.StartListening("createNewPlayer", new UnityEngine.Events.UnityAction(onNewPlayer));
 	}
 
+	public override void deactivate()
+	{
+		base.deactivate();
+
+		Singleton<EventManager>.Instance.StopListening("playerSelected", new UnityEngine.Events.UnityAction(onTeamPlayerSelected));
+		Singleton<EventManager>.Instance.StopListening("createNewPlayer", new UnityEngine.Events.UnityAction(onNewPlayer));
+	}
+
 	public void onTeamPlayerSelected()
 	{
 		SoccerTeam oSoccerTeam;

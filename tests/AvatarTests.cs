@@ -29,6 +29,15 @@ public class AvatarTests
         TestWorld.step(2);
     }
 
+    // From the main menu: Players, then its New Player button.
+    static void newPlayer()
+    {
+        click(Scenes.s_oMainMenu.m_screen.transform, "Players");
+        Assert.True(Scenes.s_oPlayers.m_bActive);
+        click(Scenes.s_oPlayers.m_screen.transform, "SelectPlayerUI/NewPlayer");
+        Assert.True(Scenes.s_oAvatarEditor.m_bActive);
+    }
+
     static void open(SoccerTeam _oTeam, int _iMember, AvatarEditor.Section _eSection)
     {
         AvatarEditor.loadWithConfig(_oTeam, _iMember, _eSection);
@@ -66,7 +75,7 @@ public class AvatarTests
     public void NewPlayerIsEditedSavedListedAfterRestartAndDeleted()
     {
         TestWorld.boot();
-        open(null, 0, AvatarEditor.Section.Avatar);
+        newPlayer();
         Transform oMain = editor.m_mainScreen.transform;
         Assert.True(avatar.IsMale());
         Assert.False(editor.m_loadButton.interactable);
@@ -112,7 +121,7 @@ public class AvatarTests
         Assert.True(editor.m_loadButton.interactable);
 
         TestWorld.restart();
-        open(null, 0, AvatarEditor.Section.Avatar);
+        newPlayer();
         click(oMain = editor.m_mainScreen.transform, "AvatarButtons/Load");
         TestWorld.step(6);
         AvatarLoadPanel oLoad = SceneSingleton<AvatarLoadPanel>.Instance;

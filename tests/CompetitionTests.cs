@@ -210,13 +210,15 @@ public class CompetitionTests
         Assert.True(playNext(homeWins));
         for (int i = 0; i < current.m_iNextMatchIndex; i++)
             Assert.True(current.m_aoMatches[i].m_bFinished);
-        // The table shows "see all fixtures", which no code handles: the fixtures screen is entered and left directly.
-        var oFixtures = Scenes.s_oMenuMachine.transform.Find("LeagueFixture").GetComponent<MenuScreenState>();
-        Scenes.s_oMenuMachine.getActiveChildState().ChangeState(oFixtures);
+        // The table's "see all fixtures" prompt, clicked, shows every fixture; Back returns to the table.
+        Transform oSeeAll = SceneSingleton<MenuNavigation>.Instance.transform.Find("SeeAllFixtures");
+        Assert.True(oSeeAll.gameObject.activeSelf);
+        oSeeAll.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         TestWorld.step(2);
+        Assert.Equal("LeagueFixture", active);
         Assert.Equal(12, ui<LeagueFixtureUI>().m_oItemsAnchor.childCount);
-        oFixtures.BackToPreviousState();
-        TestWorld.step(2);
+        press("UICancel");
+        Assert.Equal("LeagueStandings", active);
 
         SoccerTeam oWinner = playToWinner(homeWins);
         var aoTable = current.getTeamResume();

@@ -227,7 +227,7 @@ public class MatchTests
     public void TrainingStartsThePrototypeWithAnEndlessClock()
     {
         TestWorld.boot(30);
-        new GameObject("Training").AddComponent<LaunchTrainingEvent>().play();
+        Scenes.s_oMainMenu.m_screen.transform.Find("Training").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Assert.True(stepUntil(() => StateMachineSingleton<GameplayManager>.Instance != null, 300));
         GameplayManager oManager = StateMachineSingleton<GameplayManager>.Instance;
         Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive && GameplayManager.BallInPlay, 900));

@@ -65,10 +65,12 @@ public class SaveTests
         Assert.True(oScorer.IsCompleted());
         Assert.Single(save.m_achievementsCompleted, oScorer.m_id);
 
-        // The achievements screen shows it completed, with the totals and its progress when selected.
+        // The achievements screen, opened from the main menu, shows it completed, with the totals and its progress
+        // when selected; Back leaves it.
         AchievementsBehavior oScreen = TestWorld.find<AchievementsBehavior>();
-        Scenes.s_oMainMenu.ChangeState(oScreen.m_oState);
+        Scenes.s_oMainMenu.m_screen.transform.Find("Achievements").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         TestWorld.step(2);
+        Assert.True(oScreen.m_oState.m_bActive);
         int iIndex = System.Array.IndexOf(oManager.m_achievements, oScorer);
         AchievementButton oButton = oScreen.m_source.transform.parent.GetChild(iIndex + 1).GetComponent<AchievementButton>();
         Assert.Equal(iIndex, oButton.m_index);
@@ -79,6 +81,11 @@ public class SaveTests
         TestWorld.step(2);
         Assert.Equal("Score 10 goals.", oScreen.m_details.text);
         Assert.Equal("10/10", oScreen.m_sliderProgress.text);
+        Rewired.ReInput.players.GetPlayer(0).SetButton("UICancel", true);
+        TestWorld.step();
+        Rewired.ReInput.players.GetPlayer(0).SetButton("UICancel", false);
+        TestWorld.step(2);
+        Assert.True(Scenes.s_oMainMenu.m_bActive);
     }
 
     [Fact]

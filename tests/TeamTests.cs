@@ -299,18 +299,38 @@ public class TeamTests
             new[] { (int)saved.m_iDifficulty, saved.m_iMatchLength, saved.m_iStadiumType, saved.m_iBallType, saved.m_aiControlMode[1] });
     }
 
+    // The mouse at a point of the formation editor's pitch, as the main camera sees it.
+    static void mouseAt(FormationEditor _oEditor, Vector3 _vLocal)
+    {
+        Input.mousePosition = Camera.main.WorldToScreenPoint(_oEditor.transform.TransformPoint(_vLocal));
+        TestWorld.step();
+    }
+
+    static void mouseButton(int _iButton, bool _bDown)
+    {
+        Input.SetMouseButton(_iButton, _bDown);
+        TestWorld.step();
+    }
+
     [Fact]
     public void FormationEditorMovesASpotInAZoneAndMirrorsItsZone()
     {
         TestWorld.boot();
-        enter(Scenes.s_oFormationEditor);
+        Scenes.s_oMainMenu.m_screen.transform.Find("Formations").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        TestWorld.step(2);
+        Assert.True(Scenes.s_oFormationEditor.m_bActive);
         FormationEditor oEditor = ui<FormationEditor>(Scenes.s_oFormationEditor);
         Transform oMarker = oEditor.transform.Find("Player05");
-        oEditor.selectZoneAtPosition(new Vector3(0.0f, 0.0f, -22.0f));
-        // Dragged as the marker does: moved, then put where the formation stored it (snapped to the grid).
-        oMarker.localPosition = new Vector3(10.0f, 0.0f, -20.0f);
-        oMarker.localPosition = oEditor.positionUpdated(5);
+        // A right click on the pitch picks the zone; the marker is dragged with the left button.
+        mouseAt(oEditor, new Vector3(0.0f, 0.0f, -22.0f));
+        mouseButton(1, true);
+        mouseButton(1, false);
+        mouseAt(oEditor, oMarker.localPosition);
+        mouseButton(0, true);
+        mouseAt(oEditor, new Vector3(10.0f, 0.0f, -20.0f));
+        mouseButton(0, false);
         Vector3 vMoved = oMarker.localPosition;
+        Assert.True((vMoved - new Vector3(10.0f, 0.0f, -20.0f)).magnitude < 3.0f);
 
         oEditor.selectZoneAtPosition(Vector3.zero);
         Assert.NotEqual(vMoved, oMarker.localPosition);

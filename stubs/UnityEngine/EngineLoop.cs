@@ -16,6 +16,8 @@ namespace UnityEngine
         internal static readonly List<(Object obj, double due)> s_pendingDestroy = new List<(Object, double)>();
         internal static int s_assetDepth, s_deferWake;
         internal static bool s_inFrame;
+        // The update phase running now (FixedUpdate, Update or LateUpdate, numbered), 0 between them.
+        internal static int s_phase, s_phases;
 
         internal sealed class PendingInvoke { public MonoBehaviour owner; public string method; public double due; public float repeat; public bool cancelled; }
 
@@ -44,6 +46,7 @@ namespace UnityEngine
                     Time.s_inFixedStep = true;
                     try { runPhase(0); } finally { Time.s_inFixedStep = false; }
                 }
+                MouseEvents.send();
                 runPhase(1);
                 resumeCoroutines(false);
                 runInvokes();
@@ -70,6 +73,7 @@ namespace UnityEngine
             s_objects.Clear(); s_components.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_pendingDestroy.Clear();
             s_assetDepth = 0; s_deferWake = 0; s_inFrame = false;
             Time.reset();
+            MouseEvents.reset();
             SceneManager.reset();
             Application.isQuitting = false;
         }
@@ -77,14 +81,16 @@ namespace UnityEngine
         static void runPhase(int which)
         {
             int n = s_components.Count;
+            s_phase = ++s_phases;
             for (int i = 0; i < n; i++)
             {
                 Component c = s_components[i];
-                if (!c.m_onEnabled || !c.m_started || c.m_destroyed) continue;
+                if (!c.m_onEnabled || !c.m_started || c.m_destroyed || c.m_enabledPhase == s_phase) continue;
                 Action a = which == 0 ? c.m_fixedUpdate : which == 1 ? c.m_update : c.m_lateUpdate;
                 if (a == null) continue;
                 try { a(); } catch (Exception e) { Debug.LogException(e); }
             }
+            s_phase = 0;
         }
 
         internal static void compact()
@@ -139,6 +145,7 @@ namespace UnityEngine
             if (c.m_destroyed || c.m_onEnabled || !c.gameObject.activeInHierarchy) return;
             if (c is Behaviour b && !b.m_enabled) return;
             c.m_onEnabled = true;
+            c.m_enabledPhase = s_phase;
             sendMessage(c, "OnEnable");
         }
 

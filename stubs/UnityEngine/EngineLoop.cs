@@ -140,6 +140,7 @@ namespace UnityEngine
                 c.m_update = loopDelegate(c, "Update");
                 c.m_fixedUpdate = loopDelegate(c, "FixedUpdate");
                 c.m_lateUpdate = loopDelegate(c, "LateUpdate");
+                MouseEvents.noteListener(c);
                 sendMessage(c, "Awake");
             }
             if (c.m_destroyed || c.m_onEnabled || !c.gameObject.activeInHierarchy) return;

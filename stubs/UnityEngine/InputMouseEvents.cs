@@ -1,15 +1,23 @@
 // Stand-in for Unity's mouse events (SendMouseEvents): each frame, before Update, the scripts on the collider under
 // Input.mousePosition, hit by the main camera's ray, get OnMouseDown, OnMouseOver, and while the left button stays down
 // the pressed one gets OnMouseDrag, then OnMouseUp when it is released.
+using System;
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     internal static class MouseEvents
     {
         static GameObject s_oDown;
+        static readonly string[] s_asMessages = { "OnMouseDown", "OnMouseOver", "OnMouseDrag", "OnMouseUp" };
+        static readonly Dictionary<Type, bool> s_dListens = new Dictionary<Type, bool>();
+        // The scripts that have a mouse message, noted when they wake.
+        static readonly List<Component> s_aoListeners = new List<Component>();
 
         internal static void send()
         {
-            GameObject oHit = hit();
+            // No script to tell, no ray to cast (the result is the same).
+            GameObject oHit = anyListener() ? hit() : null;
             if (Input.GetMouseButtonDown(0))
             {
                 s_oDown = oHit;
@@ -27,7 +35,21 @@ namespace UnityEngine
             if (oHit != null) message(oHit, "OnMouseOver");
         }
 
-        internal static void reset() { s_oDown = null; }
+        internal static void reset() { s_oDown = null; s_aoListeners.Clear(); }
+
+        internal static void noteListener(Component _oComponent)
+        {
+            Type t = _oComponent.GetType();
+            if (!s_dListens.TryGetValue(t, out bool bListens))
+                s_dListens[t] = bListens = Array.Exists(s_asMessages, s => EngineLoop.findMessage(t, s) != null);
+            if (bListens) s_aoListeners.Add(_oComponent);
+        }
+
+        static bool anyListener()
+        {
+            s_aoListeners.RemoveAll(c => c.m_destroyed);
+            return s_aoListeners.Exists(c => c.gameObject.activeInHierarchy);
+        }
 
         // The nearest collider (not on the Ignore Raycast layer) on the main camera's ray through the mouse position.
         static GameObject hit()

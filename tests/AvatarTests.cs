@@ -29,12 +29,21 @@ public class AvatarTests
         TestWorld.step(2);
     }
 
-    // From the main menu: Players, then its New Player button.
+    // From the main menu, with the pad: down to Players, then down to its New Player button.
     static void newPlayer()
     {
-        click(Scenes.s_oMainMenu.m_screen.transform, "Players");
+        TestWorld.step(2);
+        for (int i = 0; i < 6; i++)
+            press("UIDown");
+        Assert.Equal("Players", EventSystem.current.currentSelectedGameObject.name);
+        press("UISubmit");
+        TestWorld.step(2);
         Assert.True(Scenes.s_oPlayers.m_bActive);
-        click(Scenes.s_oPlayers.m_screen.transform, "SelectPlayerUI/NewPlayer");
+        for (int i = 0; i < 4 && EventSystem.current.currentSelectedGameObject.name != "NewPlayer"; i++)
+            press("UIDown");
+        Assert.Equal("NewPlayer", EventSystem.current.currentSelectedGameObject.name);
+        press("UISubmit");
+        TestWorld.step(2);
         Assert.True(Scenes.s_oAvatarEditor.m_bActive);
     }
 

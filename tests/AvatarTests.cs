@@ -29,6 +29,24 @@ public class AvatarTests
         TestWorld.step(2);
     }
 
+    // From the main menu, with the pad: down to Players, then down to its New Player button.
+    static void newPlayer()
+    {
+        TestWorld.step(2);
+        for (int i = 0; i < 6; i++)
+            press("UIDown");
+        Assert.Equal("Players", EventSystem.current.currentSelectedGameObject.name);
+        press("UISubmit");
+        TestWorld.step(2);
+        Assert.True(Scenes.s_oPlayers.m_bActive);
+        for (int i = 0; i < 4 && EventSystem.current.currentSelectedGameObject.name != "NewPlayer"; i++)
+            press("UIDown");
+        Assert.Equal("NewPlayer", EventSystem.current.currentSelectedGameObject.name);
+        press("UISubmit");
+        TestWorld.step(2);
+        Assert.True(Scenes.s_oAvatarEditor.m_bActive);
+    }
+
     static void open(SoccerTeam _oTeam, int _iMember, AvatarEditor.Section _eSection)
     {
         AvatarEditor.loadWithConfig(_oTeam, _iMember, _eSection);
@@ -66,7 +84,7 @@ public class AvatarTests
     public void NewPlayerIsEditedSavedListedAfterRestartAndDeleted()
     {
         TestWorld.boot();
-        open(null, 0, AvatarEditor.Section.Avatar);
+        newPlayer();
         Transform oMain = editor.m_mainScreen.transform;
         Assert.True(avatar.IsMale());
         Assert.False(editor.m_loadButton.interactable);
@@ -115,7 +133,7 @@ public class AvatarTests
         Assert.True(editor.m_loadButton.interactable);
 
         TestWorld.restart();
-        open(null, 0, AvatarEditor.Section.Avatar);
+        newPlayer();
         click(oMain = editor.m_mainScreen.transform, "AvatarButtons/Load");
         TestWorld.step(6);
         AvatarLoadPanel oLoad = SceneSingleton<AvatarLoadPanel>.Instance;

@@ -5,6 +5,8 @@ using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using UnityEditor.Events;
 using Object = UnityEngine.Object;
 using CT = SuperAvatar.ControlType;
 //====================================================================================================================
@@ -355,7 +357,15 @@ public static partial class Scenes
         oPicker.m_oCanvas.SetActive(false);
         oPicker.m_oMenuCanvas = oPicker.m_oCanvas.GetComponent<MenuCanvas>();
         oPicker.m_oMenuCanvas.m_isPopUp = true;
-        oPicker.m_oReferenceButton = uiButton(oPicker.m_oCanvas.transform, "ColorButton");
+        // The palette's grid lays out the copies of the reference button, whose scene listeners each copy keeps.
+        var oGrid = uiNode(oPicker.m_oCanvas.transform, "Grid", typeof(GridLayoutGroup)).GetComponent<GridLayoutGroup>();
+        oGrid.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
+        oGrid.constraintCount = 4;
+        Button oColor = oPicker.m_oReferenceButton = uiButton(oGrid.transform, "ColorButton");
+        UnityEventTools.AddObjectPersistentListener(oColor.onClick, oPicker.OnButtonPressed, oColor);
+        var oSelect = new EventTrigger.Entry { eventID = EventTriggerType.Select };
+        UnityEventTools.AddObjectPersistentListener(oSelect.callback, oPicker.OnHighlighted, oColor);
+        oColor.gameObject.AddComponent<EventTrigger>().triggers.Add(oSelect);
         oPicker.m_oSelected = uiNode(oPicker.m_oCanvas.transform, "Selected", typeof(Image)).GetComponent<Image>();
 
         // The load panel: a grid of saved players' heads made from its source button.

@@ -56,7 +56,7 @@ public class AvatarTests
         click(category(_eCategory), _sPath);
         ColorPicker oPicker = SceneSingleton<ColorPicker>.Instance;
         Assert.True(oPicker.m_bIsOpen);
-        oPicker.OnButtonPressed(oPicker.m_oCanvas.transform.GetChild(_iColor + 2).GetComponent<Button>());
+        oPicker.m_oCanvas.transform.Find("Grid").GetChild(_iColor + 1).GetComponent<Button>().onClick.Invoke();
         TestWorld.step(2);
     }
 

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.EventSystems: UIBehaviour, EventSystem (current, selection), event data, handler interfaces, ExecuteEvents.
+// Stand-in for Unity's UnityEngine.EventSystems: UIBehaviour, EventSystem (current, selection), event data, handler interfaces, ExecuteEvents,
+// EventTrigger (its entries' callbacks for the events the event system sends).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -100,5 +101,31 @@ namespace UnityEngine.EventSystems
 
         protected override void OnEnable() { m_EventSystems.Add(this); }
         protected override void OnDisable() { m_EventSystems.Remove(this); }
+    }
+
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
+
+    public class EventTrigger : MonoBehaviour, ISelectHandler
+    {
+        [System.Serializable]
+        public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+
+        [System.Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        private List<Entry> m_Delegates = new List<Entry>();
+        public List<Entry> triggers { get { return m_Delegates; } set { m_Delegates = value; } }
+
+        private void Execute(EventTriggerType id, BaseEventData eventData)
+        {
+            foreach (Entry e in m_Delegates)
+                if (e.eventID == id) e.callback.Invoke(eventData);
+        }
+
+        public virtual void OnSelect(BaseEventData eventData) { Execute(EventTriggerType.Select, eventData); }
     }
 }

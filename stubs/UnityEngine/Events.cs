@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent, which keeps its listeners and calls them on Invoke.
+// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent, which keeps its listeners and calls them on Invoke;
+// and UnityEditor.Events.UnityEventTools, which sets a listener in the scene (persistent), as the host's scenes do.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -22,6 +23,22 @@ namespace UnityEngine.Events
         public void RemoveAllListeners() { m_Calls.Clear(); }
         // A snapshot: listeners added or removed during Invoke count from the next Invoke.
         protected Delegate[] Calls() { return m_Calls.ToArray(); }
+
+        // Listeners set in the scene are serialized with the event: a clone keeps them, an object argument inside
+        // the cloned tree pointing at its clone. Unity calls them before the ones added in code.
+        [Serializable]
+        class PersistentCall
+        {
+            public Delegate m_Call;
+            public Object m_Argument;
+        }
+        private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        internal void AddPersistentCall(Delegate call, Object argument) { m_PersistentCalls.Add(new PersistentCall { m_Call = call, m_Argument = argument }); }
+        protected void InvokePersistent()
+        {
+            foreach (PersistentCall p in m_PersistentCalls.ToArray()) p.m_Call.DynamicInvoke(p.m_Argument);
+        }
     }
 
     [Serializable]
@@ -29,7 +46,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) { AddCall(call); }
         public void RemoveListener(UnityAction call) { RemoveCall(call); }
-        public void Invoke() { foreach (UnityAction call in Calls()) call(); }
+        public void Invoke() { InvokePersistent(); foreach (UnityAction call in Calls()) call(); }
     }
 
     [Serializable]
@@ -37,7 +54,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
         public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in Calls()) call(arg0); }
+        public void Invoke(T0 arg0) { InvokePersistent(); foreach (UnityAction<T0> call in Calls()) call(arg0); }
     }
 
     [Serializable]
@@ -45,6 +62,17 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
         public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> call in Calls()) call(arg0, arg1); }
+        public void Invoke(T0 arg0, T1 arg1) { InvokePersistent(); foreach (UnityAction<T0, T1> call in Calls()) call(arg0, arg1); }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    public static class UnityEventTools
+    {
+        public static void AddObjectPersistentListener<T>(UnityEngine.Events.UnityEventBase unityEvent, UnityEngine.Events.UnityAction<T> call, T argument) where T : UnityEngine.Object
+        {
+            unityEvent.AddPersistentCall(call, argument);
+        }
     }
 }

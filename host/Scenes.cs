@@ -8,6 +8,8 @@ using UnityEngine.SceneManagement;
 public static partial class Scenes
 {
     public const string MENU = "MainMenu";
+    // The stadium a Super Blast match is played in (MatchRulesBehavior sets it).
+    public const string SUPER_BLAST = "SuperBlast";
 
     // The menu scene's parts, for the area builders: the persistent managers' root, the menu's state machine
     // (screen states go under it, as siblings) and the canvas the screens' visuals go under.
@@ -21,6 +23,7 @@ public static partial class Scenes
         SceneManager.RegisterScene(MENU, buildMenu);
         foreach (string sStadium in STADIUMS)
             SceneManager.RegisterScene(sStadium, buildStadium);
+        SceneManager.RegisterScene(SUPER_BLAST, buildStadium);
         SceneManager.RegisterScene(PROTOTYPE, buildPrototype);
         SceneManager.RegisterScene(PROTOTYPE_PATH, buildPrototype);
     }

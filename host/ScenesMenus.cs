@@ -213,7 +213,8 @@ public static partial class Scenes
         return oScreen;
     }
     //====================================================================================================================
-    // The modifiers: a button each, in eSuperBlastElement order, with its "on" mark; then Continue.
+    // The modifiers: a button each, in eSuperBlastElement order, with its "on" mark, showing its details when selected;
+    // then Continue, to the legacy flow (buildLegacyMatchScreens).
     public static MenuScreenState buildSuperBlastScreen()
     {
         MenuScreenState oState = addScreen("SuperBlast");
@@ -231,6 +232,9 @@ public static partial class Scenes
             BlastCategory oCategory = oButton.gameObject.AddComponent<BlastCategory>();
             oCategory.m_SuperBlastElement = e;
             oButton.onClick.AddListener(() => oBlast.ButtonPressed(oCategory));
+            EventTrigger.Entry oSelect = new EventTrigger.Entry { eventID = EventTriggerType.Select };
+            oSelect.callback.AddListener(_ => oBlast.ButtonSelected(oCategory));
+            oButton.gameObject.AddComponent<EventTrigger>().triggers.Add(oSelect);
             aoOn[(int)e] = uiChild<Image>(oButton.transform, "On");
             if (e == eSuperBlastElement.LivingNet)
                 oCanvas.firstItem = oButton;
@@ -246,7 +250,7 @@ public static partial class Scenes
         oBlast.m_MultiballOn = aoOn[8];
         oBlast.m_details = uiChild<TextMeshProUGUI>(oScreen, "Details", 100.0f);
         oBlast.m_continueButton = buildButton(oScreen, "Continue", -500.0f, oBlast.NextPressed);
-        oBlast.m_continueText = oBlast.m_continueButton.GetComponentInChildren<TextMeshProUGUI>();
+        oBlast.m_continueText = oBlast.m_continueButton.GetComponentInChildren<TextMeshProUGUI>(true);
         return oState;
     }
 }

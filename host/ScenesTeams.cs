@@ -378,8 +378,8 @@ public static partial class Scenes
         return oVersus;
     }
     //====================================================================================================================
-    // The tennis-derived flow the game modes route through: stage → rules (difficulty) → doubles team selection →
-    // versus with per-player pad remap → match; with the quick-match avatars (MenuVisuals) and the tweaks.
+    // The tennis-derived flow Super Blast routes through: stage → rules (difficulty) → doubles team selection →
+    // versus with per-player pad remap → the match in the rules' scene; with the quick-match avatars (MenuVisuals) and the tweaks.
     public static void buildLegacyMatchScreens()
     {
         sceneNode(s_oCanvas, "TennisTweaks", typeof(TennisTweaks));
@@ -401,7 +401,12 @@ public static partial class Scenes
 
         Transform oScreen = s_oVSScreen.m_screen.transform;
         VSScreenBehavior oVS = comp<VSScreenBehavior>(s_oVSScreen);
-        oVS.m_nextState = s_oStartMatch;
+        // Super Blast's Continue leads here; its rules set the scene, which the versus screen's next state loads.
+        BlastMenuBehavior oBlast = s_oSuperBlast.GetComponent<BlastMenuBehavior>();
+        oBlast.m_nextState = oBlast.m_nextStateTournament = s_oStageSelection;
+        State oLoadLevel = add<State>("LoadLevel", s_oMenuMachine.transform);
+        oLoadLevel.gameObject.AddComponent<InvokeEvent>().m_oEvent.AddListener(s_oMainMenu.m_screen.GetComponentInChildren<MenuHelper>(true).LoadLevel);
+        oVS.m_nextState = oLoadLevel;
         oVS.m_button = buildButton(oScreen, "Continue", -400.0f);
         oVS.m_remapScreens = new GameObject[4];
         oVS.m_remapTexts = new TextMeshProUGUI[4];

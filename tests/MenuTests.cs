@@ -374,8 +374,12 @@ public class MenuTests
         Assert.True(oCommon.IsBlastMode());
         Assert.False(oBlast.m_continueButton.interactable);
 
+        // The selected modifier shows its details; a press toggles it (and names Continue).
+        Assert.Equal("The nets come alive and move along the goal line.", oBlast.m_details.text);
         press("UISubmit");
+        Assert.Equal("Continue", oBlast.m_continueText.text);
         press("UIDown");
+        Assert.Equal("The pitch tilts and bumps the ball around.", oBlast.m_details.text);
         press("UISubmit");
         Assert.Equal(new[] { eSuperBlastElement.LivingNet, eSuperBlastElement.CrazyCourt }, oCommon.m_blastElements);
         Assert.True(oBlast.m_LivingNetOn.enabled && oBlast.m_crazyCourtOn.enabled);
@@ -394,6 +398,29 @@ public class MenuTests
         oCommon.SetGameModeTournament();
         Assert.False(oCommon.IsBlastMode());
         Assert.True(oCommon.IsTournament());
+    }
+
+    [Fact]
+    public void SuperBlastContinueGoesThroughStageRulesTeamsAndVersusToItsMatch()
+    {
+        TestWorld.boot();
+        press("UIDown");
+        press("UISubmit");
+        TestWorld.step();
+        press("UISubmit");
+        ExecuteEvents.Execute(Scenes.s_oSuperBlast.GetComponent<BlastMenuBehavior>().m_continueButton.gameObject,
+            new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        foreach (MenuScreenState oScreen in new[] { Scenes.s_oStageSelection, Scenes.s_oMatchRules, Scenes.s_oTeamSelection, Scenes.s_oVSScreen })
+        {
+            TestWorld.step(2);
+            Assert.True(oScreen.m_bActive, oScreen.name);
+            press("UISubmit");
+        }
+        for (int i = 0; i < 200 && (StateMachineSingleton<GameplayManager>.Instance == null || StateMachineSingleton<GameplayManager>.Instance.m_oMatchState == null); i++)
+            TestWorld.step();
+        Assert.Equal(Scenes.SUPER_BLAST, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.NotNull(StateMachineSingleton<GameplayManager>.Instance.m_oMatchState);
+        Assert.Equal(new[] { eSuperBlastElement.LivingNet }, SceneSingleton<GameCommon>.Instance.m_blastElements);
     }
 
     [Fact]

@@ -89,16 +89,25 @@ public static partial class Scenes
 
         oMessage.m_buttonsYesNo = uiNode(oMessage.m_screen.transform, "YesNo");
         oCanvas.firstItem = buildButton(oMessage.m_buttonsYesNo.transform, "Yes", 0.0f, oMessage.Accept, -100.0f);
-        buildButton(oMessage.m_buttonsYesNo.transform, "No", 0.0f, oMessage.Cancel, 100.0f);
+        // Each row's buttons lead only to each other (the screen's buttons lie under the pop-up).
+        linkRow(oCanvas.firstItem, buildButton(oMessage.m_buttonsYesNo.transform, "No", 0.0f, oMessage.Cancel, 100.0f));
         oMessage.m_buttonsOk = uiNode(oMessage.m_screen.transform, "Ok");
-        buildButton(oMessage.m_buttonsOk.transform, "OkButton", 0.0f, oMessage.Accept);
+        linkRow(buildButton(oMessage.m_buttonsOk.transform, "OkButton", 0.0f, oMessage.Accept));
         oMessage.m_buttonsSaveIgnoreCancel = uiNode(oMessage.m_screen.transform, "SaveIgnoreCancel");
-        buildButton(oMessage.m_buttonsSaveIgnoreCancel.transform, "Save", 0.0f, oMessage.Save, -200.0f);
-        buildButton(oMessage.m_buttonsSaveIgnoreCancel.transform, "Ignore", 0.0f, oMessage.Ignore);
-        buildButton(oMessage.m_buttonsSaveIgnoreCancel.transform, "Cancel", 0.0f, oMessage.Cancel, 200.0f);
+        linkRow(buildButton(oMessage.m_buttonsSaveIgnoreCancel.transform, "Save", 0.0f, oMessage.Save, -200.0f),
+            buildButton(oMessage.m_buttonsSaveIgnoreCancel.transform, "Ignore", 0.0f, oMessage.Ignore),
+            buildButton(oMessage.m_buttonsSaveIgnoreCancel.transform, "Cancel", 0.0f, oMessage.Cancel, 200.0f));
 
         oMessage.m_screen.SetActive(false);
         return oMessage;
+    }
+    //====================================================================================================================
+    // Explicit navigation along a row: left and right to the neighbours, nothing beyond.
+    static void linkRow(params Selectable[] _aoRow)
+    {
+        for (int i = 0; i < _aoRow.Length; i++)
+            _aoRow[i].navigation = new Navigation { mode = Navigation.Mode.Explicit,
+                selectOnLeft = i > 0 ? _aoRow[i - 1] : null, selectOnRight = i + 1 < _aoRow.Length ? _aoRow[i + 1] : null };
     }
     //====================================================================================================================
     public static VirtualKeyboard buildVirtualKeyboard(Transform _oParent)

@@ -193,11 +193,19 @@ public class AvatarTests
         press("UICancel");
         press("UICancel");
         Assert.False(message.IsFinished());
-        message.Cancel();
+        // The pad stays on the dialog's row: Cancel at its right end, Ignore next to it.
+        for (int i = 0; i < 3; i++)
+            press("UIRight");
+        Assert.Equal("Cancel", EventSystem.current.currentSelectedGameObject.name);
+        press("UISubmit");
         TestWorld.step(4);
         Assert.Equal(1, iExits);
         press("UICancel");
-        message.Ignore();
+        for (int i = 0; i < 3; i++)
+            press("UIRight");
+        press("UILeft");
+        Assert.Equal("Ignore", EventSystem.current.currentSelectedGameObject.name);
+        press("UISubmit");
         TestWorld.step(4);
         Assert.Equal(2, iExits);
         Assert.NotEqual(palette(7).r, oTeam.m_oAvatarTeamData.getControlValue("shortsColor").m_color[0]);

@@ -294,8 +294,8 @@ public static partial class Scenes
         oSettings.m_aoStadiumPreviews = Array.ConvertAll(Enum.GetNames(typeof(SoccerMatchSettings.eStadiumType)),
             s => Sprite.Create(new Texture2D(4, 4) { name = s }, new Rect(0, 0, 4, 4), Vector2.zero));
 
+        // The preview ball is a 3D object of the scene, not of the hidden screen, so the screen's start finds its mesh.
         GameObject oBall = new GameObject("BallPreview");
-        oBall.transform.SetParent(oScreen, false);
         oBall.AddComponent<StateMachine>().m_bUpdateByUnity = false;
         oSettings.m_oBallMeshFilter = add<MeshFilter>("Mesh", oBall.transform);
         oSettings.m_oBall = oBall.AddComponent<BallEntity>();

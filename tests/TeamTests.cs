@@ -258,6 +258,7 @@ public class TeamTests
         TestWorld.step(2);
         MatchSettingsBehavior oSettingsUI = Scenes.s_oMatchSettings.GetComponent<MatchSettingsBehavior>();
         Assert.Equal("Medium", oSettingsUI.m_oTextDifficulty.text);
+        Assert.Equal("Classic", oSettingsUI.m_oBallMeshFilter.sharedMesh.name);
         press("UIRight");
         press("UIDown");
         press("UIRight");

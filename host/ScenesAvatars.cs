@@ -269,6 +269,8 @@ public static partial class Scenes
             aoSlots[i] = sceneNode(tStage, "Slot" + i, typeof(GoldenAxe));
             aoSlots[i].transform.localPosition = avSlots[i];
             aoAvatars[i] = buildAvatar(sceneNode(aoSlots[i].transform, "Turntable").transform, asAvatars[i]);
+            // The kit being edited is drawn by its camera every frame; the editor redraws the other two on a change.
+            aoAvatars[i].GetComponent<AvatarTextureController>().m_bRealtime = true;
             aoSlots[i].SetActive(false);
         }
         oEditor.m_oAvatarPlayer = aoAvatars[0];

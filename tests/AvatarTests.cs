@@ -147,6 +147,7 @@ public class AvatarTests
 
         click(oMain, "KitButtons/Shirt");
         pickColor(CustomizableCategoriesEnum.Shirt, "Colors/" + SuperAvatar.kTeamShirtColorPrimary, 3);
+        Assert.True(avatar.GetComponent<AvatarTextureController>().m_oCamera.isActiveAndEnabled);
         press("UICancel");
         press("UIRandom");
         Assert.Same(editor.m_oAvatarAwayColors, avatar);

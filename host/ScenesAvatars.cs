@@ -107,6 +107,7 @@ public static partial class Scenes
             avatarResource("headAccesory", true, avatarMeshes("headband", "cap", "glasses")),
             avatarResource(SuperAvatar.kTeamCrest, false, avatarCrests()),
             avatarResource("flagTexture", true, avatarTextures("flag_spain", "flag_england", "flag_france", "flag_brazil")),
+            avatarResource("shapeTexture", false, avatarTextures("shape_circle", "shape_star", "shape_stripe", "shape_shield")),
         };
 
         var oManager = o.GetComponent<AvatarManager>();
@@ -345,9 +346,10 @@ public static partial class Scenes
             oEditor.m_aaoSectionObjects[i].m_aoList.AddRange(i == 0 ? new[] { aoSlots[0], oAvatarButtons } : new[] { aoSlots[0], aoSlots[1], aoSlots[2], oKitButtons });
         }
 
-        // The tab bar of the category screens.
+        // The tab bar of the category screens, at the top.
         var oTop = uiNode(s_oCanvas, "TopButtons", typeof(TopButtons)).GetComponent<TopButtons>();
         oTop.topButtons = uiNode(oTop.transform, "Bar");
+        oTop.topButtons.transform.localPosition = new Vector3(0f, 500f, 0f);
         oTop.topButtons.SetActive(false);
         oTop.buttons = new[] { uiButton(oTop.topButtons.transform, "Assets", oTop.OnAssetButtonPressed),
             uiButton(oTop.topButtons.transform, "Modifiers", oTop.OnModifiersButtonPressed), uiButton(oTop.topButtons.transform, "Colors", oTop.OnColorsButtonPressed) };

@@ -254,7 +254,7 @@ public static partial class Scenes
     }
     //====================================================================================================================
     // The crest painter: its render camera (off, rendered on demand into a crest-sized target), the stamp shape, the
-    // canvas quad and the Save button. The team in edit mode is handed to it once the screen is up; Cancel leaves.
+    // canvas quad, the Save button and the shapes. The team in edit mode is handed to it once the screen is up; Cancel leaves.
     public static CrestEditor buildCrestEditorScreen()
     {
         Transform oScreen = s_oCrestEditor.m_screen.transform;
@@ -264,9 +264,20 @@ public static partial class Scenes
         oCrest.m_oCamera.enabled = false;
         oCrest.m_oShapeParent = sceneNode(oCrest.transform, "ShapeParent").transform;
         oCrest.m_oShape = sceneNode(oCrest.m_oShapeParent, "Shape", typeof(MeshRenderer));
+        withMaterial(oCrest.m_oShape.GetComponent<MeshRenderer>(), "Shape");
         oCrest.m_oCanvas = withMaterial(sceneNode(oCrest.transform, "Canvas", typeof(MeshRenderer)).GetComponent<MeshRenderer>(), "Crest");
         oCrest.m_oValidArea = sceneNode(oCrest.transform, "ValidArea", typeof(BoxCollider)).GetComponent<BoxCollider>();
         buildButton(oScreen, "Save", -300.0f, oCrest.onSavePressed);
+        // The shapes: a category screen of the avatar editor (its button here), setting "shapeTexture" on the editor's
+        // current avatar, whose control shows it on the stamp shape.
+        AvatarEditor oEditor = s_oAvatarEditor.GetComponent<AvatarEditor>();
+        var aoScreens = new System.Collections.Generic.List<GameObject>(oEditor.m_categoriesScreens);
+        GameObject oShapes = avatarCategory(uiNode(oScreen, "Categories").transform, CustomizableCategoriesEnum.CrestShape, aoScreens, oScreen.gameObject, oEditor);
+        oEditor.m_categoriesScreens = aoScreens.ToArray();
+        categoryContainer(oShapes, buildAssetPanel(oShapes, "shapeTexture", AssetButton.AssetType.Texture).referenceButton.transform.parent.gameObject, null);
+        oCrest.m_oCategoryContainer = oShapes.GetComponent<CategoryContainer>();
+        foreach (SuperAvatar oAvatar in new[] { oEditor.m_oAvatarPlayer, oEditor.m_oAvatarAwayColors, oEditor.m_oAvatarGoalkeeper })
+            oAvatar.m_controlList.Add(avatarControl("shapeTexture", SuperAvatar.ControlType.TextureChange, oCrest.m_oShape.transform));
         // The screen slides: it is still up in the frame Cancel leaves it, when the painter asks to save.
         Animator oSlide = s_oCrestEditor.m_screen.AddComponent<Animator>();
         foreach (string sClip in new[] { "menuRightToCentre", "menuCentreToRight", "menuCentreToLeft", "menuLeftToCentre" })

@@ -1,5 +1,5 @@
 /// <summary>
-/// The avatar editor's category screens: the avatar's parts first, then the kit's.
+/// The avatar editor's category screens: the avatar's parts first, then the kit's, then the crest editor's shapes.
 /// </summary>
 public enum CustomizableCategoriesEnum
 {
@@ -9,5 +9,6 @@ public enum CustomizableCategoriesEnum
     Shirt,
     Shorts,
     Socks,
-    Crest
+    Crest,
+    CrestShape
 }

@@ -34,9 +34,12 @@ public static class SoccerTeamExtension
         foreach (Transform oObject in oCrestControl.m_controlObjects)
         {
             Renderer oRenderer = oObject.GetComponent<Renderer>();
+            Projector oProjector = oObject.GetComponent<Projector>();
             Image oImage = oObject.GetComponent<Image>();
             if (oRenderer != null)
                 oRenderer.material.SetTexture(sProperty, oTexture);
+            if (oProjector != null)
+                oProjector.material.SetTexture(sProperty, oTexture);
             if (oImage != null)
             {
                 oImage.enabled = true;

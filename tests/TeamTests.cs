@@ -49,6 +49,7 @@ public class TeamTests
     }
 
     static T ui<T>(MenuScreenState _oScreen) where T : Component { return _oScreen.m_screen.GetComponentInChildren<T>(true); }
+    static T ui<T>(MenuScreenState _oScreen, string _sPath) where T : Component { return _oScreen.m_screen.transform.Find(_sPath).GetComponent<T>(); }
 
     static int[] numbers(SoccerTeam _oTeam) { return _oTeam.m_aoMembers.Select(m => m.m_iShirtNumber).ToArray(); }
 
@@ -238,11 +239,20 @@ public class TeamTests
         press("UISubmit");                              // the crest editor
         TestWorld.step(2);
         Assert.True(Scenes.s_oCrestEditor.m_bActive);
+        ui<UnityEngine.UI.Button>(Scenes.s_oCrestEditor, "CrestShape").onClick.Invoke();
+        TestWorld.step(2);
+        press("UISubmit");                              // a shape
+        Assert.True(SceneSingleton<CrestEditor>.Instance.m_oShape.activeSelf);
         press("UIDelete");                              // a stamp
         press("UICancel");
         TestWorld.step(2);
         press("UISubmit");                              // Save
         Assert.Equal("Brazil 2", oCopy.m_oAvatarTeamData.getControlValue(SuperAvatar.kTeamCrest).m_string);
+        press("UIUp", 0, 4);
+        press("UISubmit");                              // the squad: a player wears the painted crest
+        TestWorld.step(2);
+        Assert.Same(SceneSingleton<SoccerCrestManager>.Instance.getCrest("Brazil 2"),
+            ui<SuperAvatar>(Scenes.s_oSquadEditor).transform.Find("Body/Crest").GetComponent<Projector>().material.GetTexture("_diffuse"));
 
         TestWorld.restart();
         Assert.Equal("Brazil 2", teams.getTeamNoRandom("Brazil 2").getCrest().texture.name);

@@ -56,7 +56,12 @@ public class AvatarTests
         click(category(_eCategory), _sPath);
         ColorPicker oPicker = SceneSingleton<ColorPicker>.Instance;
         Assert.True(oPicker.m_bIsOpen);
-        oPicker.m_oCanvas.transform.Find("Grid").GetChild(_iColor + 1).GetComponent<Button>().onClick.Invoke();
+        // The grid's rows of four: down moves four colours on.
+        Transform oGrid = oPicker.m_oCanvas.transform.Find("Grid");
+        int iSelected = EventSystem.current.currentSelectedGameObject.transform.GetSiblingIndex();
+        press("UIDown");
+        Assert.Equal((iSelected + 3) % 16 + 1, EventSystem.current.currentSelectedGameObject.transform.GetSiblingIndex());
+        oGrid.GetChild(_iColor + 1).GetComponent<Button>().onClick.Invoke();
         TestWorld.step(2);
     }
 

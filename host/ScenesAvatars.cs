@@ -366,6 +366,8 @@ public static partial class Scenes
         oGrid.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
         oGrid.constraintCount = 4;
         Button oColor = oPicker.m_oReferenceButton = uiButton(oGrid.transform, "ColorButton");
+        // Explicit: the picker sets each copy's neighbours, wrapping around the rows.
+        oColor.navigation = new Navigation { mode = Navigation.Mode.Explicit };
         UnityEventTools.AddObjectPersistentListener(oColor.onClick, oPicker.OnButtonPressed, oColor);
         var oSelect = new EventTrigger.Entry { eventID = EventTriggerType.Select };
         UnityEventTools.AddObjectPersistentListener(oSelect.callback, oPicker.OnHighlighted, oColor);

@@ -5,6 +5,8 @@ using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using UnityEditor.Events;
 using Object = UnityEngine.Object;
 using CT = SuperAvatar.ControlType;
 //====================================================================================================================
@@ -105,6 +107,7 @@ public static partial class Scenes
             avatarResource("headAccesory", true, avatarMeshes("headband", "cap", "glasses")),
             avatarResource(SuperAvatar.kTeamCrest, false, avatarCrests()),
             avatarResource("flagTexture", true, avatarTextures("flag_spain", "flag_england", "flag_france", "flag_brazil")),
+            avatarResource("shapeTexture", false, avatarTextures("shape_circle", "shape_star", "shape_stripe", "shape_shield")),
         };
 
         var oManager = o.GetComponent<AvatarManager>();
@@ -267,6 +270,8 @@ public static partial class Scenes
             aoSlots[i] = sceneNode(tStage, "Slot" + i, typeof(GoldenAxe));
             aoSlots[i].transform.localPosition = avSlots[i];
             aoAvatars[i] = buildAvatar(sceneNode(aoSlots[i].transform, "Turntable").transform, asAvatars[i]);
+            // The kit being edited is drawn by its camera every frame; the editor redraws the other two on a change.
+            aoAvatars[i].GetComponent<AvatarTextureController>().m_bRealtime = true;
             aoSlots[i].SetActive(false);
         }
         oEditor.m_oAvatarPlayer = aoAvatars[0];
@@ -341,9 +346,10 @@ public static partial class Scenes
             oEditor.m_aaoSectionObjects[i].m_aoList.AddRange(i == 0 ? new[] { aoSlots[0], oAvatarButtons } : new[] { aoSlots[0], aoSlots[1], aoSlots[2], oKitButtons });
         }
 
-        // The tab bar of the category screens.
+        // The tab bar of the category screens, at the top.
         var oTop = uiNode(s_oCanvas, "TopButtons", typeof(TopButtons)).GetComponent<TopButtons>();
         oTop.topButtons = uiNode(oTop.transform, "Bar");
+        oTop.topButtons.transform.localPosition = new Vector3(0f, 500f, 0f);
         oTop.topButtons.SetActive(false);
         oTop.buttons = new[] { uiButton(oTop.topButtons.transform, "Assets", oTop.OnAssetButtonPressed),
             uiButton(oTop.topButtons.transform, "Modifiers", oTop.OnModifiersButtonPressed), uiButton(oTop.topButtons.transform, "Colors", oTop.OnColorsButtonPressed) };
@@ -355,7 +361,17 @@ public static partial class Scenes
         oPicker.m_oCanvas.SetActive(false);
         oPicker.m_oMenuCanvas = oPicker.m_oCanvas.GetComponent<MenuCanvas>();
         oPicker.m_oMenuCanvas.m_isPopUp = true;
-        oPicker.m_oReferenceButton = uiButton(oPicker.m_oCanvas.transform, "ColorButton");
+        // The palette's grid lays out the copies of the reference button, whose scene listeners each copy keeps.
+        var oGrid = uiNode(oPicker.m_oCanvas.transform, "Grid", typeof(GridLayoutGroup)).GetComponent<GridLayoutGroup>();
+        oGrid.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
+        oGrid.constraintCount = 4;
+        Button oColor = oPicker.m_oReferenceButton = uiButton(oGrid.transform, "ColorButton");
+        // Explicit: the picker sets each copy's neighbours, wrapping around the rows.
+        oColor.navigation = new Navigation { mode = Navigation.Mode.Explicit };
+        UnityEventTools.AddObjectPersistentListener(oColor.onClick, oPicker.OnButtonPressed, oColor);
+        var oSelect = new EventTrigger.Entry { eventID = EventTriggerType.Select };
+        UnityEventTools.AddObjectPersistentListener(oSelect.callback, oPicker.OnHighlighted, oColor);
+        oColor.gameObject.AddComponent<EventTrigger>().triggers.Add(oSelect);
         oPicker.m_oSelected = uiNode(oPicker.m_oCanvas.transform, "Selected", typeof(Image)).GetComponent<Image>();
 
         // The load panel: a grid of saved players' heads made from its source button.

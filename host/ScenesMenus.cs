@@ -89,16 +89,25 @@ public static partial class Scenes
 
         oMessage.m_buttonsYesNo = uiNode(oMessage.m_screen.transform, "YesNo");
         oCanvas.firstItem = buildButton(oMessage.m_buttonsYesNo.transform, "Yes", 0.0f, oMessage.Accept, -100.0f);
-        buildButton(oMessage.m_buttonsYesNo.transform, "No", 0.0f, oMessage.Cancel, 100.0f);
+        // Each row's buttons lead only to each other (the screen's buttons lie under the pop-up).
+        linkRow(oCanvas.firstItem, buildButton(oMessage.m_buttonsYesNo.transform, "No", 0.0f, oMessage.Cancel, 100.0f));
         oMessage.m_buttonsOk = uiNode(oMessage.m_screen.transform, "Ok");
-        buildButton(oMessage.m_buttonsOk.transform, "OkButton", 0.0f, oMessage.Accept);
+        linkRow(buildButton(oMessage.m_buttonsOk.transform, "OkButton", 0.0f, oMessage.Accept));
         oMessage.m_buttonsSaveIgnoreCancel = uiNode(oMessage.m_screen.transform, "SaveIgnoreCancel");
-        buildButton(oMessage.m_buttonsSaveIgnoreCancel.transform, "Save", 0.0f, oMessage.Save, -200.0f);
-        buildButton(oMessage.m_buttonsSaveIgnoreCancel.transform, "Ignore", 0.0f, oMessage.Ignore);
-        buildButton(oMessage.m_buttonsSaveIgnoreCancel.transform, "Cancel", 0.0f, oMessage.Cancel, 200.0f);
+        linkRow(buildButton(oMessage.m_buttonsSaveIgnoreCancel.transform, "Save", 0.0f, oMessage.Save, -200.0f),
+            buildButton(oMessage.m_buttonsSaveIgnoreCancel.transform, "Ignore", 0.0f, oMessage.Ignore),
+            buildButton(oMessage.m_buttonsSaveIgnoreCancel.transform, "Cancel", 0.0f, oMessage.Cancel, 200.0f));
 
         oMessage.m_screen.SetActive(false);
         return oMessage;
+    }
+    //====================================================================================================================
+    // Explicit navigation along a row: left and right to the neighbours, nothing beyond.
+    static void linkRow(params Selectable[] _aoRow)
+    {
+        for (int i = 0; i < _aoRow.Length; i++)
+            _aoRow[i].navigation = new Navigation { mode = Navigation.Mode.Explicit,
+                selectOnLeft = i > 0 ? _aoRow[i - 1] : null, selectOnRight = i + 1 < _aoRow.Length ? _aoRow[i + 1] : null };
     }
     //====================================================================================================================
     public static VirtualKeyboard buildVirtualKeyboard(Transform _oParent)
@@ -222,7 +231,8 @@ public static partial class Scenes
         return oScreen;
     }
     //====================================================================================================================
-    // The modifiers: a button each, in eSuperBlastElement order, with its "on" mark; then Continue.
+    // The modifiers: a button each, in eSuperBlastElement order, with its "on" mark, showing its details when selected;
+    // then Continue, to the legacy flow (buildLegacyMatchScreens).
     public static MenuScreenState buildSuperBlastScreen()
     {
         MenuScreenState oState = addScreen("SuperBlast");
@@ -240,6 +250,9 @@ public static partial class Scenes
             BlastCategory oCategory = oButton.gameObject.AddComponent<BlastCategory>();
             oCategory.m_SuperBlastElement = e;
             oButton.onClick.AddListener(() => oBlast.ButtonPressed(oCategory));
+            EventTrigger.Entry oSelect = new EventTrigger.Entry { eventID = EventTriggerType.Select };
+            oSelect.callback.AddListener(_ => oBlast.ButtonSelected(oCategory));
+            oButton.gameObject.AddComponent<EventTrigger>().triggers.Add(oSelect);
             aoOn[(int)e] = uiChild<Image>(oButton.transform, "On");
             if (e == eSuperBlastElement.LivingNet)
                 oCanvas.firstItem = oButton;
@@ -255,7 +268,7 @@ public static partial class Scenes
         oBlast.m_MultiballOn = aoOn[8];
         oBlast.m_details = uiChild<TextMeshProUGUI>(oScreen, "Details", 100.0f);
         oBlast.m_continueButton = buildButton(oScreen, "Continue", -500.0f, oBlast.NextPressed);
-        oBlast.m_continueText = oBlast.m_continueButton.GetComponentInChildren<TextMeshProUGUI>();
+        oBlast.m_continueText = oBlast.m_continueButton.GetComponentInChildren<TextMeshProUGUI>(true);
         return oState;
     }
 }

@@ -268,7 +268,7 @@ public static partial class Scenes
     }
     //====================================================================================================================
     // The crest painter: its render camera (off, rendered on demand into a crest-sized target), the stamp shape, the
-    // canvas quad and the Save button. The team in edit mode is handed to it once the screen is up; Cancel leaves.
+    // canvas quad, the Save button and the shapes. The team in edit mode is handed to it once the screen is up; Cancel leaves.
     public static CrestEditor buildCrestEditorScreen()
     {
         Transform oScreen = s_oCrestEditor.m_screen.transform;
@@ -278,9 +278,20 @@ public static partial class Scenes
         oCrest.m_oCamera.enabled = false;
         oCrest.m_oShapeParent = sceneNode(oCrest.transform, "ShapeParent").transform;
         oCrest.m_oShape = sceneNode(oCrest.m_oShapeParent, "Shape", typeof(MeshRenderer));
+        withMaterial(oCrest.m_oShape.GetComponent<MeshRenderer>(), "Shape");
         oCrest.m_oCanvas = withMaterial(sceneNode(oCrest.transform, "Canvas", typeof(MeshRenderer)).GetComponent<MeshRenderer>(), "Crest");
         oCrest.m_oValidArea = sceneNode(oCrest.transform, "ValidArea", typeof(BoxCollider)).GetComponent<BoxCollider>();
         buildButton(oScreen, "Save", -300.0f, oCrest.onSavePressed);
+        // The shapes: a category screen of the avatar editor (its button here), setting "shapeTexture" on the editor's
+        // current avatar, whose control shows it on the stamp shape.
+        AvatarEditor oEditor = s_oAvatarEditor.GetComponent<AvatarEditor>();
+        var aoScreens = new System.Collections.Generic.List<GameObject>(oEditor.m_categoriesScreens);
+        GameObject oShapes = avatarCategory(uiNode(oScreen, "Categories").transform, CustomizableCategoriesEnum.CrestShape, aoScreens, oScreen.gameObject, oEditor);
+        oEditor.m_categoriesScreens = aoScreens.ToArray();
+        categoryContainer(oShapes, buildAssetPanel(oShapes, "shapeTexture", AssetButton.AssetType.Texture).referenceButton.transform.parent.gameObject, null);
+        oCrest.m_oCategoryContainer = oShapes.GetComponent<CategoryContainer>();
+        foreach (SuperAvatar oAvatar in new[] { oEditor.m_oAvatarPlayer, oEditor.m_oAvatarAwayColors, oEditor.m_oAvatarGoalkeeper })
+            oAvatar.m_controlList.Add(avatarControl("shapeTexture", SuperAvatar.ControlType.TextureChange, oCrest.m_oShape.transform));
         // The screen slides: it is still up in the frame Cancel leaves it, when the painter asks to save.
         Animator oSlide = s_oCrestEditor.m_screen.AddComponent<Animator>();
         foreach (string sClip in new[] { "menuRightToCentre", "menuCentreToRight", "menuCentreToLeft", "menuLeftToCentre" })
@@ -308,8 +319,8 @@ public static partial class Scenes
         oSettings.m_aoStadiumPreviews = Array.ConvertAll(Enum.GetNames(typeof(SoccerMatchSettings.eStadiumType)),
             s => Sprite.Create(new Texture2D(4, 4) { name = s }, new Rect(0, 0, 4, 4), Vector2.zero));
 
+        // The preview ball is a 3D object of the scene, not of the hidden screen, so the screen's start finds its mesh.
         GameObject oBall = new GameObject("BallPreview");
-        oBall.transform.SetParent(oScreen, false);
         oBall.AddComponent<StateMachine>().m_bUpdateByUnity = false;
         oSettings.m_oBallMeshFilter = add<MeshFilter>("Mesh", oBall.transform);
         oSettings.m_oBall = oBall.AddComponent<BallEntity>();
@@ -392,8 +403,8 @@ public static partial class Scenes
         return oVersus;
     }
     //====================================================================================================================
-    // The tennis-derived flow the game modes route through: stage → rules (difficulty) → doubles team selection →
-    // versus with per-player pad remap → match; with the quick-match avatars (MenuVisuals) and the tweaks.
+    // The tennis-derived flow Super Blast routes through: stage → rules (difficulty) → doubles team selection →
+    // versus with per-player pad remap → the match in the rules' scene; with the quick-match avatars (MenuVisuals) and the tweaks.
     public static void buildLegacyMatchScreens()
     {
         sceneNode(s_oCanvas, "TennisTweaks", typeof(TennisTweaks));
@@ -415,7 +426,12 @@ public static partial class Scenes
 
         Transform oScreen = s_oVSScreen.m_screen.transform;
         VSScreenBehavior oVS = comp<VSScreenBehavior>(s_oVSScreen);
-        oVS.m_nextState = s_oStartMatch;
+        // Super Blast's Continue leads here; its rules set the scene, which the versus screen's next state loads.
+        BlastMenuBehavior oBlast = s_oSuperBlast.GetComponent<BlastMenuBehavior>();
+        oBlast.m_nextState = oBlast.m_nextStateTournament = s_oStageSelection;
+        State oLoadLevel = add<State>("LoadLevel", s_oMenuMachine.transform);
+        oLoadLevel.gameObject.AddComponent<InvokeEvent>().m_oEvent.AddListener(s_oMainMenu.m_screen.GetComponentInChildren<MenuHelper>(true).LoadLevel);
+        oVS.m_nextState = oLoadLevel;
         oVS.m_button = buildButton(oScreen, "Continue", -400.0f);
         oVS.m_remapScreens = new GameObject[4];
         oVS.m_remapTexts = new TextMeshProUGUI[4];

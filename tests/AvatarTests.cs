@@ -74,7 +74,12 @@ public class AvatarTests
         click(category(_eCategory), _sPath);
         ColorPicker oPicker = SceneSingleton<ColorPicker>.Instance;
         Assert.True(oPicker.m_bIsOpen);
-        oPicker.OnButtonPressed(oPicker.m_oCanvas.transform.GetChild(_iColor + 2).GetComponent<Button>());
+        // The grid's rows of four: down moves four colours on.
+        Transform oGrid = oPicker.m_oCanvas.transform.Find("Grid");
+        int iSelected = EventSystem.current.currentSelectedGameObject.transform.GetSiblingIndex();
+        press("UIDown");
+        Assert.Equal((iSelected + 3) % 16 + 1, EventSystem.current.currentSelectedGameObject.transform.GetSiblingIndex());
+        oGrid.GetChild(_iColor + 1).GetComponent<Button>().onClick.Invoke();
         TestWorld.step(2);
     }
 
@@ -174,6 +179,7 @@ public class AvatarTests
 
         click(oMain, "KitButtons/Shirt");
         pickColor(CustomizableCategoriesEnum.Shirt, "Colors/" + SuperAvatar.kTeamShirtColorPrimary, 3);
+        Assert.True(avatar.GetComponent<AvatarTextureController>().m_oCamera.isActiveAndEnabled);
         press("UICancel");
         press("UIRandom");
         Assert.Same(editor.m_oAvatarAwayColors, avatar);
@@ -220,11 +226,19 @@ public class AvatarTests
         press("UICancel");
         press("UICancel");
         Assert.False(message.IsFinished());
-        message.Cancel();
+        // The pad stays on the dialog's row: Cancel at its right end, Ignore next to it.
+        for (int i = 0; i < 3; i++)
+            press("UIRight");
+        Assert.Equal("Cancel", EventSystem.current.currentSelectedGameObject.name);
+        press("UISubmit");
         TestWorld.step(4);
         Assert.Equal(1, iExits);
         press("UICancel");
-        message.Ignore();
+        for (int i = 0; i < 3; i++)
+            press("UIRight");
+        press("UILeft");
+        Assert.Equal("Ignore", EventSystem.current.currentSelectedGameObject.name);
+        press("UISubmit");
         TestWorld.step(4);
         Assert.Equal(2, iExits);
         Assert.NotEqual(palette(7).r, oTeam.m_oAvatarTeamData.getControlValue("shortsColor").m_color[0]);

@@ -49,6 +49,7 @@ public class TeamTests
     }
 
     static T ui<T>(MenuScreenState _oScreen) where T : Component { return _oScreen.m_screen.GetComponentInChildren<T>(true); }
+    static T ui<T>(MenuScreenState _oScreen, string _sPath) where T : Component { return _oScreen.m_screen.transform.Find(_sPath).GetComponent<T>(); }
 
     static int[] numbers(SoccerTeam _oTeam) { return _oTeam.m_aoMembers.Select(m => m.m_iShirtNumber).ToArray(); }
 
@@ -272,13 +273,22 @@ public class TeamTests
         Texture oCanvas = oCrest.m_oCanvas.material.GetTexture("_MainTex");
         press("UIRandom");                              // nothing to undo
         Assert.Same(oCanvas, oCrest.m_oCanvas.material.GetTexture("_MainTex"));
-        press("UIDelete");
+        ui<UnityEngine.UI.Button>(Scenes.s_oCrestEditor, "CrestShape").onClick.Invoke();
+        TestWorld.step(2);
+        press("UISubmit");                              // a shape
+        Assert.True(oCrest.m_oShape.activeSelf);
+        press("UIDelete");                              // a stamp
         press("UICancel");
         TestWorld.step(2);
         press("UILeft");
         press("UISubmit");                              // Save
         Assert.Equal(oOther.m_oName, oOther.m_oAvatarTeamData.getControlValue(SuperAvatar.kTeamCrest).m_string);
         Assert.False(oCrest.m_bIsDirty);
+        press("UIUp", 0, 4);
+        press("UISubmit");                              // the squad: a player wears the painted crest
+        TestWorld.step(2);
+        Assert.Same(SceneSingleton<SoccerCrestManager>.Instance.getCrest(oOther.m_oName),
+            ui<SuperAvatar>(Scenes.s_oSquadEditor).transform.Find("Body/Crest").GetComponent<Projector>().material.GetTexture("_diffuse"));
 
         TestWorld.restart();
         Assert.Equal(oOther.m_oName, teams.getTeamNoRandom(oOther.m_oName).getCrest().texture.name);
@@ -295,6 +305,7 @@ public class TeamTests
         TestWorld.step(2);
         MatchSettingsBehavior oSettingsUI = Scenes.s_oMatchSettings.GetComponent<MatchSettingsBehavior>();
         Assert.Equal("Medium", oSettingsUI.m_oTextDifficulty.text);
+        Assert.Equal("Classic", oSettingsUI.m_oBallMeshFilter.sharedMesh.name);
         press("UIRight");
         press("UIDown");
         press("UIRight");

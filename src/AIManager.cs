@@ -95,7 +95,7 @@ public class AIManager : StateMachineSingleton<AIManager> {
 		     GameUtils.ball.m_eLastHitType == eHitBall.LobPass ||
 		     GameUtils.ball.m_eLastHitType == eHitBall.Through ||
 		     GameUtils.ball.m_eLastHitType == eHitBall.Pass) &&
-		    GameUtils.ball.m_fHitTime - GameplayManager.GameTime < m_fOkToFinishShotTime &&
+		    GameplayManager.GameTime - GameUtils.ball.m_fHitTime < m_fOkToFinishShotTime &&
 		    (oLastPlayer.m_oMyTeam.m_bLeftOrRightSide ? GameUtils.ball.m_vVelocity.x > 0f : GameUtils.ball.m_vVelocity.x < 0f)) {
 			// A recent hit of any of these kinds, with the ball moving toward the hitting team's
 			// attacking side, blocks the finish. The move could still end in a goal.

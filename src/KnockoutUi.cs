@@ -131,11 +131,8 @@ public class KnockoutUI : MonoBehaviour
         Tournament.State oTournament = SceneSingleton<TournamentManager>.Instance.getCurrentTournament();
         if(oTournament == null)
             return;
-        // Back is always offered; Continue only while the tournament is still running.
-        MenuNavigation.Button eButtons = MenuNavigation.Button.Back;
-        if(!oTournament.isFinished())
-            eButtons |= MenuNavigation.Button.Continue;
-        SceneSingleton<MenuNavigation>.Instance.setButtons(eButtons);
+        // Back and Continue are always offered; Continue on a finished tournament ends it.
+        SceneSingleton<MenuNavigation>.Instance.setButtons(MenuNavigation.Button.Back | MenuNavigation.Button.Continue);
         
         // Input is ignored while the winner popup is up.
         if(SceneSingleton<WinTounamentPopUpUI>.Instance != null && SceneSingleton<WinTounamentPopUpUI>.Instance.m_bIsVisible )

@@ -154,8 +154,8 @@ public class LeaguePlusKnockoutUI : MonoBehaviour
         Tournament.State oTournament = SceneSingleton<TournamentManager>.Instance.getCurrentTournament();
         if(oTournament == null)
             return;
-        // Back is always offered; Continue only while the tournament is running.
-        SceneSingleton<MenuNavigation>.Instance.setButtons(MenuNavigation.Button.Back | ((oTournament.isFinished())? 0:MenuNavigation.Button.Continue));
+        // Back and Continue are always offered; Continue on a finished tournament ends it.
+        SceneSingleton<MenuNavigation>.Instance.setButtons(MenuNavigation.Button.Back | MenuNavigation.Button.Continue);
 
         if(SceneSingleton<WinTounamentPopUpUI>.Instance != null && SceneSingleton<WinTounamentPopUpUI>.Instance.m_bIsVisible )
             return;

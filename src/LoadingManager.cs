@@ -17,6 +17,7 @@ public class LoadingManager : StateMachineSingleton<LoadingManager>
     bool m_bFadeOut = true;
     bool m_bFadeIn = true;
     bool m_bLoadDone = false;
+    int m_iLoadFrame = -1;
 
     //====================================================================================================================
     public override void Awake()
@@ -62,6 +63,9 @@ public class LoadingManager : StateMachineSingleton<LoadingManager>
     // _bNow loads at once (at the end of this frame) instead of on the next tick.
     public void LoadScene(string _sScene, bool _bFadeOut = true, bool _bFadeIn = true, bool _bNow = false)
     {
+        // The scene that this frame's load replaces runs to the frame's end; what it asks for then is dropped.
+        if (Time.frameCount == m_iLoadFrame)
+            return;
         m_sSceneToLoad = _sScene;
         m_bFadeOut = _bFadeOut;
         m_bFadeIn = _bFadeIn;
@@ -95,6 +99,7 @@ public class LoadingManager : StateMachineSingleton<LoadingManager>
     {
         string sScene = m_sSceneToLoad;
         m_sSceneToLoad = null;
+        m_iLoadFrame = Time.frameCount;
         setFade(m_bFadeIn ? 1.0f : 0.0f);
         SceneManager.LoadScene(sScene);
     }

@@ -265,6 +265,15 @@ public class CompetitionTests
         }
         var oBracket = _eType == Tournament.Type.Knockout ? ui<KnockoutUI>().m_oItemsAnchor : ui<LeaguePlusKnockoutUI>().m_oKnockoutAnchor;
         Assert.Equal(oWinner.m_oName, oBracket.GetComponentInChildren<KnockoutUITemplateItemWinner>().m_oTeamName.text);
+
+        // Continue on the finished bracket ends it: back at the main menu, the progress gone, the human win's
+        // achievement given.
+        press("UISubmit");
+        Assert.Equal("TournamentEnd", m_asEvents[m_asEvents.Count - 1]);
+        Assert.Equal("MainMenu", active);
+        TestWorld.restart();
+        Assert.Null(manager.getState(manager.getTournament("Cup")));
+        Assert.Contains(StateMachineSingleton<AchievementsManager>.Instance.m_achievements, o => o.m_achievementType == AchievementType.TAILORED_VICTORY && o.IsCompleted());
     }
 
     //====================================================================================================================

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -194,24 +195,52 @@ public class MatchTests
         Assert.True(stepUntil(() => oManager.m_oMatchEnd.m_bActive, 300));
     }
 
+    static void press(string _sAction, int _iTimes = 1)
+    {
+        for (int i = 0; i < _iTimes; i++)
+        {
+            Rewired.ReInput.players.GetPlayer(0).SetButton(_sAction, true);
+            TestWorld.step();
+            Rewired.ReInput.players.GetPlayer(0).SetButton(_sAction, false);
+            TestWorld.step();
+        }
+    }
+
     //====================================================================================================================
+    // A quick match from the menus with the pad on the right side, never touched: pause stops the clock and opens
+    // again after a resume; Restart keeps the settings; the match reaches half time and full time.
     [Fact]
     public void PauseStopsTheClockAndRestartReloadsTheMatch()
     {
-        GameplayManager oManager = startMatch();
+        TestWorld.boot(30);
+        press("UIDown", 2);
+        press("UISubmit");                              // Quick match
+        TestWorld.step(2);
+        press("UISubmit");                              // its settings
+        press("UISubmit", 4);                           // the two teams offered
+        press("UIRight");                               // the pad's side
+        press("UISubmit");
+        SoccerMatchSettings oSettings = GameplayManager.getSoccerMatchSettings();
+        Assert.Equal(0, oSettings.m_aoPlayerInputsForTeam1.Single().m_iInputId);
+        // Shorter than the menus offer, to keep the test short.
+        oSettings.m_iMatchLength = 1;
+        press("UISubmit");                              // Next on the versus screen
+        Assert.True(stepUntil(() => StateMachineSingleton<GameplayManager>.Instance != null, 300));
+        GameplayManager oManager = StateMachineSingleton<GameplayManager>.Instance;
         Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive && GameplayManager.BallInPlay, 900));
         TestWorld.step(30);
-        Singleton<EventManager>.Instance.TriggerEvent("PauseGame");
-        TestWorld.step(2);
+        press("pause");
         Assert.True(Scenes.s_oPauseScreen.activeSelf);
         string sTime = oManager.m_oMatchState.m_sTime;
         TestWorld.step(120);
         Assert.Equal(sTime, oManager.m_oMatchState.m_sTime);
 
-        Singleton<EventManager>.Instance.TriggerEvent("unpause");
+        press("UICancel");
         TestWorld.step(120);
         Assert.False(Scenes.s_oPauseScreen.activeSelf);
         Assert.NotEqual(sTime, oManager.m_oMatchState.m_sTime);
+        press("pause");
+        Assert.True(Scenes.s_oPauseScreen.activeSelf);
 
         Scenes.s_oRestartButton.onClick.Invoke();
         Assert.True(stepUntil(() => oManager == null, 300));
@@ -219,7 +248,14 @@ public class MatchTests
         oManager = StateMachineSingleton<GameplayManager>.Instance;
         TestWorld.step(2);
         Assert.True(oManager.m_oIntro.m_bActive);
-        Assert.Equal(3, oManager.m_oMatchState.m_fMatchTimeInMinutes);
+        Assert.Equal(1, oManager.m_oMatchState.m_fMatchTimeInMinutes);
+        Assert.Same(oSettings.m_oSoccerTeam0, oManager.m_aoTeams[0].getSoccerTeam());
+        Assert.Same(oSettings.m_oSoccerTeam1, oManager.m_aoTeams[1].getSoccerTeam());
+        Assert.True(oManager.m_aoTeams[1].isHumanTeam());
+        Assert.True(oManager.m_aoTeams[0].isCpuOnlyTeam());
+
+        Assert.True(stepUntil(() => oManager.m_oFirstHalfEnded.m_bActive, 60 * 60));
+        Assert.True(stepUntil(() => oManager.m_oMatchEnd.m_bActive, 60 * 60));
     }
 
     //====================================================================================================================

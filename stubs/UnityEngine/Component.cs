@@ -12,6 +12,8 @@ namespace UnityEngine
 
         // Frame-loop state: Awake done, Start done, OnEnable sent (and no OnDisable since).
         internal bool m_awoken, m_started, m_onEnabled;
+        // The loop phase during which it was enabled: as in Unity, it is first called in the next phase.
+        internal int m_enabledPhase = -1;
         internal Action m_update, m_fixedUpdate, m_lateUpdate;
 
         public override string name
@@ -43,7 +45,7 @@ namespace UnityEngine
                 if (m_enabled == value) return;
                 m_enabled = value;
                 if (gameObject == null || gameObject.m_isAsset || !m_awoken) return;
-                if (value && !m_onEnabled && gameObject.activeInHierarchy) { m_onEnabled = true; EngineLoop.sendMessage(this, "OnEnable"); }
+                if (value && !m_onEnabled && gameObject.activeInHierarchy) { m_onEnabled = true; m_enabledPhase = EngineLoop.s_phase; EngineLoop.sendMessage(this, "OnEnable"); }
                 else if (!value && m_onEnabled) { m_onEnabled = false; EngineLoop.sendMessage(this, "OnDisable"); }
             }
         }

@@ -14,7 +14,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
         internal static readonly List<PendingInvoke> s_invokes = new List<PendingInvoke>();
         internal static readonly List<(Object obj, double due)> s_pendingDestroy = new List<(Object, double)>();
-        internal static int s_assetDepth, s_deferWake;
+        internal static int s_assetDepth, s_deferWake, s_phase;
         internal static bool s_inFrame;
 
         internal sealed class PendingInvoke { public MonoBehaviour owner; public string method; public double due; public float repeat; public bool cancelled; }
@@ -77,10 +77,11 @@ namespace UnityEngine
         static void runPhase(int which)
         {
             int n = s_components.Count;
+            s_phase++;
             for (int i = 0; i < n; i++)
             {
                 Component c = s_components[i];
-                if (!c.m_onEnabled || !c.m_started || c.m_destroyed) continue;
+                if (!c.m_onEnabled || !c.m_started || c.m_destroyed || c.m_enabledPhase == s_phase) continue;
                 Action a = which == 0 ? c.m_fixedUpdate : which == 1 ? c.m_update : c.m_lateUpdate;
                 if (a == null) continue;
                 try { a(); } catch (Exception e) { Debug.LogException(e); }
@@ -139,6 +140,7 @@ namespace UnityEngine
             if (c.m_destroyed || c.m_onEnabled || !c.gameObject.activeInHierarchy) return;
             if (c is Behaviour b && !b.m_enabled) return;
             c.m_onEnabled = true;
+            c.m_enabledPhase = s_phase;
             sendMessage(c, "OnEnable");
         }
 

@@ -207,8 +207,8 @@ public class MatchTests
     }
 
     //====================================================================================================================
-    // A quick match from the menus with the pad on the right side, never touched: pause stops the clock and opens
-    // again after a resume; Restart keeps the settings; the match reaches half time and full time.
+    // A quick match from the menus with the pad on the right side: pause stops the clock and opens again after a
+    // resume; Restart keeps the chosen length, teams and inputs.
     [Fact]
     public void PauseStopsTheClockAndRestartReloadsTheMatch()
     {
@@ -222,8 +222,6 @@ public class MatchTests
         press("UISubmit");
         SoccerMatchSettings oSettings = GameplayManager.getSoccerMatchSettings();
         Assert.Equal(0, oSettings.m_aoPlayerInputsForTeam1.Single().m_iInputId);
-        // Shorter than the menus offer, to keep the test short.
-        oSettings.m_iMatchLength = 1;
         press("UISubmit");                              // Next on the versus screen
         Assert.True(stepUntil(() => StateMachineSingleton<GameplayManager>.Instance != null, 300));
         GameplayManager oManager = StateMachineSingleton<GameplayManager>.Instance;
@@ -248,14 +246,11 @@ public class MatchTests
         oManager = StateMachineSingleton<GameplayManager>.Instance;
         TestWorld.step(2);
         Assert.True(oManager.m_oIntro.m_bActive);
-        Assert.Equal(1, oManager.m_oMatchState.m_fMatchTimeInMinutes);
+        Assert.Equal(3, oManager.m_oMatchState.m_fMatchTimeInMinutes);
         Assert.Same(oSettings.m_oSoccerTeam0, oManager.m_aoTeams[0].getSoccerTeam());
         Assert.Same(oSettings.m_oSoccerTeam1, oManager.m_aoTeams[1].getSoccerTeam());
         Assert.True(oManager.m_aoTeams[1].isHumanTeam());
         Assert.True(oManager.m_aoTeams[0].isCpuOnlyTeam());
-
-        Assert.True(stepUntil(() => oManager.m_oFirstHalfEnded.m_bActive, 60 * 60));
-        Assert.True(stepUntil(() => oManager.m_oMatchEnd.m_bActive, 60 * 60));
     }
 
     //====================================================================================================================

@@ -67,7 +67,9 @@ public class PlayerMoveBall : PlayerBehavior
                 m_oPlayer.toMove(false);
                 return;
             }
-            if (fDistance < m_fControlDistance && oBall.transform.position.y < 0.8f)
+            // He has run onto it once it no longer moves away from him (a kicked ball just off his foot does).
+            bool bReached = Vector2.Dot(oBall.m_vVelocity.toVector2xz() - m_oPlayer.m_vVelocity, getBallPos() - getPos()) <= 0.0f;
+            if (bReached && fDistance < m_fControlDistance && oBall.transform.position.y < 0.8f)
             {
                 m_bControlled = true;
                 oBall.resetTrajectory();

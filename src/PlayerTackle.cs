@@ -44,12 +44,15 @@ public class PlayerTackle : PlayerBehavior
 
         BallEntity oBall = GameUtils.ball;
         PlayerEntity oVictim = oBall.m_oPlayerOwner;
-        if (oVictim == m_oPlayer || oBall.m_bInHands || getDistanceToBall() > m_fReach || oBall.transform.position.y > 1.0f)
+        bool bRival = oVictim != null && oVictim.m_oMyTeam != m_oPlayer.m_oMyTeam;
+        bool bFromBehind = bRival && isFromBehind(oVictim);
+        // From behind, the carrier's legs are reached before the ball ahead of him.
+        bool bReached = getDistanceToBall() <= m_fReach || bFromBehind && getPos().distance(oVictim.transform.position.toVector2xz()) <= m_fReach;
+        if (oVictim == m_oPlayer || oBall.m_bInHands || !bReached || oBall.transform.position.y > 1.0f)
             return;
 
         m_bDone = true;
-        bool bRival = oVictim != null && oVictim.m_oMyTeam != m_oPlayer.m_oMyTeam;
-        if (bRival && isFromBehind(oVictim) && StateMachineSingleton<GameplayManager>.Instance.foul(m_oPlayer, oVictim))
+        if (bFromBehind && StateMachineSingleton<GameplayManager>.Instance.foul(m_oPlayer, oVictim))
             return;
 
         oBall.tackleHit(m_oPlayer);

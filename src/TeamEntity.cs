@@ -333,7 +333,8 @@ public class TeamEntity : MonoBehaviour
     }
     //====================================================================================================================
     // The quickest player (bit of his index in _iMask) to a point the ball reaches in _fTime seconds, among the
-    // _iCandidates nearest, and the time he needs. The last toucher needs _fCompensation more.
+    // _iCandidates nearest, and the time he needs. The last toucher (his touch sends the ball on ahead of him) needs
+    // _fCompensation less.
     public Pair<PlayerEntity, float> getQuickestPlayerToReach(Vector2 _vPosition, float _fTime, float _fCompensation, int _iMask, int _iCandidates)
     {
         PlayerEntity[] aoSorted = getPlayersSortedBy(Sort.ByDistance, _vPosition);
@@ -349,7 +350,7 @@ public class TeamEntity : MonoBehaviour
             float fSpeed = (oPlayer.m_bGoalkeeper ? oPlayer.stats.GK_MAXSPEED : oPlayer.GetSpeed(false, true));
             float fTime = oPlayer.timeToReachTargetCheap(_vPosition, fSpeed, _fTime);
             if (oPlayer == GameUtils.ball.m_oLastPlayerWhoTouchMe)
-                fTime += _fCompensation;
+                fTime -= _fCompensation;
             if (fTime < oBest.Second)
                 oBest = new Pair<PlayerEntity, float>(oPlayer, fTime);
         }

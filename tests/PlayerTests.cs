@@ -81,68 +81,127 @@ public class PlayerTests
         Assert.True(oPlayer.m_vVelocity.magnitude < 0.5f);
     }
 
-    // A human with the ball holds a kick button and lets go: the kick goes off with the charge of the hold.
+    static void key(KeyCode _iKey, bool _bPressed)
+    {
+        ReInput.controllers.Keyboard.SetKey(_iKey, _bPressed);
+    }
+
+    // The outfield players but _aoKept far from the play.
+    static void clearPlayers(GameplayManager _oManager, params PlayerEntity[] _aoKept)
+    {
+        foreach (PlayerEntity oOther in _oManager.m_aoPlayers)
+            if (!oOther.m_bGoalkeeper && !_aoKept.Contains(oOther))
+                oOther.transform.position = new Vector3(oOther.transform.position.x, 0, -30);
+    }
+
+    // A human with the ball holds a kick key and lets go: the kick goes off with the charge of the hold. A pass's
+    // receiver takes the control and keeps it after his first touch.
     [Theory]
-    [InlineData("action1", eHitBall.Pass, 0.0f, 1.5f)]
-    [InlineData("action3", eHitBall.LobPass, 4.0f, 30.0f)]
-    [InlineData("action2", eHitBall.Shot, 0.0f, 5.0f)]
-    public void HumanChargedKickFlies(string _sButton, eHitBall _iKick, float _fMinHeight, float _fMaxHeight)
+    [InlineData(KeyCode.J, eHitBall.Pass, 0.0f, 1.5f)]
+    [InlineData(KeyCode.L, eHitBall.LobPass, 4.0f, 30.0f)]
+    [InlineData(KeyCode.K, eHitBall.Shot, 0.0f, 5.0f)]
+    public void HumanChargedKickFlies(KeyCode _iKey, eHitBall _iKick, float _fMinHeight, float _fMaxHeight)
     {
         GameplayManager oManager = startMatch(true);
         PlayerEntity oPlayer = oManager.m_aoTeams[0].m_aoPlayers.First(p => p.isHuman());
         Vector3 vAttack = oPlayer.m_oMyTeam.getAttackDirection().toYAt(0).normalized;
         giveBall(oPlayer, vAttack * 20.0f + Vector3.forward * 20.0f, vAttack);
         Assert.Equal("moveBall", stateOf(oPlayer));
+        // For the pass, a team-mate waits 10 m ahead, nobody else near.
+        PlayerEntity oMate = oManager.m_aoTeams[0].m_aoPlayers.First(p => p != oPlayer && !p.m_bGoalkeeper);
+        if (_iKick == eHitBall.Pass)
+            clearPlayers(oManager, oPlayer, oMate);
 
-        pad().SetButton(_sButton, true);
-        TestWorld.step(30);
-        pad().SetButton(_sButton, false);
+        key(_iKey, true);
+        for (int i = 0; i < 30; i++)
+        {
+            if (_iKick == eHitBall.Pass)
+            {
+                oMate.transform.position = oPlayer.transform.position + vAttack * 10.0f;
+                oMate.stop();
+            }
+            TestWorld.step();
+        }
+        key(_iKey, false);
+        // Measured from the kick until another player touches the ball.
         float fMaxHeight = 0.0f, fMaxSpeed = 0.0f;
+        Vector3 vVelocity = Vector3.zero;
+        eHitBall iHit = eHitBall.None;
+        PlayerEntity oReceiver = null;
         for (int i = 0; i < 60; i++)
         {
             TestWorld.step();
-            fMaxHeight = Mathf.Max(fMaxHeight, GameUtils.ball.transform.position.y);
-            fMaxSpeed = Mathf.Max(fMaxSpeed, GameUtils.ball.m_vVelocity.magnitude);
+            BallEntity oBall = GameUtils.ball;
+            if (oBall.m_oLastPlayerWhoTouchMe != oPlayer || iHit == eHitBall.None && oBall.m_vVelocity.isZero())
+            {
+                if (iHit != eHitBall.None)
+                    break;
+                continue;
+            }
+            if (iHit == eHitBall.None)
+            {
+                iHit = oBall.m_eLastHitType;
+                vVelocity = oBall.m_vVelocity;
+                oReceiver = oManager.m_aoTeams[0].m_aoPlayers.First(p => p.isHuman());
+            }
+            fMaxHeight = Mathf.Max(fMaxHeight, oBall.transform.position.y);
+            fMaxSpeed = Mathf.Max(fMaxSpeed, oBall.m_vVelocity.magnitude);
         }
 
-        Assert.Equal(_iKick, GameUtils.ball.m_eLastHitType);
-        Assert.Equal(oPlayer, GameUtils.ball.m_oLastPlayerWhoTouchMe);
+        Assert.Equal(_iKick, iHit);
         Assert.InRange(oPlayer.m_fChargeValue, 0.4f, 0.6f);
         Assert.InRange(fMaxHeight, _fMinHeight, _fMaxHeight);
-        Assert.True(Vector3.Dot(GameUtils.ball.m_vVelocity, vAttack) > 0.0f);
+        Assert.True(Vector3.Dot(vVelocity, vAttack) > 0.0f);
         Assert.True(fMaxSpeed > 10.0f);
+        if (_iKick != eHitBall.Pass)
+            return;
+
+        Assert.NotEqual(oPlayer, oReceiver);
+        for (int i = 0; i < 120 && GameUtils.ball.m_oPlayerOwner != oReceiver; i++)
+            TestWorld.step();
+        TestWorld.step(60);
+        Assert.True(oReceiver.isHuman() && oPlayer.isCpuControlled());
+        Assert.Equal(oReceiver, GameUtils.ball.m_oPlayerOwner);
     }
 
-    // The kicked ball flies, comes down and slows on the ground until it stops.
-    [Fact]
-    public void KickedBallBouncesRollsAndStops()
+    // A human's lob or shot from the ball he carries leaves him, flies, comes down and slows on the ground until it
+    // stops.
+    [Theory]
+    [InlineData(KeyCode.L, 2.0f)]
+    [InlineData(KeyCode.K, 0.0f)]
+    public void KickedBallBouncesRollsAndStops(KeyCode _iKey, float _fMinHeight)
     {
-        GameplayManager oManager = startMatch(false);
-        PlayerEntity oPlayer = oManager.m_aoTeams[0].m_aoPlayers[5];
+        GameplayManager oManager = startMatch(true);
+        PlayerEntity oPlayer = oManager.m_aoTeams[0].m_aoPlayers.First(p => p.isHuman());
         BallEntity oBall = GameUtils.ball;
-        oBall.m_bRecheckAIsAfterShot = false;
+        Vector3 vAttack = oPlayer.m_oMyTeam.getAttackDirection().toYAt(0).normalized;
         // Nobody in its way.
         foreach (PlayerEntity oOther in oManager.m_aoPlayers)
         {
+            if (oOther == oPlayer)
+                continue;
             oOther.changeState(oOther.m_oGameStopped);
             oOther.transform.position = new Vector3(oOther.transform.position.x, 0, -30);
         }
-        oBall.stop();
-        oBall.transform.position = new Vector3(0, 0.5f, 20);
-        oPlayer.SetLastKick(eHitBall.LobPass);
-        GameUtils.shot(oBall, oPlayer, new Vector3(10, 8, 0), Vector3.zero);
-        float fFirstSpeed = oBall.m_vVelocity.magnitude;
-        bool bLanded = false;
-        for (int i = 0; i < 60 * 12 && !oBall.m_vVelocity.isZero(); i++)
+        giveBall(oPlayer, -vAttack * 15.0f + Vector3.forward * 25.0f, vAttack);
+        Vector3 vStart = oBall.transform.position;
+
+        key(_iKey, true);
+        TestWorld.step(30);
+        key(_iKey, false);
+        float fMaxHeight = 0.0f;
+        bool bRolled = false;
+        for (int i = 0; i < 60 * 12 && (i < 60 || !oBall.m_vVelocity.isZero()); i++)
         {
-            if (oBall.transform.position.y < oBall.m_fRadius + 0.05f)
-                bLanded = true;
             TestWorld.step();
+            fMaxHeight = Mathf.Max(fMaxHeight, oBall.transform.position.y);
+            bRolled |= oBall.transform.position.y < oBall.m_fRadius + 0.05f && oBall.m_vVelocity.magnitude > 1.0f;
         }
-        Assert.True(bLanded);
+        Assert.Equal(oPlayer, oBall.m_oLastPlayerWhoTouchMe);
+        Assert.True(fMaxHeight > _fMinHeight && bRolled);
         Assert.True(oBall.m_vVelocity.isZero());
         Assert.InRange(oBall.transform.position.y, 0.0f, 0.3f);
-        Assert.True(oBall.transform.position.x > 10.0f && fFirstSpeed > 12.0f);
+        Assert.True(Vector3.Dot(oBall.transform.position - vStart, vAttack) > 15.0f);
     }
 
     // After a kick, the player of each team predicted to reach the loose ball first goes for it;
@@ -247,23 +306,29 @@ public class PlayerTests
         Assert.True(Vector3.Dot(GameUtils.ball.m_vVelocity, oManager.m_aoTeams[1].getAttackDirection()) > 0.0f);
     }
 
-    // A tackle from the front takes the ball and floors the carrier; a slide from behind is a foul.
+    // A human's tackle (J) from the front takes the ball and floors the carrier; his slide (I) from behind a running
+    // carrier is a foul, and the rivals get a free kick.
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
     public void TackleTakesTheBallOrFoulsFromBehind(bool _bFromBehind)
     {
-        GameplayManager oManager = startMatch(false);
+        GameplayManager oManager = startMatch(true);
         PlayerEntity oCarrier = oManager.m_aoTeams[1].m_aoPlayers[7];
-        PlayerEntity oTackler = oManager.m_aoTeams[0].m_aoPlayers[6];
+        PlayerEntity oTackler = oManager.m_aoTeams[0].m_aoPlayers.First(p => p.isHuman());
         Vector3 vForward = oCarrier.m_oMyTeam.getAttackDirection().toYAt(0).normalized;
         giveBall(oCarrier, new Vector3(0, 0, 15), vForward);
-        oTackler.transform.position = oCarrier.transform.position + vForward * (_bFromBehind ? -1.0f : 1.4f);
-        if (_bFromBehind)
-            oTackler.slideTackle(oTackler.m_oPlayerMove.m_oState);
-        else
-            oTackler.tackle(oTackler.m_oPlayerMove.m_oState);
+        TestWorld.step(30);
+        Assert.Equal("moveBall", stateOf(oCarrier));
+        Assert.True(oCarrier.m_vVelocity.magnitude > 3.0f);
+        Vector3 vCarrierForward = oCarrier.GetForward().toYAt(0).normalized;
+        oTackler.clearPendingTransitions();
+        oTackler.toMove(true);
+        oTackler.transform.position = oCarrier.transform.position + vCarrierForward * (_bFromBehind ? -1.5f : 1.6f);
+        KeyCode iKey = _bFromBehind ? KeyCode.I : KeyCode.J;
+        key(iKey, true);
         TestWorld.step(20);
+        key(iKey, false);
 
         if (_bFromBehind)
         {

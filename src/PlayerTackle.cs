@@ -47,7 +47,7 @@ public class PlayerTackle : PlayerBehavior
         bool bRival = oVictim != null && oVictim.m_oMyTeam != m_oPlayer.m_oMyTeam;
         bool bFromBehind = bRival && isFromBehind(oVictim);
         // From behind, the carrier's legs are reached before the ball ahead of him.
-        bool bReached = getDistanceToBall() <= m_fReach || bFromBehind && getPos().distance(oVictim.transform.position.toVector2xz()) <= m_fReach;
+        bool bReached = getDistanceToBall() <= m_fReach || bFromBehind && getPos().distance(oVictim.m_vPosXZ) <= m_fReach;
         if (oVictim == m_oPlayer || oBall.m_bInHands || !bReached || oBall.transform.position.y > 1.0f)
             return;
 

@@ -45,8 +45,8 @@ namespace UnityEngine
                 if (m_enabled == value) return;
                 m_enabled = value;
                 if (gameObject == null || gameObject.m_isAsset || !m_awoken) return;
-                if (value && !m_onEnabled && gameObject.activeInHierarchy) { m_onEnabled = true; m_enabledPhase = EngineLoop.s_phase; EngineLoop.sendMessage(this, "OnEnable"); }
-                else if (!value && m_onEnabled) { m_onEnabled = false; EngineLoop.sendMessage(this, "OnDisable"); }
+                if (value) EngineLoop.wake(this);
+                else if (m_onEnabled) { m_onEnabled = false; EngineLoop.sendMessage(this, "OnDisable"); }
             }
         }
 

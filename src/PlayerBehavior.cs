@@ -84,6 +84,19 @@ public class PlayerBehavior : Behavior
         m_oPlayer.updatePositionStep(true);
     }
     //====================================================================================================================
+    // A loose ball is a CPU-only team's predicted player's to take when he reaches it first, or when the rival's
+    // predicted player, on a side with a human, is not going for it (its team-mates leave the ball to the human).
+    protected bool isLooseBallMine()
+    {
+        PredictionResult oPrediction = StateMachineSingleton<AIManager>.Instance.m_oPrediction;
+        bool bFirst = (m_oPlayer == oPrediction.m_oPlayer1);
+        if (!isBallFree() || !GameplayManager.BallInPlay || !m_oPlayer.m_oMyTeam.isCpuOnlyTeam() || (!bFirst && m_oPlayer != oPrediction.m_oPlayer2))
+            return false;
+        PlayerEntity oRival = (bFirst ? oPrediction.m_oPlayer2 : oPrediction.m_oPlayer1);
+        return (bFirst ? oPrediction.m_fTime1 < oPrediction.m_fTime2 : oPrediction.m_fTime2 < oPrediction.m_fTime1)
+            || (oRival != null && !oRival.m_oMyTeam.isCpuOnlyTeam() && !oRival.m_oPlayerReceivingBall.m_oState.isActiveAndEnabled);
+    }
+    //====================================================================================================================
     // A free, low ball at the player's feet becomes his.
     protected bool checkTakeBall()
     {

@@ -49,11 +49,8 @@ public class PlayerCover : PlayerBehavior
         }
         if (checkTakeBall())
             return;
-        // A loose ball he is predicted to reach before the rival is his (AIManager's quick steal sends only players in
-        // formation).
-        PredictionResult oPrediction = StateMachineSingleton<AIManager>.Instance.m_oPrediction;
-        if (GameUtils.ball.m_oPlayerOwner == null && m_oPlayer.m_oMyTeam.isCpuOnlyTeam() && (m_oPlayer == oPrediction.m_oPlayer1
-            ? oPrediction.m_fTime1 < oPrediction.m_fTime2 : m_oPlayer == oPrediction.m_oPlayer2 && oPrediction.m_fTime2 < oPrediction.m_fTime1))
+        // AIManager's quick steal sends only players in formation.
+        if (isLooseBallMine())
         {
             m_oPlayer.receive(null);
             return;
@@ -76,9 +73,11 @@ public class PlayerCover : PlayerBehavior
             }
         }
 
-        // Goal-side of the opponent; pressing closes in more with intensity.
+        // Goal-side of the opponent (the first coverer presses the ball he carries); pressing closes in more with
+        // intensity.
         float fGap = m_bFirstCoverer ? Mathf.Lerp(m_fMarkDistance, m_fPressDistance, fIntensity / 100.0f) : m_fMarkDistance;
-        Vector2 vTarget = vOpponent + (getGoal(true) - vOpponent).normalized * fGap;
+        Vector2 vMarked = (m_bFirstCoverer && GameUtils.ball.m_oPlayerOwner == m_oOpponent ? GameUtils.ball.m_vPosXZ : vOpponent);
+        Vector2 vTarget = vMarked + (getGoal(true) - vMarked).normalized * fGap;
         runTo(vTarget, m_oPlayer.GetSpeed(false, fDistance > 5.0f), true, 0.3f);
         if (fDistance < 5.0f)
             m_oPlayer.SetWantedForward(m_oOpponent.transform.position - m_oPlayer.transform.position, false);

@@ -25,6 +25,11 @@ public class PlayerFollowFormation : PlayerBehavior
         }
         if (checkTakeBall())
             return;
+        if (isLooseBallMine())
+        {
+            m_oPlayer.receive(null);
+            return;
+        }
 
         Vector2 vSpot = m_oPlayer.m_oMyTeam.getFormationPosition(m_oPlayer).toVector2xz();
         float fSpeed = m_oPlayer.GetSpeed(false, m_bForce || getPos().distance(vSpot) > 10.0f);

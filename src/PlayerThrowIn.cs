@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The throw-in taker holds the ball overhead and throws it: a human aims with the stick and
-/// throws with a kick button (the charge sets the power); the CPU waits the set time and throws to
-/// the team-mate nearest the planned receiving spot (AIOptionThrowIn aims).
+/// throws with a kick button (the charge sets the power); the CPU, or a human who has not thrown, waits the set time
+/// and throws to the team-mate nearest the planned receiving spot (AIOptionThrowIn aims).
 /// </summary>
 public class PlayerThrowIn : PlayerBehavior
 {
@@ -39,7 +39,7 @@ public class PlayerThrowIn : PlayerBehavior
         if (m_bThrown)
             return;
 
-        if (m_oPlayer.isCpuControlled())
+        if (m_oPlayer.isCpuControlled() || m_oState.m_fTimer >= m_fWaitTime)
         {
             if (m_oState.m_fTimer < m_fWaitTime)
                 return;

@@ -175,7 +175,8 @@ public class PlayerTests
         PlayerEntity oPlayer = oManager.m_aoTeams[0].m_aoPlayers.First(p => p.isHuman());
         BallEntity oBall = GameUtils.ball;
         Vector3 vAttack = oPlayer.m_oMyTeam.getAttackDirection().toYAt(0).normalized;
-        // Nobody in its way.
+        // Nobody in its way, nor going for it.
+        oManager.m_bDoReceives = false;
         foreach (PlayerEntity oOther in oManager.m_aoPlayers)
         {
             if (oOther == oPlayer)

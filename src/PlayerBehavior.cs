@@ -97,6 +97,18 @@ public class PlayerBehavior : Behavior
             || (oRival != null && !oRival.m_oMyTeam.isCpuOnlyTeam() && !oRival.m_oPlayerReceivingBall.m_oState.isActiveAndEnabled);
     }
     //====================================================================================================================
+    // A CPU-only team's predicted player presses a rival carrying a contested ball (no cover is given out then).
+    protected bool checkPressCarrier()
+    {
+        PlayerEntity oCarrier = GameUtils.ball.m_oPlayerOwner;
+        if (oCarrier == null || oCarrier.m_oMyTeam == m_oPlayer.m_oMyTeam || !oCarrier.m_oPlayerMoveBall.m_oState.m_bActive
+            || !m_oPlayer.m_oMyTeam.isCpuOnlyTeam() || m_oPlayer.m_oMyTeam.getPredictedPlayer() != m_oPlayer || m_oPlayer.m_oChangeDelayed.enabled
+            || StateMachineSingleton<AIManager>.Instance.m_oPrediction.m_iPossession != ePredictedPossession.Uncertain)
+            return false;
+        m_oPlayer.cover(oCarrier, eHitBall.None, null, true);
+        return true;
+    }
+    //====================================================================================================================
     // A free, low ball at the player's feet becomes his.
     protected bool checkTakeBall()
     {

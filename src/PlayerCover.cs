@@ -60,7 +60,11 @@ public class PlayerCover : PlayerBehavior
         Vector2 vOpponent = m_oOpponent.transform.position.toVector2xz();
         float fDistance = getPos().distance(vOpponent);
 
-        if (m_bFirstCoverer && GameUtils.ball.m_oPlayerOwner == m_oOpponent)
+        // The first coverer presses, and so does the coverer nearest the ball his opponent carries (covers are not given
+        // out while the ball is contested).
+        bool bCarries = (GameUtils.ball.m_oPlayerOwner == m_oOpponent);
+        bool bPress = m_bFirstCoverer || bCarries && m_oPlayer.m_oMyTeam.getPlayersSortedBy(TeamEntity.Sort.ByDistance, GameUtils.ball.m_vPosXZ)[0] == m_oPlayer;
+        if (bPress && bCarries)
         {
             float fBallDistance = getDistanceToBall();
             if (fBallDistance < m_fSlideTackleDistance && m_oPlayer.AIstats.canTackle() && Random.Range(0.0f, 100.0f) < fIntensity)
@@ -73,10 +77,9 @@ public class PlayerCover : PlayerBehavior
             }
         }
 
-        // Goal-side of the opponent (the first coverer presses the ball he carries); pressing closes in more with
-        // intensity.
-        float fGap = m_bFirstCoverer ? Mathf.Lerp(m_fMarkDistance, m_fPressDistance, fIntensity / 100.0f) : m_fMarkDistance;
-        Vector2 vMarked = (m_bFirstCoverer && GameUtils.ball.m_oPlayerOwner == m_oOpponent ? GameUtils.ball.m_vPosXZ : vOpponent);
+        // Goal-side of the opponent, or of the ball he carries when pressing; pressing closes in more with intensity.
+        float fGap = bPress ? Mathf.Lerp(m_fMarkDistance, m_fPressDistance, fIntensity / 100.0f) : m_fMarkDistance;
+        Vector2 vMarked = (bPress && bCarries ? GameUtils.ball.m_vPosXZ : vOpponent);
         Vector2 vTarget = vMarked + (getGoal(true) - vMarked).normalized * fGap;
         runTo(vTarget, m_oPlayer.GetSpeed(false, fDistance > 5.0f), true, 0.3f);
         if (fDistance < 5.0f)

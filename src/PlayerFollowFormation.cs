@@ -30,6 +30,8 @@ public class PlayerFollowFormation : PlayerBehavior
             m_oPlayer.receive(null);
             return;
         }
+        if (checkPressCarrier())
+            return;
 
         Vector2 vSpot = m_oPlayer.m_oMyTeam.getFormationPosition(m_oPlayer).toVector2xz();
         float fSpeed = m_oPlayer.GetSpeed(false, m_bForce || getPos().distance(vSpot) > 10.0f);

@@ -89,7 +89,8 @@ public class ReceivingBall : PlayerBehavior
             m_oPlayer.toMoveBall(m_oState);
             return;
         }
-        if (!isBallFree())
+        // A carried ball is not his to meet, nor one put down for a restart (a receive from before it went out is over).
+        if (!isBallFree() || !GameplayManager.BallInPlay && oBall.m_vVelocity.isZero())
         {
             m_oPlayer.toMove(false);
             return;

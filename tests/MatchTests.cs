@@ -208,9 +208,10 @@ public class MatchTests
 
     //====================================================================================================================
     // A quick match from the menus with the pad on the right side: pause stops the clock and opens again after a
-    // resume; Restart keeps the chosen length, teams and inputs.
+    // resume; Restart keeps the chosen length, teams and inputs; with the pad left idle, the match reaches half time
+    // and full time.
     [Fact]
-    public void PauseStopsTheClockAndRestartReloadsTheMatch()
+    public void PauseStopsTheClockRestartReloadsTheMatchAndAnIdleSideReachesFullTime()
     {
         TestWorld.boot(30);
         press("UIDown", 2);
@@ -251,6 +252,9 @@ public class MatchTests
         Assert.Same(oSettings.m_oSoccerTeam1, oManager.m_aoTeams[1].getSoccerTeam());
         Assert.True(oManager.m_aoTeams[1].isHumanTeam());
         Assert.True(oManager.m_aoTeams[0].isCpuOnlyTeam());
+
+        bool bHalfTime = false;
+        Assert.True(stepUntil(() => (bHalfTime |= oManager.m_oFirstHalfEnded.m_bActive) && oManager.m_oMatchEnd.m_bActive, 60 * 60 * 8));
     }
 
     //====================================================================================================================

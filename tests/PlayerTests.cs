@@ -205,6 +205,30 @@ public class PlayerTests
         Assert.True(Vector3.Dot(oBall.transform.position - vStart, vAttack) > 15.0f);
     }
 
+    // A human's throw-in left untouched is thrown for him once the human wait time is over.
+    [Fact]
+    public void IdleHumansThrowInIsMadeAfterTheWaitTime()
+    {
+        GameplayManager oManager = startMatch(true);
+        BallEntity oBall = GameUtils.ball;
+        oBall.releaseBall();
+        oBall.stop();
+        oBall.transform.position = new Vector3(10.0f, 0.11f, 35.0f);
+        oBall.m_oLastPlayerWhoTouchMe = oManager.m_aoTeams[1].m_aoPlayers[9];
+        TestWorld.step(5);
+        Assert.Equal("throwIn", stateOf(oBall.m_oLastPlayerWhoTouchMe));
+        Assert.True(oBall.m_oLastPlayerWhoTouchMe.isHuman());
+
+        float fWait = oManager.m_oUpdateThrowIn.m_fWaitTimeHumanTeam;
+        TestWorld.step((int)(fWait * 60) - 30);
+        Assert.True(oBall.m_bInHands);
+        TestWorld.step(60);
+        Assert.False(oBall.m_bInHands);
+        for (int i = 0; i < 120 && !GameplayManager.BallInPlay; i++)
+            TestWorld.step();
+        Assert.True(GameplayManager.BallInPlay);
+    }
+
     // After a kick, the player of each team predicted to reach the loose ball first goes for it;
     // the others keep to their formation or mark.
     [Fact]
@@ -305,6 +329,25 @@ public class PlayerTests
         Assert.False(GameUtils.ball.m_bInHands);
         Assert.Equal(oKeeper, GameUtils.ball.m_oLastPlayerWhoTouchMe);
         Assert.True(Vector3.Dot(GameUtils.ball.m_vVelocity, oManager.m_aoTeams[1].getAttackDirection()) > 0.0f);
+    }
+
+    // A human standing with the ball, a CPU rival in formation near him and none of the others near (the ball is
+    // contested, so no cover is given out): the rival presses him and takes it.
+    [Fact]
+    public void IdleCarrierIsPressedByTheNearestRival()
+    {
+        GameplayManager oManager = startMatch(true);
+        PlayerEntity oCarrier = oManager.m_aoTeams[0].m_aoPlayers.First(p => p.isHuman());
+        PlayerEntity oRival = oManager.m_aoTeams[1].m_aoPlayers[9];
+        Vector3 vForward = oCarrier.m_oMyTeam.getAttackDirection().toYAt(0).normalized;
+        clearPlayers(oManager, oCarrier, oRival);
+        giveBall(oCarrier, new Vector3(0, 0, 15), vForward);
+        oRival.transform.position = oCarrier.transform.position + vForward * 3.5f;
+        oRival.stop();
+        oRival.toFollowFormation();
+        for (int i = 0; i < 60 * 10 && GameUtils.ball.m_oLastPlayerWhoTouchMe == oCarrier; i++)
+            TestWorld.step();
+        Assert.Equal(oRival, GameUtils.ball.m_oLastPlayerWhoTouchMe);
     }
 
     // A human's tackle (J) from the front takes the ball and floors the carrier; his slide (I) from behind a running

@@ -132,6 +132,24 @@ public class MatchTests
     }
 
     //====================================================================================================================
+    // A player going for the ball when it runs out stops once it is put down for the restart.
+    [Fact]
+    public void AReceiveEndsWhenTheBallIsPutDownForARestart()
+    {
+        GameplayManager oManager = startMatch();
+        Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive && GameplayManager.BallInPlay, 900));
+        PlayerEntity oReceiver = oManager.m_aoTeams[1].m_aoPlayers[9];
+        oReceiver.receive(null);
+        TestWorld.step(2);
+        Assert.True(oReceiver.m_oPlayerReceivingBall.m_oState.m_bActive);
+
+        placeBall(new Vector3(53.0f, 0.11f, 10.0f), oManager.m_aoTeams[0].m_aoPlayers[9]);
+        TestWorld.step(30);
+        Assert.Equal("GoalKick", oManager.getActiveChildState().name);
+        Assert.False(oReceiver.m_oPlayerReceivingBall.m_oState.m_bActive);
+    }
+
+    //====================================================================================================================
     [Fact]
     public void OffsideReceiverGivesTheRivalsAFreeKick()
     {

@@ -331,6 +331,39 @@ public class PlayerTests
         Assert.True(Vector3.Dot(GameUtils.ball.m_vVelocity, oManager.m_aoTeams[1].getAttackDirection()) > 0.0f);
     }
 
+    // A still loose ball nearer an idle human than a CPU rival in formation: the human does not go for it, so the rival
+    // takes it.
+    [Fact]
+    public void LooseBallAnIdleHumanLeavesIsTakenByTheRival()
+    {
+        GameplayManager oManager = startMatch(true);
+        PlayerEntity oHuman = oManager.m_aoTeams[0].m_aoPlayers.First(p => p.isHuman());
+        PlayerEntity oRival = oManager.m_aoTeams[1].m_aoPlayers[9];
+        Vector3 vBall = new Vector3(0, 0.11f, 15);
+        clearPlayers(oManager, oHuman, oRival);
+        BallEntity oBall = GameUtils.ball;
+        oBall.releaseBall();
+        oBall.stop();
+        oBall.transform.position = vBall;
+        oHuman.transform.position = vBall.toYAt(0) + Vector3.forward * 2.0f;
+        oHuman.stop();
+        oHuman.clearPendingTransitions();
+        oHuman.toMove(true);
+        Vector3 vRival = vBall.toYAt(0) + Vector3.back * 4.0f;
+        oRival.clearPendingTransitions();
+        oRival.toFollowFormation();
+        for (int i = 0; i < 60 * 5 && oBall.m_oPlayerOwner == null; i++)
+        {
+            if (stateOf(oRival) == "followFormation")
+            {
+                oRival.transform.position = vRival;
+                oRival.stop();
+            }
+            TestWorld.step();
+        }
+        Assert.Equal(oRival, oBall.m_oPlayerOwner);
+    }
+
     // A human standing with the ball, a CPU rival in formation near him and none of the others near (the ball is
     // contested, so no cover is given out): the rival presses him and takes it.
     [Fact]
@@ -340,13 +373,22 @@ public class PlayerTests
         PlayerEntity oCarrier = oManager.m_aoTeams[0].m_aoPlayers.First(p => p.isHuman());
         PlayerEntity oRival = oManager.m_aoTeams[1].m_aoPlayers[9];
         Vector3 vForward = oCarrier.m_oMyTeam.getAttackDirection().toYAt(0).normalized;
+        Vector3 vRival = new Vector3(0, 0, 15) + vForward * 2.5f;
         clearPlayers(oManager, oCarrier, oRival);
+        oRival.transform.position = vRival;
         giveBall(oCarrier, new Vector3(0, 0, 15), vForward);
-        oRival.transform.position = oCarrier.transform.position + vForward * 3.5f;
-        oRival.stop();
+        oRival.clearPendingTransitions();
         oRival.toFollowFormation();
         for (int i = 0; i < 60 * 10 && GameUtils.ball.m_oLastPlayerWhoTouchMe == oCarrier; i++)
+        {
+            // He stands there while he keeps his formation.
+            if (stateOf(oRival) == "followFormation")
+            {
+                oRival.transform.position = vRival;
+                oRival.stop();
+            }
             TestWorld.step();
+        }
         Assert.Equal(oRival, GameUtils.ball.m_oLastPlayerWhoTouchMe);
     }
 

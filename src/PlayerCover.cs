@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A CPU defender marks an opponent: the first coverer presses him, standing between him and the
-/// own goal, and tackles when the opponent has the ball within reach; the others mark goal-side at
-/// a distance. Intensity (the starting value plus the field intensity) makes him press closer and
+/// A CPU defender marks an opponent: the first coverer (and the coverer nearest the ball the
+/// opponent carries) presses him, standing between him, or his ball, and the own goal, and tackles
+/// when the opponent has the ball within reach; the others mark goal-side at a distance. Intensity (the starting value plus the field intensity) makes him press closer and
 /// tackle more often.
 /// </summary>
 public class PlayerCover : PlayerBehavior
@@ -49,7 +49,7 @@ public class PlayerCover : PlayerBehavior
         }
         if (checkTakeBall())
             return;
-        // AIManager's quick steal sends only players in formation.
+        // A loose ball may be his (AIManager's quick steal sends only players in formation).
         if (isLooseBallMine())
         {
             m_oPlayer.receive(null);

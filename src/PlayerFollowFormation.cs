@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A CPU player holds his formation spot, facing the ball. While m_bForce is on (a team is out
-/// of formation before a restart) everyone sprints there. A human is sent back to free movement.
+/// A CPU player holds his formation spot, facing the ball, unless a loose ball is his to take or he
+/// presses a rival carrying a contested ball. While m_bForce is on (a team is out of formation
+/// before a restart) everyone sprints there. A human is sent back to free movement.
 /// </summary>
 public class PlayerFollowFormation : PlayerBehavior
 {

@@ -57,8 +57,9 @@ public class PlayerTests
         GameUtils.ball.stop();
         GameUtils.ball.transform.position = new Vector3(0, 0.13f, 30);
         oPlayer.transform.position = new Vector3(-20, 0, -10);
-        // The receive of the kick-off pass, due after a reaction time, no longer applies.
+        // The receive of the kick-off pass, due after a reaction time, no longer applies; the rivals leave the ball.
         oPlayer.clearPendingTransitions();
+        oManager.m_bDoReceives = false;
         oPlayer.toMove(true);
 
         pad().SetAxis("left horizontal", 1.0f);

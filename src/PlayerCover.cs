@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// A CPU defender marks an opponent: the first coverer (and the coverer nearest the ball the
 /// opponent carries) presses him, standing between him, or his ball, and the own goal, and tackles
-/// when the opponent has the ball within reach; the others mark goal-side at a distance. Intensity (the starting value plus the field intensity) makes him press closer and
-/// tackle more often.
+/// when the opponent has the ball within reach; the others mark goal-side at a distance. Intensity
+/// (the starting value plus the field intensity) makes him press closer and tackle more often.
 /// </summary>
 public class PlayerCover : PlayerBehavior
 {
@@ -63,7 +63,7 @@ public class PlayerCover : PlayerBehavior
         // The first coverer presses, and so does the coverer nearest the ball his opponent carries (covers are not given
         // out while the ball is contested).
         bool bCarries = (GameUtils.ball.m_oPlayerOwner == m_oOpponent);
-        bool bPress = m_bFirstCoverer || bCarries && m_oPlayer.m_oMyTeam.getPlayersSortedBy(TeamEntity.Sort.ByDistance, GameUtils.ball.m_vPosXZ)[0] == m_oPlayer;
+        bool bPress = m_bFirstCoverer || bCarries && m_oPlayer.m_oMyTeam.getNearestPlayerToPosition(GameUtils.ball.transform.position) == m_oPlayer;
         if (bPress && bCarries)
         {
             float fBallDistance = getDistanceToBall();

@@ -39,10 +39,8 @@ public class PlayerThrowIn : PlayerBehavior
         if (m_bThrown)
             return;
 
-        if (m_oPlayer.isCpuControlled() || m_oState.m_fTimer >= m_fWaitTime)
+        if (m_oState.m_fTimer >= m_fWaitTime)
         {
-            if (m_oState.m_fTimer < m_fWaitTime)
-                return;
             AIOptionThrowIn oOption = m_oPlayer.AIoptions.m_oThrowIn;
             oOption.m_oPlayer = m_oPlayer;
             oOption.m_oBestReceiver = getNearestTeamMate(m_vReceiverPosition);
@@ -51,6 +49,8 @@ public class PlayerThrowIn : PlayerBehavior
             throwBall();
             return;
         }
+        if (m_oPlayer.isCpuControlled())
+            return;
 
         Vector2 vInput = m_oPlayer.getInputVector();
         if (!vInput.isZero())

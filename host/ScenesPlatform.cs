@@ -15,11 +15,13 @@ public static partial class Scenes
         addEventTransition(s_oMainMenu, "Achievements", oState);
         oState.gameObject.AddComponent<MenuBackBehavior>();
 
-        // The grid's template item, cloned once per achievement.
-        Transform oGrid = new GameObject("Grid").transform;
-        oGrid.SetParent(oScreen, false);
-        oBehavior.m_source = add<AchievementButton>("Achievement", oGrid);
-        oBehavior.m_source.gameObject.AddComponent<Button>();
+        // The grid's template item, cloned once per achievement; the layout places the copies in m_cols columns, whose
+        // neighbours the behaviour sets (Explicit).
+        GridLayoutGroup oGrid = add<GridLayoutGroup>("Grid", oScreen);
+        oGrid.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
+        oGrid.constraintCount = oBehavior.m_cols;
+        oBehavior.m_source = add<AchievementButton>("Achievement", oGrid.transform);
+        oBehavior.m_source.gameObject.AddComponent<Button>().navigation = new Navigation { mode = Navigation.Mode.Explicit };
         oBehavior.m_source.m_text = add<TextMeshProUGUI>("Name", oBehavior.m_source.transform);
         oBehavior.m_source.m_points = add<TextMeshProUGUI>("Points", oBehavior.m_source.transform);
         oBehavior.m_source.m_image = add<Image>("Icon", oBehavior.m_source.transform);

@@ -65,11 +65,23 @@ public class SaveTests
         Assert.True(oScorer.IsCompleted());
         Assert.Single(save.m_achievementsCompleted, oScorer.m_id);
 
-        // The achievements screen, opened from the main menu, shows it completed, with the totals and its progress
-        // when selected; Back leaves it.
+        // The achievements screen, opened from the main menu by presses, shows it completed, with the totals; the grid's
+        // focus moves along rows and columns, wrapping, and the selected item shows its progress; Back leaves it.
+        Rewired.Player oPlayer = Rewired.ReInput.players.GetPlayer(0);
+        System.Func<string, int> press = sAction =>
+        {
+            oPlayer.SetButton(sAction, true);
+            TestWorld.step();
+            oPlayer.SetButton(sAction, false);
+            TestWorld.step(2);
+            GameObject oSelected = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
+            return oSelected.GetComponent<AchievementButton>() != null ? oSelected.GetComponent<AchievementButton>().m_index : -1;
+        };
         AchievementsBehavior oScreen = TestWorld.find<AchievementsBehavior>();
-        Scenes.s_oMainMenu.m_screen.transform.Find("Achievements").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         TestWorld.step(2);
+        for (int i = 0; i < 7; i++)
+            press("UIDown");
+        Assert.Equal(0, press("UISubmit"));
         Assert.True(oScreen.m_oState.m_bActive);
         int iIndex = System.Array.IndexOf(oManager.m_achievements, oScorer);
         AchievementButton oButton = oScreen.m_source.transform.parent.GetChild(iIndex + 1).GetComponent<AchievementButton>();
@@ -77,14 +89,10 @@ public class SaveTests
         Assert.True(oButton.m_completedImage.enabled);
         Assert.False(oButton.m_image.enabled);
         Assert.Equal("1/" + oManager.m_achievements.Length, oScreen.m_sliderTotalProgress.text);
-        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(oButton.gameObject);
-        TestWorld.step(2);
+        Assert.Equal(new[] { 15, 0, 5, 0, 11, 1, 2, 3 }, System.Array.ConvertAll(new[] { "UILeft", "UIRight", "UIDown", "UIUp", "UIUp", "UIDown", "UIRight", "UIRight" }, s => press(s)));
         Assert.Equal("Score 10 goals.", oScreen.m_details.text);
         Assert.Equal("10/10", oScreen.m_sliderProgress.text);
-        Rewired.ReInput.players.GetPlayer(0).SetButton("UICancel", true);
-        TestWorld.step();
-        Rewired.ReInput.players.GetPlayer(0).SetButton("UICancel", false);
-        TestWorld.step(2);
+        press("UICancel");
         Assert.True(Scenes.s_oMainMenu.m_bActive);
     }
 

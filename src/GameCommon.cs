@@ -91,10 +91,11 @@ public class GameCommon : SceneSingleton<GameCommon>
     public void SetTrainingMode(TrainingModeEnum _eMode) { m_eTrainingMode = _eMode; }
     public void SetTrainingDifficulty(int _iDifficulty) { m_iTrainingDifficulty = _iDifficulty; }
     //====================================================================================================================
+    // Until set, the quick match's settings that the save remembers.
     public SoccerMatchSettings GetMatchSettings()
     {
         if (m_oMatchSettings == null)
-            m_oMatchSettings = new SoccerMatchSettings();
+            m_oMatchSettings = SceneSingleton<DataManager>.Instance.m_saveData.m_matchSettings;
         return m_oMatchSettings;
     }
     public void SetMatchSettings(SoccerMatchSettings _oSettings) { m_oMatchSettings = _oSettings; }

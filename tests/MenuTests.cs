@@ -404,6 +404,15 @@ public class MenuTests
     public void SuperBlastContinueGoesThroughStageRulesTeamsAndVersusToItsMatch()
     {
         TestWorld.boot();
+        // The quick match's settings, teams and sides chosen before stay remembered.
+        SoccerMatchSettings oChosen = save.m_matchSettings;
+        oChosen.m_iDifficulty = SoccerMatchSettings.eDifficulty.Hard;
+        oChosen.m_iMatchLength = 5;
+        oChosen.m_iStadiumType = 1;
+        oChosen.m_iBallType = 2;
+        oChosen.m_sVsTeamName0 = "Americas/Brazil";
+        oChosen.m_sVsTeamName1 = "Americas/Argentina";
+        oChosen.m_aiControlMode = new[] { 0, 1 };
         press("UIDown");
         press("UISubmit");
         TestWorld.step();
@@ -421,6 +430,20 @@ public class MenuTests
         Assert.Equal(Scenes.SUPER_BLAST, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.NotNull(StateMachineSingleton<GameplayManager>.Instance.m_oMatchState);
         Assert.Equal(new[] { eSuperBlastElement.LivingNet }, SceneSingleton<GameCommon>.Instance.m_blastElements);
+
+        TestWorld.restart();
+        press("UIDown");
+        press("UIDown");
+        press("UISubmit");
+        TestWorld.step(2);
+        MatchSettingsBehavior oSettings = Scenes.s_oMatchSettings.GetComponent<MatchSettingsBehavior>();
+        Assert.Equal(new[] { "Hard", "Arena", "Star" }, new[] { oSettings.m_oTextDifficulty.text, oSettings.m_oStadiumPreview.sprite.name, oSettings.m_oBallMeshFilter.sharedMesh.name });
+        Assert.Equal(SoccerMatchSettings.getIndexOfTime(5), (int)oSettings.m_oSliderMatchLength.value);
+        press("UISubmit");
+        TestWorld.step(2);
+        SelectTeamUI[] aoTeams = Scenes.s_oSelectTwoTeams.GetComponent<SelectTwoTeamsBehavior>().m_aoTeamSelector;
+        Assert.Equal(new[] { "Brazil", "Argentina" }, new[] { aoTeams[0].m_oSelectedTeam.m_oName, aoTeams[1].m_oSelectedTeam.m_oName });
+        Assert.Equal(new[] { 0, 1 }, save.m_matchSettings.m_aiControlMode);
     }
 
     [Fact]

@@ -231,6 +231,14 @@ public class AvatarEditor : SceneSingleton<AvatarEditor>
                 SetAvatarControls(GameCommon.Instance.GetEditorAvatar(bFemale));
                 SetCurrentName(GameCommon.Instance.GetEditorAvatarName(bFemale));
             }
+
+            // A player picked under Players opens with his own look and name.
+            if (m_oSoccerTeam != null)
+            {
+                SoccerTeam.SoccerTeamMember oMember = m_oSoccerTeam.m_aoMembers[m_iSoccerTeamMemberIndex];
+                SetAvatarControls(SceneSingleton<AvatarManager>.Instance.GetAvatar(oMember.m_avatarName, oMember.m_avatarType));
+                SetCurrentName(oMember.m_avatarName);
+            }
         }
         else if (m_oSoccerTeam != null)
         {

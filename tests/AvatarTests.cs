@@ -29,8 +29,9 @@ public class AvatarTests
         TestWorld.step(2);
     }
 
-    // From the main menu, with the pad: down to Players, then down to its New Player button.
-    static void newPlayer()
+    // From the main menu, with the pad: down to Players, then down to its New Player button (or the player selected on
+    // entry, picked).
+    static void newPlayer(bool _bNew = true)
     {
         TestWorld.step(2);
         for (int i = 0; i < 6; i++)
@@ -39,9 +40,9 @@ public class AvatarTests
         press("UISubmit");
         TestWorld.step(2);
         Assert.True(Scenes.s_oPlayers.m_bActive);
-        for (int i = 0; i < 4 && EventSystem.current.currentSelectedGameObject.name != "NewPlayer"; i++)
+        for (int i = 0; i < 4 && _bNew && EventSystem.current.currentSelectedGameObject.name != "NewPlayer"; i++)
             press("UIDown");
-        Assert.Equal("NewPlayer", EventSystem.current.currentSelectedGameObject.name);
+        Assert.Equal(_bNew ? "NewPlayer" : "Group", EventSystem.current.currentSelectedGameObject.name);
         press("UISubmit");
         TestWorld.step(2);
         Assert.True(Scenes.s_oAvatarEditor.m_bActive);
@@ -137,8 +138,20 @@ public class AvatarTests
         Assert.True(avatars.ExistsEditorAvatar(sName));
         Assert.True(editor.m_loadButton.interactable);
 
+        // Picked under Players, the saved player opens with her look and name, then a team's player with his look.
         TestWorld.restart();
-        newPlayer();
+        newPlayer(false);
+        Assert.Equal(new[] { sName, sHair, "glasses" }, new[] { editor.m_avatarName.text, avatar.GetAsset("hair"), avatar.GetAsset("headAccesory") });
+        press("UICancel");
+        TestWorld.step(2);
+        press("UILeft");
+        press("UILeft");
+        SelectPlayerUI oPlayers = Scenes.s_oPlayers.m_screen.GetComponentInChildren<SelectPlayerUI>();
+        SoccerTeam.SoccerTeamMember oMember = SceneSingleton<SoccerTeamManager>.Instance.getTeam(oPlayers.m_oTeamSelector.getSelectedOption(), oPlayers.m_oGroupSelector.getSelectedOption()).m_aoMembers[0];
+        press("UISubmit");
+        TestWorld.step(2);
+        Assert.Equal(avatars.GetGameAvatar(oMember.m_avatarName).getControlValue("hair").m_string, avatar.GetAsset("hair"));
+        Assert.Equal(oMember.m_avatarName, editor.m_avatarName.text);
         click(oMain = editor.m_mainScreen.transform, "AvatarButtons/Load");
         TestWorld.step(6);
         AvatarLoadPanel oLoad = SceneSingleton<AvatarLoadPanel>.Instance;

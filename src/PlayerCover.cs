@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// A CPU defender marks an opponent: the first coverer (and the coverer nearest the ball the
 /// opponent carries) presses him, standing between him, or his ball, and the own goal, and tackles
-/// when the opponent has the ball within reach; the others mark goal-side at a distance. Intensity
+/// when the opponent has the ball within reach; the others mark goal-side at a distance, and leave a far opponent to
+/// the formation. A predicted player marking a man presses a rival carrying a contested ball instead. Intensity
 /// (the starting value plus the field intensity) makes him press closer and tackle more often.
 /// </summary>
 public class PlayerCover : PlayerBehavior
@@ -42,7 +43,7 @@ public class PlayerCover : PlayerBehavior
             m_oPlayer.toMove(false);
             return;
         }
-        if (m_oOpponent == null || getPos().distance(m_oOpponent.transform.position.toVector2xz()) > m_fMaxDistance)
+        if (m_oOpponent == null || !m_bFirstCoverer && getPos().distance(m_oOpponent.transform.position.toVector2xz()) > m_fMaxDistance)
         {
             m_oPlayer.toFollowFormation();
             return;
@@ -55,6 +56,9 @@ public class PlayerCover : PlayerBehavior
             m_oPlayer.receive(null);
             return;
         }
+        // A rival carrying a contested ball is pressed rather than the man marked.
+        if (GameUtils.ball.m_oPlayerOwner != m_oOpponent && checkPressCarrier())
+            return;
 
         float fIntensity = m_fStartingIntensity + StateMachineSingleton<AIManager>.Instance.getFieldPlayIntensity(m_oPlayer);
         Vector2 vOpponent = m_oOpponent.transform.position.toVector2xz();

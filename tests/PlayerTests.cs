@@ -365,32 +365,47 @@ public class PlayerTests
         Assert.Equal(oRival, oBall.m_oPlayerOwner);
     }
 
-    // A human standing with the ball, a CPU rival in formation near him and none of the others near (the ball is
-    // contested, so no cover is given out): the rival presses him and takes it.
-    [Fact]
-    public void IdleCarrierIsPressedByTheNearestRival()
+    // A human standing with the ball deep in his own half. With a CPU rival 2.5 m goal-side of the ball, in formation
+    // or marking a team-mate of his, and none of the others near (the ball is contested, so no cover is given out),
+    // the rival presses him and takes it; with every rival far off (the ball is his side's), the first coverer comes
+    // the whole way and takes it.
+    [Theory]
+    [InlineData("formation")]
+    [InlineData("marking")]
+    [InlineData("far")]
+    public void IdleCarrierIsPressedByTheNearestRival(string _sRival)
     {
         GameplayManager oManager = startMatch(true);
         PlayerEntity oCarrier = oManager.m_aoTeams[0].m_aoPlayers.First(p => p.isHuman());
+        PlayerEntity oMate = oManager.m_aoTeams[0].m_aoPlayers.Last(p => p.isCpuControlled());
         PlayerEntity oRival = oManager.m_aoTeams[1].m_aoPlayers[9];
         Vector3 vForward = oCarrier.m_oMyTeam.getAttackDirection().toYAt(0).normalized;
-        Vector3 vRival = new Vector3(0, 0, 15) + vForward * 2.5f;
-        clearPlayers(oManager, oCarrier, oRival);
-        oRival.transform.position = vRival;
-        giveBall(oCarrier, new Vector3(0, 0, 15), vForward);
+        Vector3 vCarrier = new Vector3(0, 0, -11) - vForward * 46.0f;
+        Vector3 vRival = vCarrier + vForward * 3.1f;
+        if (_sRival != "far")
+        {
+            clearPlayers(oManager, oCarrier, oRival);
+            oRival.transform.position = vRival;
+        }
+        giveBall(oCarrier, vCarrier, vForward);
         oRival.clearPendingTransitions();
         oRival.toFollowFormation();
-        for (int i = 0; i < 60 * 10 && GameUtils.ball.m_oLastPlayerWhoTouchMe == oCarrier; i++)
+        if (_sRival == "marking")
         {
-            // He stands there while he keeps his formation.
-            if (stateOf(oRival) == "followFormation")
+            oMate.transform.position = vRival + Vector3.forward * 3.0f;
+            oRival.cover(oMate, eHitBall.None, null, true);
+        }
+        for (int i = 0; i < 60 * 20 && GameUtils.ball.m_oLastPlayerWhoTouchMe == oCarrier; i++)
+        {
+            // He stands there while he keeps his formation or marks the team-mate.
+            if (_sRival != "far" && (stateOf(oRival) == "followFormation" || oRival.m_oAICover.m_oOpponent == oMate))
             {
                 oRival.transform.position = vRival;
                 oRival.stop();
             }
             TestWorld.step();
         }
-        Assert.Equal(oRival, GameUtils.ball.m_oLastPlayerWhoTouchMe);
+        Assert.Equal(oManager.m_aoTeams[1], GameUtils.ball.m_oLastPlayerWhoTouchMe.m_oMyTeam);
     }
 
     // A human's tackle (J) from the front takes the ball and floors the carrier; his slide (I) from behind a running

@@ -81,8 +81,9 @@ public class PlayerCover : PlayerBehavior
             }
         }
 
-        // Goal-side of the opponent, or of the ball he carries when pressing; pressing closes in more with intensity.
-        float fGap = bPress ? Mathf.Lerp(m_fMarkDistance, m_fPressDistance, fIntensity / 100.0f) : m_fMarkDistance;
+        // Goal-side of the opponent, or within tackle reach of the ball he carries when pressing; pressing closes in more
+        // with intensity.
+        float fGap = bPress ? Mathf.Lerp(bCarries ? m_fTackleDistance : m_fMarkDistance, m_fPressDistance, fIntensity / 100.0f) : m_fMarkDistance;
         Vector2 vMarked = (bPress && bCarries ? GameUtils.ball.m_vPosXZ : vOpponent);
         Vector2 vTarget = vMarked + (getGoal(true) - vMarked).normalized * fGap;
         runTo(vTarget, m_oPlayer.GetSpeed(false, fDistance > 5.0f), true, 0.3f);

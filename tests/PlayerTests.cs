@@ -365,10 +365,10 @@ public class PlayerTests
         Assert.Equal(oRival, oBall.m_oPlayerOwner);
     }
 
-    // A human standing with the ball deep in his own half. With a CPU rival 2.5 m goal-side of the ball, in formation
-    // or marking a team-mate of his, and none of the others near (the ball is contested, so no cover is given out),
-    // the rival presses him and takes it; with every rival far off (the ball is his side's), the first coverer comes
-    // the whole way and takes it.
+    // A human standing with the ball deep in his own half, a CPU rival 2.5 m goal-side of him, in formation or marking
+    // a team-mate of his, none of the others near (the ball is contested, so no cover is given out).
+    // The rival presses him and takes it. With every rival far off (the ball is his side's), the first coverer comes
+    // the whole way, closes within tackle reach and takes it.
     [Theory]
     [InlineData("formation")]
     [InlineData("marking")]
@@ -380,8 +380,8 @@ public class PlayerTests
         PlayerEntity oMate = oManager.m_aoTeams[0].m_aoPlayers.Last(p => p.isCpuControlled());
         PlayerEntity oRival = oManager.m_aoTeams[1].m_aoPlayers[9];
         Vector3 vForward = oCarrier.m_oMyTeam.getAttackDirection().toYAt(0).normalized;
-        Vector3 vCarrier = new Vector3(0, 0, -11) - vForward * 46.0f;
-        Vector3 vRival = vCarrier + vForward * 3.1f;
+        Vector3 vCarrier = new Vector3(0, 0, -4) - vForward * 48.5f;
+        Vector3 vRival = vCarrier + vForward * 2.5f;
         if (_sRival != "far")
         {
             clearPlayers(oManager, oCarrier, oRival);
@@ -392,7 +392,7 @@ public class PlayerTests
         oRival.toFollowFormation();
         if (_sRival == "marking")
         {
-            oMate.transform.position = vRival + Vector3.forward * 3.0f;
+            oMate.transform.position = vRival + vForward * 3.0f;
             oRival.cover(oMate, eHitBall.None, null, true);
         }
         for (int i = 0; i < 60 * 20 && GameUtils.ball.m_oLastPlayerWhoTouchMe == oCarrier; i++)
@@ -402,6 +402,9 @@ public class PlayerTests
             {
                 oRival.transform.position = vRival;
                 oRival.stop();
+                // Facing the team-mate behind him, away from the ball.
+                if (_sRival == "marking")
+                    oRival.m_oVisual.forward = vForward;
             }
             TestWorld.step();
         }

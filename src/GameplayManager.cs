@@ -728,11 +728,11 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
                 else
                 {
                     TeamEntity oOutTeam = (vPosBall2D.x > 0.0f ? getRightTeam() : getLeftTeam());
-                    if (oOutTeam == oBall.m_oLastPlayerWhoTouchMe.m_oMyTeam)
+                    if (oBall.m_oLastPlayerWhoTouchMe != null && oOutTeam == oBall.m_oLastPlayerWhoTouchMe.m_oMyTeam)
                     {
                         // The ball went out over the goal line of oOutTeam. If that team touched
                         // it last, the rival team gets a corner; otherwise the defenders get a
-                        // goal kick. This reads the last toucher without a null check.
+                        // goal kick, which is refused when no one touched it.
                         BallInPlay = !cornerKickForTeam(oOutTeam.getRivalTeam(), (vPosBall2D.y > 0.0f), oBall.m_oLastPlayerWhoTouchMe);
                     }
                     else

@@ -132,6 +132,25 @@ public class MatchTests
     }
 
     //====================================================================================================================
+    // Over a goal line with no toucher recorded, no restart is given and the match runs on without an error.
+    [Fact]
+    public void BallOverTheGoalLineWithNoToucherStaysInPlay()
+    {
+        PlayerEntity oToucher;
+        GameplayManager oManager = inPlay(new Vector3(53.0f, 0.11f, 10.0f), out oToucher);
+        GameUtils.ball.m_oLastPlayerWhoTouchMe = null;
+        System.IO.TextWriter oError = System.Console.Error;
+        System.IO.StringWriter oOut = new System.IO.StringWriter();
+        System.Console.SetError(oOut);
+        try { TestWorld.step(); }
+        finally { System.Console.SetError(oError); }
+
+        Assert.DoesNotContain("Exception", oOut.ToString());
+        Assert.True(GameplayManager.BallInPlay);
+        Assert.True(oManager.m_oIdle.m_bActive);
+    }
+
+    //====================================================================================================================
     // A player going for the ball when it runs out stops once it is put down for the restart.
     [Fact]
     public void AReceiveEndsWhenTheBallIsPutDownForARestart()

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Stays active while every team is in formation and deactivates as soon as one is not.
+/// Stays active while any team is out of formation and deactivates once every team is in it.
 /// </summary>
 public class UpdateWaitForFormation : Behavior {
     public TeamEntity[] m_aoTeams;
@@ -12,7 +12,7 @@ public class UpdateWaitForFormation : Behavior {
             inFormation &= oTeam.isInFormation();
         }
 
-        if (!inFormation) {
+        if (inFormation) {
             deactivate();
         }
 

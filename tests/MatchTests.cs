@@ -151,6 +151,31 @@ public class MatchTests
     }
 
     //====================================================================================================================
+    // A wait for the formation lasts, forcing the players' pace, while a team is out of it, and ends once both are in.
+    [Fact]
+    public void WaitForFormationEndsOnceBothTeamsAreInIt()
+    {
+        GameplayManager oManager = startMatch();
+        Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive, 900));
+        UpdateWaitForFormation oWait = new GameObject("WaitForFormation").AddComponent<UpdateWaitForFormation>();
+        oWait.m_aoTeams = oManager.m_aoTeams.ToArray();
+        foreach (TeamEntity oTeam in oWait.m_aoTeams)
+            foreach (PlayerEntity oPlayer in oTeam.m_aoPlayers)
+                oPlayer.transform.position = oTeam.getFormationPosition(oPlayer);
+        PlayerEntity oAway = oManager.m_aoTeams[1].m_aoPlayers[9];
+        oAway.transform.position += new Vector3(0, 0, 10);
+        oWait.activate();
+
+        oWait.update();
+        Assert.True(oWait.m_bActive);
+        Assert.True(PlayerFollowFormation.m_bForce);
+        oAway.transform.position = oAway.m_oMyTeam.getFormationPosition(oAway);
+        oWait.update();
+        Assert.False(oWait.m_bActive);
+        Assert.False(PlayerFollowFormation.m_bForce);
+    }
+
+    //====================================================================================================================
     // A player going for the ball when it runs out stops once it is put down for the restart.
     [Fact]
     public void AReceiveEndsWhenTheBallIsPutDownForARestart()

@@ -737,7 +737,7 @@ public class BallEntity : GameEntity
 		}
 		if (!this.m_bRolling)
 		{
-			Vector3 a = Vector3.down * this.m_fGravity;
+			Vector3 a = Vector3.up * this.m_fGravity;
 			this.m_vVelocity += a * _fDT;
 		}
 		else if (position.y > this.m_fRadius * 1.25f)

@@ -151,6 +151,29 @@ public class MatchTests
     }
 
     //====================================================================================================================
+    // A still ball that went in lies between the net's inner and outer surfaces: it falls.
+    [Fact]
+    public void ABallInTheNetFalls()
+    {
+        GameplayManager oManager = startMatch();
+        Transform oGoal = SceneSingleton<FieldManager>.Instance.getGoalCollider(true).transform;
+        foreach (var oNet in new[] { ("tensionMin", new Bounds(new Vector3(-53.2f, 1.2f, 0), new Vector3(1.4f, 2.4f, 7.32f))),
+                                     ("tensionMax", new Bounds(new Vector3(-53.5f, 1.3f, 0), new Vector3(2.2f, 2.6f, 7.6f))) })
+        {
+            GameObject oObject = new GameObject(oNet.Item1);
+            oObject.transform.SetParent(oGoal, true);
+            oObject.AddComponent<MeshCollider>().sharedMesh = new Mesh { bounds = oNet.Item2 };
+        }
+        BallEntity oBall = GameUtils.ball;
+        placeBall(new Vector3(-54.2f, 0.5f, 0), oManager.m_aoTeams[1].m_aoPlayers[9]);
+        GameUtils.shot(oBall, oBall.m_oLastPlayerWhoTouchMe, Vector3.zero, Vector3.zero);
+        oBall.m_bGoal = true;
+
+        Assert.True(oBall.checkNetTension(0.02f));
+        Assert.True(oBall.m_vVelocity.y < 0.0f);
+    }
+
+    //====================================================================================================================
     // A wait for the formation lasts, forcing the players' pace, while a team is out of it, and ends once both are in.
     [Fact]
     public void WaitForFormationEndsOnceBothTeamsAreInIt()

@@ -707,7 +707,7 @@ public class PlayerEntity : GameEntity
             {
                 float fBlend = Mathf.InverseLerp(oSelected.GetMinHitHeight(), oSelected.GetMaxHitHeight(), vSelectedBallPos.y);
                 m_oAnimator.SetFloat(m_sHeightBlendingParam, fBlend);
-                oSelected.AddVerticalOffset(fBlend - oSelected.GetMinHitHeight());
+                oSelected.AddVerticalOffset(vSelectedBallPos.y - oSelected.GetMinHitHeight());
                 oSelected.Log("Blending: " + UnityUtils.Print(fBlend) + " - " + UnityUtils.Print(oSelected.GetMinHitHeight()) + " " + UnityUtils.Print(oSelected.GetMaxHitHeight()) + " - " + UnityUtils.Print(vSelectedBallPos.y), false, m_bDebugState, false);
             }
             oSelected.SetHitType(_eHitType);
@@ -756,7 +756,7 @@ public class PlayerEntity : GameEntity
         {
             float fBlend = Mathf.InverseLerp(_oMotion.GetMinHitHeight(), _oMotion.GetMaxHitHeight(), vBallPos.y);
             m_oAnimator.SetFloat(m_sHeightBlendingParam, fBlend);
-            _oMotion.AddVerticalOffset(fBlend - _oMotion.GetMinHitHeight());
+            _oMotion.AddVerticalOffset(vBallPos.y - _oMotion.GetMinHitHeight());
             _oMotion.Log("Blending: " + UnityUtils.Print(fBlend) + " - " + UnityUtils.Print(_oMotion.GetMinHitHeight()) + " " + UnityUtils.Print(_oMotion.GetMaxHitHeight()) + " - " + UnityUtils.Print(vBallPos.y), false, m_bDebugState, false);
         }
         _oMotion.Setup(fMovingTime, fBallTime, vHitPos, -1f);

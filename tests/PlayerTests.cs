@@ -165,6 +165,38 @@ public class PlayerTests
         Assert.Equal(oReceiver, GameUtils.ball.m_oPlayerOwner);
     }
 
+    // A CPU player volleys a ball in the air: the motion chosen, and the same motion rechecked, meets the ball at the
+    // height it has at the hit.
+    [Fact]
+    public void AVolleyMeetsTheBallAtItsHeight()
+    {
+        GameplayManager oManager = startMatch(false);
+        PlayerEntity oPlayer = oManager.m_aoTeams[0].m_aoPlayers[9], oKicker = oManager.m_aoTeams[1].m_aoPlayers[9];
+        Vector3 vAttack = oPlayer.m_oMyTeam.getAttackDirection().toYAt(0).normalized;
+        Vector3 vPosition = vAttack * 20.0f + Vector3.forward * 20.0f;
+        // Out of the kick-off's kick he may still be in.
+        oPlayer.changeState(oPlayer.m_oGameStopped);
+        oPlayer.transform.position = vPosition;
+        oPlayer.stop();
+        BallEntity oBall = GameUtils.ball;
+        oBall.releaseBall();
+        oBall.stop();
+        oBall.transform.position = vPosition + vAttack * 1.2f + Vector3.up * 0.5f;
+        oKicker.SetLastKick(eHitBall.Pass);
+        GameUtils.shot(oBall, oKicker, Vector3.up * 3.0f, Vector3.zero);
+
+        Assert.True(oPlayer.checkPlayerMotionsHit(eHitBall.Shot));
+        PlayerMotion oMotion = oPlayer.m_oUsedMotion;
+        Assert.Equal("volley", oMotion.name);
+        for (int i = 0; i < 2; i++)
+        {
+            float fBallHeight = oBall.getRealBallPosAtTime(oMotion.m_fRealHitTime - GameplayManager.GameTime).y;
+            Assert.InRange(fBallHeight, 0.6f, 1.6f);
+            Assert.InRange(oPlayer.transform.position.y + oMotion.GetCurrentOffset().y - fBallHeight, -0.15f, 0.15f);
+            oPlayer.RecheckHitMotion(oMotion);
+        }
+    }
+
     // A human's lob or shot from the ball he carries leaves him, flies, comes down and slows on the ground until it
     // stops.
     [Theory]

@@ -74,9 +74,10 @@ public abstract class PlayerMotionContact : PlayerMotionBehavior
             }
         }
 
-        // Runs once after the window closes. Without a contact, a motion that had to reach the
-        // ball is reported as failed and its charge cancelled.
-        if(!m_bContactDone && GameplayManager.GameTime > m_fTimeContactCheckEnd)
+        // Runs once after the window closes, and after a contact only for a pending AI recheck.
+        // Without a contact, a motion that had to reach the ball is reported as failed and its
+        // charge cancelled.
+        if((!m_bContactDone || m_oPlayerMotion.m_bRecheckAIAfterContact) && GameplayManager.GameTime > m_fTimeContactCheckEnd)
         {
             if(!m_bFirstContactFrameChecked)
             {

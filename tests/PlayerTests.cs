@@ -165,6 +165,37 @@ public class PlayerTests
         Assert.Equal(oReceiver, GameUtils.ball.m_oPlayerOwner);
     }
 
+    // A kick motion set to recheck the AI after its contact rechecks it, with the kicker, once its contact window closes.
+    [Fact]
+    public void AKickSetToRecheckTheAIAfterItsContactRechecksIt()
+    {
+        GameplayManager oManager = startMatch(true);
+        PlayerEntity oPlayer = oManager.m_aoTeams[0].m_aoPlayers.First(p => p.isHuman());
+        Vector3 vAttack = oPlayer.m_oMyTeam.getAttackDirection().toYAt(0).normalized;
+        giveBall(oPlayer, vAttack * 20.0f + Vector3.forward * 20.0f, vAttack);
+        key(KeyCode.K, true);
+        TestWorld.step(30);
+        key(KeyCode.K, false);
+        PlayerMotion oMotion = null;
+        for (int i = 0; i < 30 && oMotion == null; i++)
+        {
+            TestWorld.step();
+            if (oPlayer.m_oUsedMotion != null && !oPlayer.m_oUsedMotion.m_bMotionDone)
+                oMotion = oPlayer.m_oUsedMotion;
+        }
+        Assert.NotNull(oMotion);
+        oMotion.m_bRecheckAIAfterContact = true;
+        for (int i = 0; i < 60 && !oMotion.m_bMotionDone; i++)
+            TestWorld.step();
+        Assert.Equal(oPlayer, GameUtils.ball.m_oLastPlayerWhoTouchMe);
+        AIManager oAI = StateMachineSingleton<AIManager>.Instance;
+        oAI.m_oShotPlayer = null;
+
+        TestWorld.step(15);
+        Assert.Equal(oPlayer, oAI.m_oShotPlayer);
+        Assert.False(oMotion.m_bRecheckAIAfterContact);
+    }
+
     // A CPU player volleys a ball in the air: the motion chosen, and the same motion rechecked, meets the ball at the
     // height it has at the hit.
     [Fact]

@@ -1219,8 +1219,8 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
         TeamEntity oTeam = oPlayer.m_oMyTeam;
         TeamEntity oRivalTeam = StateMachineSingleton<GameplayManager>.Instance.getRivalTeam(oPlayer.m_oMyTeam);
 
-        // The pass origin is this manager's own transform position, not the passer's.
-        Vector2 vBallPos = transform.position.toVector2xz();
+        // The pass origin is the ball.
+        Vector2 vBallPos = GameUtils.posXZ(GameUtils.ball);
         Vector2 vGoalPos = oRivalTeam.getGoalPosition().toVector2xz();
 
         PassData[] probs = new PassData[oTeam.m_aoPlayers.Length];

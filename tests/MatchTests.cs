@@ -174,6 +174,26 @@ public class MatchTests
     }
 
     //====================================================================================================================
+    // The CPU's pass is judged from the ball: to a mate nearer the rival goal than the ball, it is a cross-field pass.
+    [Fact]
+    public void BestPassIsJudgedFromTheBall()
+    {
+        PlayerEntity oPasser;
+        GameplayManager oManager = inPlay(Vector3.zero, out oPasser, 0, 6);
+        float fSide = Mathf.Sign(oPasser.m_oMyTeam.getRivalTeam().getGoalPosition().x);
+        foreach (PlayerEntity oRival in oPasser.m_oMyTeam.getRivalTeam().m_aoPlayers)
+            oRival.transform.position = new Vector3(oRival.transform.position.x, 0, -30);
+        PlayerEntity oMate = oManager.m_aoTeams[0].m_aoPlayers[9];
+        oPasser.transform.position = new Vector3(-40 * fSide, 0, 0);
+        placeBall(new Vector3(-40 * fSide, 0.11f, 0), oPasser);
+        oMate.transform.position = new Vector3(-30 * fSide, 0, 10);
+
+        Pair<eHitBall, PlayerEntity> oPass = oManager.getBestPass(oPasser, 1 << oMate.m_iIndexInTeam);
+        Assert.Same(oMate, oPass.Second);
+        Assert.Equal(eHitBall.CrossFieldPass, oPass.First);
+    }
+
+    //====================================================================================================================
     // A wait for the formation lasts, forcing the players' pace, while a team is out of it, and ends once both are in.
     [Fact]
     public void WaitForFormationEndsOnceBothTeamsAreInIt()

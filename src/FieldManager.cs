@@ -195,9 +195,8 @@ public class FieldManager : SceneSingleton<FieldManager> {
 
     public float GetGoalHalfSize()
     {
-        // Multiplies the world bounds size by the lossy scale, so this differs from the half width
-        // of getGoalBounds whenever the scale is not 1.
-        return m_oGoalInLeft.bounds.size.z * m_oGoalInLeft.transform.lossyScale.z * 0.5f;
+        // The world bounds are already scaled: this is the half width of getGoalBounds.
+        return m_oGoalInLeft.bounds.size.z * 0.5f;
     }
 	
 

@@ -174,6 +174,17 @@ public class MatchTests
     }
 
     //====================================================================================================================
+    // The goal's half width is half that of its bounds, also when the goal is scaled.
+    [Fact]
+    public void GoalHalfSizeFollowsTheScaledGoal()
+    {
+        startMatch();
+        FieldManager oField = SceneSingleton<FieldManager>.Instance;
+        oField.getGoalCollider(true).transform.localScale = new Vector3(1, 1, 2);
+        Assert.Equal(oField.getGoalBounds(true).extents.z, oField.GetGoalHalfSize(), 3);
+    }
+
+    //====================================================================================================================
     // The CPU's pass is judged from the ball: to a mate nearer the rival goal than the ball, it is a cross-field pass.
     [Fact]
     public void BestPassIsJudgedFromTheBall()

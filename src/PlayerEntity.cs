@@ -1101,7 +1101,7 @@ public class PlayerEntity : GameEntity
             float fMaxTime = bNoBallTime ? float.MaxValue : _fBallTime - fHitTime;
             Vector2 vReached;
             float fSpeed = _bLimitMaxSpeed ? _fLimitedMaxSpeed : GetSpeed(false, false);
-            float fMoveTime = timeToReachTarget(vHitPos, fRadius, fSpeed, out vReached, false, 0f, fMaxTime);
+            float fMoveTime = timeToReachTarget(vHitPos, fRadius, fSpeed, out vReached, false, 0f, bNoBallTime ? -1f : fMaxTime);
             _fDistanceToTarget = (vReached - vHitPos).magnitude;
             if (!_bLimitMaxSpeed)
             {

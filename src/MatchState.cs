@@ -131,7 +131,7 @@ public class MatchState {
 		};
 		m_aoEvents = new List<Event>();
 		for ( int i = 0; i < m_afInjuryTime.Length; ++i ) {
-			m_afInjuryTime[i] = 0;
+			m_afInjuryTime[i] = -1;
 		}
 		advancePeriod();
 	}
@@ -270,7 +270,7 @@ public class MatchState {
 			m_fDeltaTime = GameplayManager.BallInPlay ? Time.deltaTime: 0;
 		}
 
-		float fPeriodTotalTime = m_fPeriodTotalTime + m_afInjuryTime[(int)m_iPeriod];
+		float fPeriodTotalTime = m_fPeriodTotalTime + Mathf.Max(m_afInjuryTime[(int)m_iPeriod], 0);
 
 		m_fPeriodElapsedTime += m_fDeltaTime;
 		if (!m_bIsTimeOut && ball.m_oPlayerOwner != null && m_iPeriod < Period.PENALTY_SHOOTOUTS) {
@@ -279,8 +279,8 @@ public class MatchState {
 		}
 
 		// Injury time is added once per period, the first time the nominal time runs out; a stored
-		// value of 0 means it has not been computed yet.
-		if (StateMachineSingleton<GameplayManager>.Instance.m_bAllowExtraTime && m_fPeriodElapsedTime >= fPeriodTotalTime && m_afInjuryTime[(int)m_iPeriod] == 0) {
+		// value of -1 means it has not been computed yet.
+		if (StateMachineSingleton<GameplayManager>.Instance.m_bAllowExtraTime && m_fPeriodElapsedTime >= fPeriodTotalTime && m_afInjuryTime[(int)m_iPeriod] < 0) {
 			float fInjurySeconds = calculateExtraTime();
 			// Injury time is computed in displayed seconds and divided by the display scale to get
 			// real seconds.

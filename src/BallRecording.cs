@@ -70,7 +70,7 @@ public class BallRecording {
 		}
 
 		// Setup the last one as well.
-		if(m_iPositionsCount < POSITIONS_MAX && m_iPositionsCount != (oBall.m_iLastPointInsideField - 1)) {
+		if(m_iPositionsCount < POSITIONS_MAX && (oBall.m_iLastPointInsideField - 1) % RESOLUTION != 0) {
             // Appends the final in-field point so the recording ends where the ball left play, not
             // at the last multiple of RESOLUTION.
             m_aoPositions[m_iPositionsCount].First = oBall.m_avPoints[oBall.m_iLastPointInsideField - 1];

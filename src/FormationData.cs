@@ -226,12 +226,12 @@ public class FormationData : ScriptableObject
 		positionRelative.x += 0.5f;
 		positionRelative.z += 0.5f;
 		// A point on the far edge (0.5) gives coordinate 5 or 3, one past the last zone, so it is
-		// pulled back below.
-		Vector2Int coords = new Vector2Int((int)(positionRelative.x * ZONES_MAX.x), (int)(positionRelative.z * ZONES_MAX.y));
+		// pulled back below; a point beyond an edge keeps a coordinate outside the zones.
+		Vector2Int coords = new Vector2Int(Mathf.FloorToInt(positionRelative.x * ZONES_MAX.x), Mathf.FloorToInt(positionRelative.z * ZONES_MAX.y));
 
 		//If on opponent's gate, clamp the coords to the correct index
-		coords.x = coords.x - (coords.x == ZONES_MAX.x ? 1 : 0);
-		coords.y = coords.y - (coords.y == ZONES_MAX.y ? 1 : 0);
+		coords.x = coords.x - (coords.x == ZONES_MAX.x && positionRelative.x <= 1f ? 1 : 0);
+		coords.y = coords.y - (coords.y == ZONES_MAX.y && positionRelative.z <= 1f ? 1 : 0);
 
 		return coords;
 	}

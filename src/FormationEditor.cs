@@ -259,8 +259,8 @@ public class FormationEditor : MonoBehaviour
 
 		m_oData.setPosition(iZoneIndex, iMirrorPlayerIndex, vPosition, m_bAttack, m_bSnapToGrid);
 		vPosition = FormationData.fromNormalized(vPosition, m_vFieldSize);
-		// This sets the world position, using normalized values scaled to the field.
-		m_aoPositions[iMirrorPlayerIndex].transform.position = vPosition;
+		// This sets the field-local position, using normalized values scaled to the field.
+		m_aoPositions[iMirrorPlayerIndex].transform.localPosition = vPosition;
 		return;
 	}
 

@@ -212,8 +212,8 @@ public class MatchState {
 		oEvent.m_iPlayerIndex = oCulpritPlayer.m_iIndexInTeam;
 		oEvent.m_iPlayerTeamIndex = oCulpritPlayer.m_oMyTeam.m_iTeamIndex;
 		oEvent.m_iTeamIndex = iForTeamIndex;
-		// True only for team 0 playing on the left; team 1 always gets false.
-		oEvent.m_bLeftOrRightTeam = (iForTeamIndex is 0) && m_bLeftSideForTeam0;
+		// True for the team playing on the left.
+		oEvent.m_bLeftOrRightTeam = (iForTeamIndex is 0) == m_bLeftSideForTeam0;
 
 		m_aoEvents.Add(oEvent);
 

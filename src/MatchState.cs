@@ -232,7 +232,7 @@ public class MatchState {
 				// check runs on each further goal too.
 				int iCountGoalsPlayer = 0;
 				for (int i = 0; i < m_aoEvents.Count; ++i) {
-					if (m_aoEvents[i].m_iEventId is Event.ID.GOAL && m_aoEvents[i].m_iPlayerIndex == oCulpritPlayer.m_iIndexInTeam && m_aoEvents[i].m_iTeamIndex == oCulpritPlayer.m_oMyTeam.m_iTeamIndex) {
+					if (m_aoEvents[i].m_iEventId is Event.ID.GOAL && m_aoEvents[i].m_iPlayerIndex == oCulpritPlayer.m_iIndexInTeam && m_aoEvents[i].m_iPlayerTeamIndex == oCulpritPlayer.m_oMyTeam.m_iTeamIndex && m_aoEvents[i].m_iTeamIndex == oCulpritPlayer.m_oMyTeam.m_iTeamIndex) {
 						iCountGoalsPlayer++;
 					}
 				}

@@ -249,8 +249,8 @@ public class MatchState {
 	}
 
 	public float getTimePressureMultiplier() {
-		// Rises from 1 toward 1.5 at the end of the regular or extra-time stretch; 1 during
-		// open-ended periods.
+		// 1 plus the elapsed share of the two periods of the regular or extra-time stretch, so 2 at
+		// its end; 1 during open-ended periods.
 		if (m_fPeriodTotalTime != float.MaxValue)
 			return 1.0f + (m_fTimeOffset + m_fPeriodElapsedTime) / (m_fPeriodTotalTime * 2);
 		else

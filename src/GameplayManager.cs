@@ -728,11 +728,11 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
                 else
                 {
                     TeamEntity oOutTeam = (vPosBall2D.x > 0.0f ? getRightTeam() : getLeftTeam());
-                    if (oOutTeam == oBall.m_oLastPlayerWhoTouchMe.m_oMyTeam)
+                    if (oBall.m_oLastPlayerWhoTouchMe != null && oOutTeam == oBall.m_oLastPlayerWhoTouchMe.m_oMyTeam)
                     {
                         // The ball went out over the goal line of oOutTeam. If that team touched
                         // it last, the rival team gets a corner; otherwise the defenders get a
-                        // goal kick. This reads the last toucher without a null check.
+                        // goal kick, which is refused when no one touched it.
                         BallInPlay = !cornerKickForTeam(oOutTeam.getRivalTeam(), (vPosBall2D.y > 0.0f), oBall.m_oLastPlayerWhoTouchMe);
                     }
                     else
@@ -1219,8 +1219,8 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
         TeamEntity oTeam = oPlayer.m_oMyTeam;
         TeamEntity oRivalTeam = StateMachineSingleton<GameplayManager>.Instance.getRivalTeam(oPlayer.m_oMyTeam);
 
-        // The pass origin is this manager's own transform position, not the passer's.
-        Vector2 vBallPos = transform.position.toVector2xz();
+        // The pass origin is the ball.
+        Vector2 vBallPos = GameUtils.posXZ(GameUtils.ball);
         Vector2 vGoalPos = oRivalTeam.getGoalPosition().toVector2xz();
 
         PassData[] probs = new PassData[oTeam.m_aoPlayers.Length];

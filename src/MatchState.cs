@@ -131,7 +131,7 @@ public class MatchState {
 		};
 		m_aoEvents = new List<Event>();
 		for ( int i = 0; i < m_afInjuryTime.Length; ++i ) {
-			m_afInjuryTime[i] = 0;
+			m_afInjuryTime[i] = -1;
 		}
 		advancePeriod();
 	}
@@ -212,8 +212,8 @@ public class MatchState {
 		oEvent.m_iPlayerIndex = oCulpritPlayer.m_iIndexInTeam;
 		oEvent.m_iPlayerTeamIndex = oCulpritPlayer.m_oMyTeam.m_iTeamIndex;
 		oEvent.m_iTeamIndex = iForTeamIndex;
-		// True only for team 0 playing on the left; team 1 always gets false.
-		oEvent.m_bLeftOrRightTeam = (iForTeamIndex is 0) && m_bLeftSideForTeam0;
+		// True for the team playing on the left.
+		oEvent.m_bLeftOrRightTeam = (iForTeamIndex is 0) == m_bLeftSideForTeam0;
 
 		m_aoEvents.Add(oEvent);
 
@@ -232,7 +232,7 @@ public class MatchState {
 				// check runs on each further goal too.
 				int iCountGoalsPlayer = 0;
 				for (int i = 0; i < m_aoEvents.Count; ++i) {
-					if (m_aoEvents[i].m_iEventId is Event.ID.GOAL && m_aoEvents[i].m_iPlayerIndex == oCulpritPlayer.m_iIndexInTeam && m_aoEvents[i].m_iTeamIndex == oCulpritPlayer.m_oMyTeam.m_iTeamIndex) {
+					if (m_aoEvents[i].m_iEventId is Event.ID.GOAL && m_aoEvents[i].m_iPlayerIndex == oCulpritPlayer.m_iIndexInTeam && m_aoEvents[i].m_iPlayerTeamIndex == oCulpritPlayer.m_oMyTeam.m_iTeamIndex && m_aoEvents[i].m_iTeamIndex == oCulpritPlayer.m_oMyTeam.m_iTeamIndex) {
 						iCountGoalsPlayer++;
 					}
 				}
@@ -249,8 +249,8 @@ public class MatchState {
 	}
 
 	public float getTimePressureMultiplier() {
-		// Rises from 1 toward 1.5 at the end of the regular or extra-time stretch; 1 during
-		// open-ended periods.
+		// 1 plus the elapsed share of the two periods of the regular or extra-time stretch, so 2 at
+		// its end; 1 during open-ended periods.
 		if (m_fPeriodTotalTime != float.MaxValue)
 			return 1.0f + (m_fTimeOffset + m_fPeriodElapsedTime) / (m_fPeriodTotalTime * 2);
 		else
@@ -270,7 +270,7 @@ public class MatchState {
 			m_fDeltaTime = GameplayManager.BallInPlay ? Time.deltaTime: 0;
 		}
 
-		float fPeriodTotalTime = m_fPeriodTotalTime + m_afInjuryTime[(int)m_iPeriod];
+		float fPeriodTotalTime = m_fPeriodTotalTime + Mathf.Max(m_afInjuryTime[(int)m_iPeriod], 0);
 
 		m_fPeriodElapsedTime += m_fDeltaTime;
 		if (!m_bIsTimeOut && ball.m_oPlayerOwner != null && m_iPeriod < Period.PENALTY_SHOOTOUTS) {
@@ -279,8 +279,8 @@ public class MatchState {
 		}
 
 		// Injury time is added once per period, the first time the nominal time runs out; a stored
-		// value of 0 means it has not been computed yet.
-		if (StateMachineSingleton<GameplayManager>.Instance.m_bAllowExtraTime && m_fPeriodElapsedTime >= fPeriodTotalTime && m_afInjuryTime[(int)m_iPeriod] == 0) {
+		// value of -1 means it has not been computed yet.
+		if (StateMachineSingleton<GameplayManager>.Instance.m_bAllowExtraTime && m_fPeriodElapsedTime >= fPeriodTotalTime && m_afInjuryTime[(int)m_iPeriod] < 0) {
 			float fInjurySeconds = calculateExtraTime();
 			// Injury time is computed in displayed seconds and divided by the display scale to get
 			// real seconds.

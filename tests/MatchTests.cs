@@ -132,6 +132,104 @@ public class MatchTests
     }
 
     //====================================================================================================================
+    // Over a goal line with no toucher recorded, no restart is given and the match runs on without an error.
+    [Fact]
+    public void BallOverTheGoalLineWithNoToucherStaysInPlay()
+    {
+        PlayerEntity oToucher;
+        GameplayManager oManager = inPlay(new Vector3(53.0f, 0.11f, 10.0f), out oToucher);
+        GameUtils.ball.m_oLastPlayerWhoTouchMe = null;
+        System.IO.TextWriter oError = System.Console.Error;
+        System.IO.StringWriter oOut = new System.IO.StringWriter();
+        System.Console.SetError(oOut);
+        try { TestWorld.step(); }
+        finally { System.Console.SetError(oError); }
+
+        Assert.DoesNotContain("Exception", oOut.ToString());
+        Assert.True(GameplayManager.BallInPlay);
+        Assert.True(oManager.m_oIdle.m_bActive);
+    }
+
+    //====================================================================================================================
+    // A still ball that went in lies between the net's inner and outer surfaces: it falls.
+    [Fact]
+    public void ABallInTheNetFalls()
+    {
+        GameplayManager oManager = startMatch();
+        Transform oGoal = SceneSingleton<FieldManager>.Instance.getGoalCollider(true).transform;
+        foreach (var oNet in new[] { ("tensionMin", new Bounds(new Vector3(-53.2f, 1.2f, 0), new Vector3(1.4f, 2.4f, 7.32f))),
+                                     ("tensionMax", new Bounds(new Vector3(-53.5f, 1.3f, 0), new Vector3(2.2f, 2.6f, 7.6f))) })
+        {
+            GameObject oObject = new GameObject(oNet.Item1);
+            oObject.transform.SetParent(oGoal, true);
+            oObject.AddComponent<MeshCollider>().sharedMesh = new Mesh { bounds = oNet.Item2 };
+        }
+        BallEntity oBall = GameUtils.ball;
+        placeBall(new Vector3(-54.2f, 0.5f, 0), oManager.m_aoTeams[1].m_aoPlayers[9]);
+        GameUtils.shot(oBall, oBall.m_oLastPlayerWhoTouchMe, Vector3.zero, Vector3.zero);
+        oBall.m_bGoal = true;
+
+        Assert.True(oBall.checkNetTension(0.02f));
+        Assert.True(oBall.m_vVelocity.y < 0.0f);
+    }
+
+    //====================================================================================================================
+    // The goal's half width is half that of its bounds, also when the goal is scaled.
+    [Fact]
+    public void GoalHalfSizeFollowsTheScaledGoal()
+    {
+        startMatch();
+        FieldManager oField = SceneSingleton<FieldManager>.Instance;
+        oField.getGoalCollider(true).transform.localScale = new Vector3(1, 1, 2);
+        Assert.Equal(oField.getGoalBounds(true).extents.z, oField.GetGoalHalfSize(), 3);
+    }
+
+    //====================================================================================================================
+    // The CPU's pass is judged from the ball: to a mate nearer the rival goal than the ball, it is a cross-field pass.
+    [Fact]
+    public void BestPassIsJudgedFromTheBall()
+    {
+        PlayerEntity oPasser;
+        GameplayManager oManager = inPlay(Vector3.zero, out oPasser, 0, 6);
+        float fSide = Mathf.Sign(oPasser.m_oMyTeam.getRivalTeam().getGoalPosition().x);
+        foreach (PlayerEntity oRival in oPasser.m_oMyTeam.getRivalTeam().m_aoPlayers)
+            oRival.transform.position = new Vector3(oRival.transform.position.x, 0, -30);
+        PlayerEntity oMate = oManager.m_aoTeams[0].m_aoPlayers[9];
+        oPasser.transform.position = new Vector3(-40 * fSide, 0, 0);
+        placeBall(new Vector3(-40 * fSide, 0.11f, 0), oPasser);
+        oMate.transform.position = new Vector3(-30 * fSide, 0, 10);
+
+        Pair<eHitBall, PlayerEntity> oPass = oManager.getBestPass(oPasser, 1 << oMate.m_iIndexInTeam);
+        Assert.Same(oMate, oPass.Second);
+        Assert.Equal(eHitBall.CrossFieldPass, oPass.First);
+    }
+
+    //====================================================================================================================
+    // A wait for the formation lasts, forcing the players' pace, while a team is out of it, and ends once both are in.
+    [Fact]
+    public void WaitForFormationEndsOnceBothTeamsAreInIt()
+    {
+        GameplayManager oManager = startMatch();
+        Assert.True(stepUntil(() => oManager.m_oIdle.m_bActive, 900));
+        UpdateWaitForFormation oWait = new GameObject("WaitForFormation").AddComponent<UpdateWaitForFormation>();
+        oWait.m_aoTeams = oManager.m_aoTeams.ToArray();
+        foreach (TeamEntity oTeam in oWait.m_aoTeams)
+            foreach (PlayerEntity oPlayer in oTeam.m_aoPlayers)
+                oPlayer.transform.position = oTeam.getFormationPosition(oPlayer);
+        PlayerEntity oAway = oManager.m_aoTeams[1].m_aoPlayers[9];
+        oAway.transform.position += new Vector3(0, 0, 10);
+        oWait.activate();
+
+        oWait.update();
+        Assert.True(oWait.m_bActive);
+        Assert.True(PlayerFollowFormation.m_bForce);
+        oAway.transform.position = oAway.m_oMyTeam.getFormationPosition(oAway);
+        oWait.update();
+        Assert.False(oWait.m_bActive);
+        Assert.False(PlayerFollowFormation.m_bForce);
+    }
+
+    //====================================================================================================================
     // A player going for the ball when it runs out stops once it is put down for the restart.
     [Fact]
     public void AReceiveEndsWhenTheBallIsPutDownForARestart()

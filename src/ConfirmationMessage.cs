@@ -104,12 +104,14 @@ public class ConfirmationMessage : SceneSingleton<ConfirmationMessage>
 		}
 
 		// Listeners fire for every close path, including Cancel, so they must check GetResult,
-		// GetSave or GetCancel.
-		m_event.Invoke ();
-
-		m_event.RemoveAllListeners ();
-
+		// GetSave or GetCancel. They are taken off first, so a dialog that one opens keeps its own.
+		UnityEvent oEvent = m_event;
+		m_event = new UnityEvent ();
 		m_lastMessageMode = ConfirmationButtons.None;
+
+		oEvent.Invoke ();
+
+		oEvent.RemoveAllListeners ();
 
 		CheckMoreMessages ();
 

@@ -143,12 +143,17 @@ public class MenuTests
         Assert.Equal(new[] { "first" }, asDone);
         Assert.True(oMessage.IsFinished());
 
-        // A message shown at once is also closed by the pad's cancel.
-        oMessage.AddMessage("Third?", () => asDone.Add(oMessage.GetResult() ? "yes" : "no"));
+        // A message shown at once is also closed by the pad's cancel; one its action opens answers for itself.
+        oMessage.AddMessage("Third?", () => { asDone.Add(oMessage.GetResult() ? "yes" : "no"); oMessage.AddMessage("Fourth?", () => asDone.Add(oMessage.GetResult() ? "yes" : "no")); });
         TestWorld.step();
         press("UICancel");
         TestWorld.step(2);
         Assert.Equal("no", asDone[1]);
+        Assert.Equal("Fourth?", oMessage.m_message.text);
+        press("UICancel");
+        TestWorld.step(2);
+        Assert.Equal(new[] { "first", "no", "no" }, asDone);
+        Assert.True(oMessage.IsFinished());
     }
 
     [Fact]

@@ -311,8 +311,9 @@ public class SpawnParticles : TimedEvent
     {
         base.play();
 
-        // find position
-        Vector3 _vPos = m_oObject != null ? m_oObject.position : this.m_oState.transform.position;
+        // find position (and rotation and scale) from the object, else from the owner state
+        Transform _oOwner = m_oObject != null ? m_oObject : this.m_oState.transform;
+        Vector3 _vPos = _oOwner.position;
 
         GameObject _oClone = UnityUtils.clone(m_oParticles, null, true);
 
@@ -326,12 +327,12 @@ public class SpawnParticles : TimedEvent
         _oClone.transform.position = _vPos;
         if (m_bAllignWithOwner == true)
         {
-            _oClone.transform.rotation = m_oObject.transform.rotation;
+            _oClone.transform.rotation = _oOwner.rotation;
         }
 
         if (m_bApplyScaleFromOwner == true)
         {
-            _oClone.transform.localScale = m_oObject.transform.localScale;
+            _oClone.transform.localScale = _oOwner.localScale;
         }
 
         ParticlesTimer _oTimer = _oClone.GetComponent<ParticlesTimer>();

@@ -101,6 +101,14 @@ public class FrameworkTests
         ActivateObject oShow = oFirst.gameObject.AddComponent<ActivateObject>();
         oShow.m_oObject = oShown;
         oShow.m_fTime = 0.2f;
+        // Particles spawned where the state is, turned as it is, when no object is named.
+        GameObject oSparks = new GameObject("Sparks");
+        oSparks.AddComponent<ParticlesTimer>().enabled = false;
+        oSparks.SetActive(false);
+        oFirst.transform.rotation = Quaternion.Euler(0.0f, 90.0f, 0.0f);
+        SpawnParticles oSpawn = oFirst.gameObject.AddComponent<SpawnParticles>();
+        oSpawn.m_oParticles = oSparks;
+        oSpawn.m_bAllignWithOwner = true;
         State oSecond = Scenes.add<State>("Second", oMachine.transform);
         StateTransition oTransition = oFirst.gameObject.AddComponent<StateTransition>();
         oTransition.m_fTime = 1.0f;
@@ -108,6 +116,9 @@ public class FrameworkTests
 
         TestWorld.step(12, 0.02f);
         Assert.True(oShown.activeSelf);
+        GameObject oSpawned = GameObject.Find("Sparks(Clone)");
+        Assert.Equal(90.0f, oSpawned.transform.eulerAngles.y, 3);
+        Assert.True(oSpawned.GetComponent<ParticlesTimer>().enabled);
         Assert.Equal(0, iHeard);
         Assert.Equal(0.24f, oFirst.m_fTimer, 3);
         TestWorld.step(14, 0.02f);

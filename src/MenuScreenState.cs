@@ -102,7 +102,7 @@ public class MenuScreenState : State
 
     /// <summary>
     /// Walks m_previousState back from this screen and stores the names root first. Stops when the
-    /// chain ends or loops back to this screen.
+    /// chain ends or loops back to this screen or to a screen already stored.
     /// </summary>
     public void saveStates()
     {
@@ -114,7 +114,7 @@ public class MenuScreenState : State
 
         MenuScreenState starterState = this;
         MenuScreenState currentState = this;
-        while (currentState != null)
+        while (currentState != null && !m_aoCheckpointMemory.Contains(currentState.gameObject.name))
         {
             m_aoCheckpointMemory.Add(currentState.gameObject.name);
 

@@ -81,6 +81,15 @@ public class FrameworkTests
 
         m_oDetail.BackToPreviousState();
         Assert.True(m_oList.m_bActive);
+
+        // Forward to Main and forward again to List: the back chain loops, and the path saved stops at it.
+        m_oList.ChangeState(m_oMain);
+        m_oMain.ChangeState(m_oList);
+        m_oList.ChangeState(m_oDetail);
+        m_oMachine.changeState(m_oOther);
+        m_oMachine.changeState(m_oMain);
+        TestWorld.step();
+        Assert.True(m_oDetail.m_bActive);
     }
 
     [Fact]

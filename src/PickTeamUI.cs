@@ -171,10 +171,11 @@ public class PickTeamUI : MonoBehaviour
             m_aoPlayerData[i].m_oPlayer.gameObject.SetActive(bPlayerJoined);
 
             // Input 0 cannot leave by cancel; its cancel goes to the menu-level check above, which
-            // triggers "Back".
+            // triggers "Back". An input that leaves also leaves its team.
             if (i > 0 && SceneSingleton<RewiredManager>.Instance.GetActionDown(i, "UICancel"))
             {
                 SceneSingleton<RewiredManager>.Instance.PlayerLeaves(i);
+                iNewGroup = Group.None;
             }
 
             if (SceneSingleton<RewiredManager>.Instance.GetActionDown(i, "UILeft"))
@@ -241,9 +242,8 @@ public class PickTeamUI : MonoBehaviour
 
         if (bAllPadJoined)
         {
-            // Cancel also confirms here, but the cancel at the top of Update has already triggered
-            // "Back" in the same frame.
-            if (SceneSingleton<RewiredManager>.Instance.GetMenuPlayerActionDown("UISubmit") || SceneSingleton<RewiredManager>.Instance.GetMenuPlayerActionDown("UICancel"))
+            // Only submit confirms; the menu player's cancel has triggered "Back" at the top of Update.
+            if (SceneSingleton<RewiredManager>.Instance.GetMenuPlayerActionDown("UISubmit"))
             {
                 SoccerMatchSettings _pSoccerMatchSettings = GameplayManager.getSoccerMatchSettings(false);
 

@@ -329,7 +329,16 @@ public class TeamTests
         press("UIRight");
         press("UIStart", 1);                            // a second controller joins
         press("UILeft", 1);
+        press("UICancel");                              // back to the teams, with no sides kept
+        Assert.True(Scenes.s_oSelectTwoTeams.m_bActive);
+        Assert.Null(oSettings.m_aoPlayerInputsForTeam0);
+        press("UISubmit", 0, 4);
+        press("UIRight");
+        press("UILeft", 1);
         press("UIRandom", 1);
+        press("UIStart", 2);                            // a third joins the left side and leaves
+        press("UILeft", 2);
+        press("UICancel", 2);
         press("UISubmit");
         Assert.Equal(1, oSettings.m_aoPlayerInputsForTeam0.Single().m_iInputId);
         Assert.Equal(SoccerMatchSettings.eControlMode.Evolution, oSettings.m_aoPlayerInputsForTeam0[0].m_iControlMode);

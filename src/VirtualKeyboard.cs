@@ -308,6 +308,7 @@ public class VirtualKeyboard : SceneSingleton<VirtualKeyboard>
                 {
                     if (RewiredManager.Instance.GetMenuPlayerActionDown("UICancel") || Input.GetKeyDown(KeyCode.Escape))
                     {
+                        m_sText = m_sTextBackup;
                         EventManager.Instance.TriggerEvent("NameCancel");
                         m_bExit = true;
                     }

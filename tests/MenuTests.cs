@@ -194,8 +194,12 @@ public class MenuTests
         TestWorld.step();
         oKeyboard.ShowKeyboard(true);
         TestWorld.step();
+        Input.SetKey(KeyCode.X, true);
+        TestWorld.step();
+        Input.SetKey(KeyCode.X, false);
         press("UICancel");
         Assert.Equal(new[] { "entered", "cancel", "cancel" }, asEvents);
+        Assert.Equal("Bob ", oKeyboard.GetInputText());
     }
 
     [Fact]

@@ -144,6 +144,8 @@ public class SteamManager : SceneSingleton<SteamManager>
 			{
 				Debug.Log( "Received stats and achievements from Steam\n" );
 				m_bStatsValid = true;
+				// Achievements completed before the stats arrived, or while Steam was away, are set now.
+				StateMachineSingleton<AchievementsManager>.Instance.ReGiveAchievements();
 			}
 			else
 			{

@@ -61,8 +61,7 @@ public class MatchSettingsBehavior : Behavior {
         setStadiumType(oSettings.m_iStadiumType);
         setBallType(oSettings.m_iBallType);
 
-        // Listeners are added on every activate but removed only in back, so leaving through
-        // accept leaves them attached.
+        // Listeners are added on every activate and removed when leaving through back or accept.
         m_oSliderDifficulty.onValueChanged.AddListener(setDifficulty);
         m_oSliderMatchLength.onValueChanged.AddListener(setMatchLength);
         m_oSliderStadium.onValueChanged.AddListener(setStadiumType);
@@ -101,6 +100,11 @@ public class MatchSettingsBehavior : Behavior {
 
     private void accept()
     {
+        m_oSliderDifficulty.onValueChanged.RemoveListener(setDifficulty);
+        m_oSliderMatchLength.onValueChanged.RemoveListener(setMatchLength);
+        m_oSliderStadium.onValueChanged.RemoveListener(setStadiumType);
+        m_oSliderBall.onValueChanged.RemoveListener(setBallType);
+
         saveSettings();
         Singleton<EventManager>.Instance.TriggerEvent("Next");
     }

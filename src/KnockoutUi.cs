@@ -142,9 +142,9 @@ public class KnockoutUI : MonoBehaviour
         // Only vertical scrolling; both sticks add together and are clamped to one unit.
         vInput.x = 0;
         vInput.y = Mathf.Clamp(vInput.y,-1.0f,1.0f) / (m_oScrollRect.verticalScrollbar.numberOfSteps / 10) ;
-        // At exactly 0 or 1 the position is no longer changed, so the stick cannot move it off
-        // either end.
-        if(m_oScrollRect.normalizedPosition.y > 0 && m_oScrollRect.normalizedPosition.y < 1)
+        // The stick moves the position only while it is short of the end it heads for, so it can
+        // always leave either end.
+        if((vInput.y < 0 && m_oScrollRect.normalizedPosition.y > 0) || (vInput.y > 0 && m_oScrollRect.normalizedPosition.y < 1))
         {
            m_oScrollRect.normalizedPosition += vInput;
         }

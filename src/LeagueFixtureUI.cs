@@ -68,7 +68,7 @@ public class LeagueFixtureUI : MonoBehaviour
         Vector2 vInput = SceneSingleton<RewiredManager>.Instance.GetRightStickV2(0) + SceneSingleton<RewiredManager>.Instance.GetLeftStickV2(0);
         vInput.x = 0;
         vInput.y = Mathf.Clamp(vInput.y,-1.0f,1.0f) / (m_oScrollRect.verticalScrollbar.numberOfSteps / 10) ;
-        if(m_oScrollRect.normalizedPosition.y > 0 && m_oScrollRect.normalizedPosition.y < 1)
+        if((vInput.y < 0 && m_oScrollRect.normalizedPosition.y > 0) || (vInput.y > 0 && m_oScrollRect.normalizedPosition.y < 1))
         {
            m_oScrollRect.normalizedPosition += vInput;
         }

@@ -141,9 +141,9 @@ public class LeagueStandingsUI : MonoBehaviour
 		stickMoviment.x = 0;
 		// With 8 rows there are 800 steps, so a full stick moves 1/80 of the list per frame.
 		stickMoviment.y = Mathf.Clamp(stickMoviment.y, -1, 1) / (m_oScrollRect.verticalScrollbar.numberOfSteps / 10); // so one step is our amount by dividing steps
-		// Scrolling only happens strictly between the ends; once the list reaches 0 or 1 the stick
-		// no longer moves it.
-		if(m_oScrollRect.normalizedPosition.y > 0 && m_oScrollRect.normalizedPosition.y < 1)
+		// The stick moves the list only while it is short of the end it heads for, so it can always
+		// leave either end.
+		if((stickMoviment.y < 0 && m_oScrollRect.normalizedPosition.y > 0) || (stickMoviment.y > 0 && m_oScrollRect.normalizedPosition.y < 1))
 		{
 			m_oScrollRect.normalizedPosition += stickMoviment;
 		}

@@ -52,6 +52,25 @@ public class CompetitionTests
         TestWorld.step(2);
     }
 
+    // The left stick held up (1) or down (-1) for some frames.
+    static void stick(float _fY, int _iFrames = 1)
+    {
+        ReInput.players.GetPlayer(0).SetAxis("left vertical", _fY);
+        TestWorld.step(_iFrames);
+        ReInput.players.GetPlayer(0).SetAxis("left vertical", 0.0f);
+        TestWorld.step();
+    }
+
+    // The stick held down to the list's bottom end, then up: the list leaves that end again.
+    static void scrollsOffTheBottom(UnityEngine.UI.ScrollRect _oScroll)
+    {
+        stick(-1.0f, 150);
+        float fBottom = _oScroll.verticalNormalizedPosition;
+        Assert.True(fBottom <= 0.0f);
+        stick(1.0f);
+        Assert.True(_oScroll.verticalNormalizedPosition > fBottom);
+    }
+
     static void select(GameObject _oObject)
     {
         EventSystem.current.SetSelectedGameObject(_oObject);
@@ -205,6 +224,9 @@ public class CompetitionTests
         start(oLeague, 0);
         Assert.Equal("ShowLeagueState", m_asEvents[m_asEvents.Count - 1]);
         Assert.Equal(12, current.m_aoMatches.Length);
+        // The table opens at its top; the stick scrolls it from there to the bottom and back.
+        Assert.Equal(1.0f, ui<LeagueStandingsUI>().m_oScrollRect.verticalNormalizedPosition);
+        scrollsOffTheBottom(ui<LeagueStandingsUI>().m_oScrollRect);
 
         // The computer's matches before the first human one are played when the table opens.
         Assert.True(playNext(homeWins));
@@ -217,6 +239,7 @@ public class CompetitionTests
         TestWorld.step(2);
         Assert.Equal("LeagueFixture", active);
         Assert.Equal(12, ui<LeagueFixtureUI>().m_oItemsAnchor.childCount);
+        scrollsOffTheBottom(ui<LeagueFixtureUI>().m_oScrollRect);
         press("UICancel");
         Assert.Equal("LeagueStandings", active);
 
@@ -245,6 +268,10 @@ public class CompetitionTests
     {
         boot();
         start(create(_eType, _iTeams), 0, 1);
+        // The bracket opens within its scroll range; the stick scrolls it off its bottom end.
+        var oScroll = _eType == Tournament.Type.Knockout ? ui<KnockoutUI>().m_oScrollRect : ui<LeaguePlusKnockoutUI>().m_oScrollRect;
+        Assert.InRange(oScroll.verticalNormalizedPosition, 0.0f, 1.0f);
+        scrollsOffTheBottom(oScroll);
         // Team 0 (a human side) always wins; its matches give the bracket's next slots.
         Func<Tournament.MatchState, (int, int)> oTeam0Wins = o => o.m_oTeam0.m_oName == current.getTournament().m_aoTeams[0] ? (3, 0)
             : o.m_oTeam1.m_oName == current.getTournament().m_aoTeams[0] ? (0, 3) : (1, 0);

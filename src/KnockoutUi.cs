@@ -28,8 +28,8 @@ public class KnockoutUI : MonoBehaviour
         // this, so each frame moves at most 1/(levels*10) of the scroll range.
         m_oScrollRect.verticalScrollbar.numberOfSteps = oTournament.getKnockoutLevelsCount()*100;
         // Scrolls to the current round. Example: progress 0.5 with 4 levels gives (int)2 / 3 =
-        // 0.67. With a single level the divisor is zero.
-        m_oScrollRect.verticalNormalizedPosition = ((int)(oTournament.getProgressRelative() * oTournament.getKnockoutLevelsCount()) ) / (float)(oTournament.getKnockoutLevelsCount() - 1);
+        // 0.67. With a single level the divisor stays 1.
+        m_oScrollRect.verticalNormalizedPosition = ((int)(oTournament.getProgressRelative() * oTournament.getKnockoutLevelsCount()) ) / (float)Mathf.Max(1, oTournament.getKnockoutLevelsCount() - 1);
 
         // The winner popup is shown each time the screen is enabled on a finished tournament.
         if(oTournament.isFinished())

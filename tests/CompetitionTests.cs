@@ -262,13 +262,14 @@ public class CompetitionTests
     //====================================================================================================================
     [Theory]
     [InlineData(Tournament.Type.Knockout, 8)]
+    [InlineData(Tournament.Type.Knockout, 2)]
     [InlineData(Tournament.Type.GroupsPlusKnockout, 8)]
     [InlineData(Tournament.Type.GroupsPlusKnockout, 16)]
     public void KnockoutBracketFollowsTheResults(Tournament.Type _eType, int _iTeams)
     {
         boot();
         start(create(_eType, _iTeams), 0, 1);
-        // The bracket opens within its scroll range; the stick scrolls it off its bottom end.
+        // The bracket opens within its scroll range (a lone final too); the stick scrolls it off its bottom end.
         var oScroll = _eType == Tournament.Type.Knockout ? ui<KnockoutUI>().m_oScrollRect : ui<LeaguePlusKnockoutUI>().m_oScrollRect;
         Assert.InRange(oScroll.verticalNormalizedPosition, 0.0f, 1.0f);
         scrollsOffTheBottom(oScroll);

@@ -179,9 +179,9 @@ public class CompetitionTeamsUI : MonoBehaviour
     {
         if (RewiredManager.Instance.GetMenuPlayerActionDown("UISubmit") && m_oTournamentState.isNew())
         {
-            // On a new tournament, submit toggles the selected team; a non-team selection gives
-            // null, which the toggle ignores.
-            onToggleHumanControlled(EventSystem.current.currentSelectedGameObject.GetComponent<CompetitionTeamsUITemplateItem>());
+            // On a new tournament, submit toggles the selected team; a non-team selection, or none,
+            // gives null, which the toggle ignores.
+            onToggleHumanControlled(EventSystem.current.currentSelectedGameObject?.GetComponent<CompetitionTeamsUITemplateItem>());
         }
         else if(m_oCurrentButton != EventSystem.current.currentSelectedGameObject)
         {

@@ -331,17 +331,17 @@ public class EditCompetitionTeamsUI : MonoBehaviour
         if(RewiredManager.Instance.GetMenuPlayerActionRepeating("UIRandom") 
             && SceneSingleton<MenuNavigation>.Instance.getIsVisible(MenuNavigation.Button.RandomWithY))
         {
-            onRandomTeam(EventSystem.current.currentSelectedGameObject.GetComponent<CompetitionTeamsUITemplateItem>());
+            onRandomTeam(EventSystem.current.currentSelectedGameObject?.GetComponent<CompetitionTeamsUITemplateItem>());
         }
         else if (RewiredManager.Instance.GetMenuPlayerActionDown("UISubmit")
             && SceneSingleton<MenuNavigation>.Instance.getIsVisible(MenuNavigation.Button.Change))
         {
-            onChangeTeam(EventSystem.current.currentSelectedGameObject.GetComponent<CompetitionTeamsUITemplateItem>());
+            onChangeTeam(EventSystem.current.currentSelectedGameObject?.GetComponent<CompetitionTeamsUITemplateItem>());
         }
         else if (RewiredManager.Instance.GetMenuPlayerActionDown("UIDelete")
             && SceneSingleton<MenuNavigation>.Instance.getIsVisible(MenuNavigation.Button.Delete))
         {
-            onRemoveTeam(EventSystem.current.currentSelectedGameObject.GetComponent<CompetitionTeamsUITemplateItem>());
+            onRemoveTeam(EventSystem.current.currentSelectedGameObject?.GetComponent<CompetitionTeamsUITemplateItem>());
         }
 
     }

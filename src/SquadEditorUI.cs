@@ -110,7 +110,7 @@ public class SquadEditorUI : MonoBehaviour
     changePlayerWithTheOneInSelectPlayerUI();
     
     // inicializamos
-    m_oSuperAvatar = m_oAvatar.GetComponentInChildren<SuperAvatar>();
+    m_oSuperAvatar = m_oAvatar.GetComponentInChildren<SuperAvatar>(true);
 
     m_oSoccerTeam = SceneSingleton<SoccerTeamManager>.Instance.getTeamInEditMode();
     // The static index may come from a screen with a different row count, so it is clamped before

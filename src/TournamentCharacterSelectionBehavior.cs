@@ -108,6 +108,7 @@ public class TournamentCharacterSelectionBehavior : Behavior
             m_currentPage = 0;
             m_cursorIndex = 0;
             m_lastAvatarIndex = 0;
+            m_showingRandom = false;
 
             SetSelectingPlayer(m_currentPlayer);
             FillButtons(m_currentPage);

@@ -190,12 +190,12 @@ public class TournamentCharacterSelectionBehavior : Behavior
             bool animate = true;
 
             // The first update after activation refreshes the grid and snaps the avatar without
-            // animation.
+            // animation; a player in random mode keeps the random avatar.
             if (m_updateAfterEnable)
             {
                 m_updateAfterEnable = false;
                 FillButtons(m_currentPage);
-                updateUI = true;
+                updateUI = !m_showingRandom;
                 animate = false;
             }
             else if (SceneSingleton<RewiredManager>.Instance.GetMenuPlayerActionDown("UIRandom"))

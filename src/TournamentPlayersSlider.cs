@@ -11,8 +11,10 @@ public class TournamentPlayersSlider : SliderPlus
     {
         m_justEnabled = true;
         slider.value = SceneSingleton<DataManager>.Instance.m_saveData.m_tnmtPlayers;
-        // Runs the change handler once with the saved value. The m_justEnabled flag suppresses the
-        // sound and the rounds adjustment.
+        // Runs the change handler with the saved value. The m_justEnabled flag suppresses the
+        // sound and the rounds adjustment; a changed value above has already run the handler,
+        // which clears the flag, so it is set again.
+        m_justEnabled = true;
         slider.onValueChanged.Invoke(slider.value); // Invoke the callback
         m_justEnabled = false;
     }

@@ -13,6 +13,8 @@ public class TournamentRoundsSlider : SliderPlus
         slider.maxValue = SceneSingleton<GameCommon>.Instance.IsDoubles() ? 1 : 2;
         m_justEnabled = true;
         slider.value = SceneSingleton<DataManager>.Instance.m_saveData.m_tnmtRounds;
+        // A changed value above has already run the handler, which clears the flag.
+        m_justEnabled = true;
         slider.onValueChanged.Invoke(slider.value); // Invoke the callback
         m_justEnabled = false;
     }

@@ -240,7 +240,8 @@ public class SelectTeamUI : MonoBehaviour
 			SceneSingleton<SoccerTeamManager>.Instance.saveTeams();
 			// Calls OnEnable again to rebuild the lists without the removed team; the deleted team
 			// is still in m_oSelectedTeam, so its group lookup fails and the first group is
-			// selected.
+			// selected. The screen's filter is handed back for OnEnable to read again.
+			m_aoTeamFilter = m_aoCurrentTeamFilter;
 			OnEnable();
 		}
 	}

@@ -26,12 +26,12 @@ public class CompetitionListUI : MonoBehaviour
 	private Vector2 m_vTeamplateSize;
 	private List<Tournament> m_aoTournaments;
 	/// <summary>
-	/// Default width, replaced in Start by the parent's rect width when there is a RectTransform.
+	/// Default width, replaced in Awake by the parent's rect width when there is a RectTransform.
 	/// </summary>
 	private int m_iScreenWidth = 1920;
 
 	//----------------------------------------------------------------
-	void Start()
+	void Awake()
 	{
 		var compRectTrans = this.transform.parent.GetComponent<RectTransform>();
 		m_iScreenWidth = compRectTrans ? (int)compRectTrans.rect.width : m_iScreenWidth;

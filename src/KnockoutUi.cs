@@ -28,8 +28,8 @@ public class KnockoutUI : MonoBehaviour
         // this, so each frame moves at most 1/(levels*10) of the scroll range.
         m_oScrollRect.verticalScrollbar.numberOfSteps = oTournament.getKnockoutLevelsCount()*100;
         // Scrolls to the current round. Example: progress 0.5 with 4 levels gives (int)2 / 3 =
-        // 0.67. With a single level the divisor is zero.
-        m_oScrollRect.verticalNormalizedPosition = ((int)(oTournament.getProgressRelative() * oTournament.getKnockoutLevelsCount()) ) / (float)(oTournament.getKnockoutLevelsCount() - 1);
+        // 0.67. With a single level the divisor stays 1.
+        m_oScrollRect.verticalNormalizedPosition = ((int)(oTournament.getProgressRelative() * oTournament.getKnockoutLevelsCount()) ) / (float)Mathf.Max(1, oTournament.getKnockoutLevelsCount() - 1);
 
         // The winner popup is shown each time the screen is enabled on a finished tournament.
         if(oTournament.isFinished())
@@ -142,9 +142,9 @@ public class KnockoutUI : MonoBehaviour
         // Only vertical scrolling; both sticks add together and are clamped to one unit.
         vInput.x = 0;
         vInput.y = Mathf.Clamp(vInput.y,-1.0f,1.0f) / (m_oScrollRect.verticalScrollbar.numberOfSteps / 10) ;
-        // At exactly 0 or 1 the position is no longer changed, so the stick cannot move it off
-        // either end.
-        if(m_oScrollRect.normalizedPosition.y > 0 && m_oScrollRect.normalizedPosition.y < 1)
+        // The stick moves the position only while it is short of the end it heads for, so it can
+        // always leave either end.
+        if((vInput.y < 0 && m_oScrollRect.normalizedPosition.y > 0) || (vInput.y > 0 && m_oScrollRect.normalizedPosition.y < 1))
         {
            m_oScrollRect.normalizedPosition += vInput;
         }

@@ -334,9 +334,10 @@ public class AvatarResources : SceneSingleton<AvatarResources>
 			}
 			else if (keep > -1)
 			{
-				// The index is reused in the new list; it can exceed that list's length if the
-				// lists differ in size.
-				Object oObject = m_aAssetResources[m_assetsIndexByControlName[_sControlName]].GetResourceList() [keep];
+				// The index is reused in the new list; past the end of a shorter list, the control
+				// is cleared.
+				Object[] aoResources = m_aAssetResources[m_assetsIndexByControlName[_sControlName]].GetResourceList();
+				Object oObject = keep < aoResources.Length ? aoResources[keep] : null;
 				_oAvatar.SetAsset (_sControlName, (oObject == null ? "" : oObject.name));
 			}
 		}

@@ -94,7 +94,7 @@ public class SuperAvatar : MonoBehaviour
     }
     public List<CustomizationControl> m_controlList;
     Dictionary<string, CustomizationControl> m_controlsDict = new Dictionary<string, CustomizationControl>();
-    Dictionary<string, Vector3> m_movementReset = new Dictionary<string, Vector3>();
+    Dictionary<Transform, Vector3> m_movementReset = new Dictionary<Transform, Vector3>();
 
     Dictionary<string, ControlValue> m_controlValuesDict = new Dictionary<string, ControlValue>();
     List<string> m_undoList = new List<string>();
@@ -266,15 +266,15 @@ public class SuperAvatar : MonoBehaviour
             case ControlType.MoveRelative:
                 foreach ( Transform oControlObject in oControl.m_controlObjects )
                 {
-                    // The first position seen is kept as the rest position, and every later move
-                    // starts from it. Without this, each call would add a translation on top of
-                    // the one before.
-                    if ( !m_movementReset.ContainsKey(_sControlName) )
+                    // Each object's first position seen is kept as its rest position, and every
+                    // later move starts from it. Without this, each call would add a translation
+                    // on top of the one before.
+                    if ( !m_movementReset.ContainsKey(oControlObject) )
                     {
-                        m_movementReset[_sControlName] = oControlObject.localPosition;
+                        m_movementReset[oControlObject] = oControlObject.localPosition;
                     }
                     
-                    oControlObject.localPosition = m_movementReset[_sControlName];
+                    oControlObject.localPosition = m_movementReset[oControlObject];
                     // The offset is scaled by this avatar's world x scale, so the move stays in
                     // proportion when the whole avatar is scaled.
                     oControlObject.Translate( (transform.lossyScale.x * oControl.m_vector3 * Mathf.Lerp(oControl.m_vector2.x, oControl.m_vector2.y, _fValue)) , Space.Self);

@@ -318,4 +318,52 @@ public class AvatarTests
         TestWorld.step(4);
         Assert.True(avatars.ExistsEditorAvatar("Ana Ruiz"));
     }
+
+    // A copy of the editor's player under a hidden root, so its controls can be changed before it wakes (show).
+    static SuperAvatar copyAvatar()
+    {
+        GameObject oRoot = new GameObject("Root");
+        oRoot.SetActive(false);
+        return Object.Instantiate(editor.m_oAvatarPlayer, oRoot.transform);
+    }
+
+    static SuperAvatar show(SuperAvatar _oAvatar)
+    {
+        _oAvatar.transform.parent.gameObject.SetActive(true);
+        return _oAvatar;
+    }
+
+    [Fact]
+    public void EachMovedObjectKeepsItsOwnRestAndAChildPastAShorterListIsCleared()
+    {
+        TestWorld.boot();
+        SuperAvatar oAvatar = copyAvatar();
+        int iMove = oAvatar.m_controlList.FindIndex(o => o.m_name == "hairHeight");
+        SuperAvatar.CustomizationControl oMove = oAvatar.m_controlList[iMove];
+        Transform tAccessory = oAvatar.transform.Find("Head/HeadAccessory");
+        tAccessory.localPosition = new Vector3(0f, 0.2f, 0f);
+        oMove.m_controlObjects = new[] { oMove.m_controlObjects[0], tAccessory };
+        oAvatar.m_controlList[iMove] = oMove;
+        show(oAvatar).SetFloat("hairHeight", 1f);
+        Assert.Equal(0.05f, oAvatar.transform.Find("Head/Hair").localPosition.y, 4);
+        Assert.Equal(0.25f, tAccessory.localPosition.y, 4);
+
+        // A child control whose list depends on a parent's asset: the third under "a", and "b" has one.
+        GameObject oKits = new GameObject("Kits");
+        oKits.SetActive(false);
+        AvatarResources oResources = oKits.AddComponent<AvatarResources>();
+        var oNone = new AvatarResources.Thumbnail[0];
+        oResources.m_aAssetResources = new[]
+        {
+            new AvatarResources.AvatarResource { m_avatarControlName = "kit", m_parentControl = "", m_resources = new Object[] { new Mesh { name = "a" }, new Mesh { name = "b" } },
+                m_dependantResources = new AvatarResources.DependantResource[0], m_resourcesThumbnails = oNone },
+            new AvatarResources.AvatarResource { m_avatarControlName = "playerNumber", m_parentControl = "kit", m_resourcesThumbnails = oNone, m_dependantResources = new[] {
+                new AvatarResources.DependantResource { m_keyValue = "a", m_resources = new Object[] { new Mesh { name = "1" }, new Mesh { name = "2" }, new Mesh { name = "3" } } },
+                new AvatarResources.DependantResource { m_keyValue = "b", m_resources = new Object[] { new Mesh { name = "9" } } } } },
+        };
+        oResources.Initialize();
+        oAvatar.SetAsset("playerNumber", "3");
+        oResources.UpdateParentAsset("playerNumber", "b", oAvatar);
+        Assert.Equal("", oAvatar.GetAsset("playerNumber"));
+    }
 }

@@ -132,11 +132,11 @@ public class ColorPicker : SceneSingleton<ColorPicker>
 					for(int i=0; i<m_aoAllowedColors.Count; i++)
 					{
 						Navigation nav = m_aoButtons[i].navigation;
-						// Left and right wrap within a row; up and down wrap across the whole
-						// list, which only lines up when the colour count is a multiple of the
-						// column count.
-						nav.selectOnLeft = m_aoButtons[i%m_iNumCols == 0?i+m_iNumCols - 1:i-1];
-						nav.selectOnRight = m_aoButtons[(i+1)%m_iNumCols == 0?i-m_iNumCols + 1:i+1];
+						// Left and right wrap within a row, a short last row too; up and down wrap
+						// across the whole list, which only lines up when the colour count is a
+						// multiple of the column count.
+						nav.selectOnLeft = m_aoButtons[i%m_iNumCols == 0?Mathf.Min(i+m_iNumCols - 1, m_aoButtons.Count - 1):i-1];
+						nav.selectOnRight = m_aoButtons[(i+1)%m_iNumCols == 0 || i+1 == m_aoButtons.Count?i-i%m_iNumCols:i+1];
 						nav.selectOnUp = m_aoButtons[(i-m_iNumCols + m_aoButtons.Count)%m_aoButtons.Count];
 						nav.selectOnDown = m_aoButtons[(i+m_iNumCols)%m_aoButtons.Count];
 

@@ -319,6 +319,25 @@ public class AvatarTests
         Assert.True(avatars.ExistsEditorAvatar("Ana Ruiz"));
     }
 
+    [Fact]
+    public void AColourPaletteWithAShortLastRowWrapsWithinIt()
+    {
+        TestWorld.boot();
+        AvatarResources oResources = SceneSingleton<AvatarResources>.Instance;
+        // Fourteen colours in rows of four: the last row holds the 13th and 14th (siblings 13 and 14 after the template).
+        oResources.m_aoPickerColors = System.Array.FindAll(oResources.m_aoPickerColors, c => c != palette(15) && c != palette(14));
+        open(null, 0, AvatarEditor.Section.Avatar);
+        click(editor.m_mainScreen.transform, "AvatarButtons/Hair");
+        SceneSingleton<TopButtons>.Instance.OnColorsButtonPressed();
+        click(category(CustomizableCategoriesEnum.Hair), "Colors/hairColor");
+        Transform oGrid = SceneSingleton<ColorPicker>.Instance.m_oCanvas.transform.Find("Grid");
+        EventSystem.current.SetSelectedGameObject(oGrid.GetChild(14).gameObject);
+        press("UIRight");
+        Assert.Equal(13, EventSystem.current.currentSelectedGameObject.transform.GetSiblingIndex());
+        press("UILeft");
+        Assert.Equal(14, EventSystem.current.currentSelectedGameObject.transform.GetSiblingIndex());
+    }
+
     // A copy of the editor's player under a hidden root, so its controls can be changed before it wakes (show).
     static SuperAvatar copyAvatar()
     {

@@ -927,12 +927,13 @@ public class SuperAvatar : MonoBehaviour
     /// </summary>
     public void SetAvatarDataRandomizeMissing(AvatarData _oAvatarData, string _sName) {
         SceneSingleton<AvatarRandomizer>.Instance.RandomAvatarByName(_sName, this, false);
-        SetAvatarData(_oAvatarData, false, false, true);
+        SetAvatarData(_oAvatarData, false, false, false);
     }
 
     public void SetAvatarData (AvatarData avatarData, bool animated = true, bool hideStuff = false, bool _bUndoMissing = false) {
         
-        if ( animated )
+        // A running morph keeps its start points, so its earlier targets still finish.
+        if ( animated && !m_bIsMorphing )
         {
             m_odAnimatedValues.Clear();
         }

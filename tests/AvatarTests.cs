@@ -352,6 +352,34 @@ public class AvatarTests
         return _oAvatar;
     }
 
+    static void near(Color _oExpected, Color _oActual)
+    {
+        Assert.Equal(new[] { _oExpected.r, _oExpected.g, _oExpected.b }, new[] { _oActual.r, _oActual.g, _oActual.b }, (a, b) => Mathf.Abs(a - b) < 1e-4f);
+    }
+
+    [Fact]
+    public void APartlyStoredPlayerKeepsItsRandomLookAndAMorphFinishesEveryTarget()
+    {
+        TestWorld.boot();
+        SuperAvatar oRandom = show(copyAvatar()), oStored = show(copyAvatar());
+        // A name whose random look has hair; the stored data has none.
+        string sName;
+        int i = 0;
+        do SceneSingleton<AvatarRandomizer>.Instance.RandomAvatarByName(sName = "Ana " + i++, oRandom);
+        while (oRandom.GetAsset("hair") == "");
+        avatars.SetEditorAvatar(sName, new AvatarData { values = new[] { new SuperAvatar.ControlValue("skinColor", palette(13)) } });
+        SoccerTeam.setAvatar(oStored, sName);
+        Assert.Equal(oRandom.GetAsset("hair"), oStored.GetAsset("hair"));
+        near(palette(13), oStored.GetColor("skinColor"));
+
+        oStored.SetAvatarData(new AvatarData { values = new[] { new SuperAvatar.ControlValue("hairColor", palette(8)) } });
+        TestWorld.step();
+        oStored.SetAvatarData(new AvatarData { values = new[] { new SuperAvatar.ControlValue("skinColor", palette(12)) } });
+        TestWorld.step(20);
+        near(palette(8), oStored.GetColor("hairColor"));
+        near(palette(12), oStored.GetColor("skinColor"));
+    }
+
     [Fact]
     public void EachMovedObjectKeepsItsOwnRestAndAChildPastAShorterListIsCleared()
     {

@@ -161,6 +161,7 @@ public class AssetPanel : MonoBehaviour
         }
         string avatarCurrentAsset = SceneSingleton<AvatarEditor>.Instance.m_oCurrentAvatar.GetAsset(avatarControlName);
 
+        m_iCurrentAssetIndex = -1;
         for (int i = 0; i < resources.Length; ++i)
         {
             if ((resources[i] != null && resources[i].name == avatarCurrentAsset) || (resources[i] == null && avatarCurrentAsset == ""))

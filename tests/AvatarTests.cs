@@ -320,6 +320,23 @@ public class AvatarTests
     }
 
     [Fact]
+    public void ACrestNotInTheListIsNotMarked()
+    {
+        TestWorld.boot();
+        open(SceneSingleton<SoccerTeamManager>.Instance.getTeams()[0], 10, AvatarEditor.Section.Outfit);
+        click(editor.m_mainScreen.transform, "KitButtons/Crest");
+        AssetPanel oPanel = category(CustomizableCategoriesEnum.Crest).GetComponent<AssetPanel>();
+        Assert.True(oPanel.selected.gameObject.activeSelf);
+        press("UICancel");
+        press("UICancel");
+        TestWorld.step(40);
+        open(SceneSingleton<SoccerTeamManager>.Instance.createRandomTeam(), 10, AvatarEditor.Section.Outfit);
+        click(editor.m_mainScreen.transform, "KitButtons/Crest");
+        Assert.Equal("", avatar.GetAsset(SuperAvatar.kTeamCrest));
+        Assert.False(oPanel.selected.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void AColourPaletteWithAShortLastRowWrapsWithinIt()
     {
         TestWorld.boot();

@@ -823,18 +823,17 @@ public class AvatarEditor : SceneSingleton<AvatarEditor>
 
         if (Mathf.Abs(input.x) > m_fThreshold)
         {
-            // Removes the dead zone and rescales: with threshold 0.25, an input of 0.625 becomes
-            // 0.5; a full stick turns 120 degrees per second.
-            input.x = (input.x - m_fThreshold) / (1 - m_fThreshold);
+            // Removes the dead zone on either side and rescales: with threshold 0.25, an input of
+            // 0.625 becomes 0.5 and -0.625 becomes -0.5; a full stick turns 120 degrees per second.
+            input.x = (input.x - Mathf.Sign(input.x) * m_fThreshold) / (1 - m_fThreshold);
 
             m_oCurrentAvatar.transform.parent.Rotate(0.0f, -120.0f * input.x * Time.deltaTime, 0.0f);
         }
 
         if (Mathf.Abs(input.y) > m_fThreshold)
         {
-            // For negative inputs this subtraction gives values below -1, so pushing down zooms in
-            // faster than up zooms out.
-            input.y = (input.y - m_fThreshold) / (1 - m_fThreshold);
+            // The dead zone comes off either side, so pushing down zooms in as fast as up zooms out.
+            input.y = (input.y - Mathf.Sign(input.y) * m_fThreshold) / (1 - m_fThreshold);
 
             // Zoom runs between 0 and 1 over a third of a second at full stick, moving the mover
             // from its origin toward m_vPositionNear.

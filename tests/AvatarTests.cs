@@ -320,6 +320,25 @@ public class AvatarTests
     }
 
     [Fact]
+    public void TheRightStickTurnsAndZoomsAsFarEachWay()
+    {
+        TestWorld.boot();
+        open(null, 0, AvatarEditor.Section.Avatar);
+        TestWorld.step(20);
+        Player oPlayer = ReInput.players.GetPlayer(0);
+        foreach (float f in new[] { -0.5f, 0.5f, -1f, 1f })
+        {
+            oPlayer.SetAxis("right horizontal", f);
+            oPlayer.SetAxis("right vertical", f);
+            TestWorld.step();
+        }
+        oPlayer.SetAxis("right horizontal", 0f);
+        oPlayer.SetAxis("right vertical", 0f);
+        Assert.Equal(0f, avatar.transform.parent.localRotation.y, 4);
+        Assert.Equal(0f, avatar.GetComponentInParent<GoldenAxe>().transform.localPosition.z, 4);
+    }
+
+    [Fact]
     public void ACrestNotInTheListIsNotMarked()
     {
         TestWorld.boot();

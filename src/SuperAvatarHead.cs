@@ -33,7 +33,9 @@ public class SuperAvatarHead : MonoBehaviour
         {
             m_stopAnim = false;
             GetComponentInChildren<Animator>().Play(m_staticAnimation);
-            // The Animator is frozen on the static pose and left disabled.
+            // The static pose is evaluated at once, as Play only takes effect at the Animator's
+            // next update; the Animator is then frozen on it and left disabled.
+            GetComponentInChildren<Animator>().Update(0f);
             GetComponentInChildren<Animator>().enabled = false;
         }
     }

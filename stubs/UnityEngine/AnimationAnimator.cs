@@ -70,6 +70,9 @@ namespace UnityEngine
             };
         }
 
+        // Evaluates the state played; poses are not modelled here.
+        public void Update(float deltaTime) { }
+
         public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
             => Play(stateHashName, layer, normalizedTimeOffset);
 

@@ -24,9 +24,9 @@ public class AvatarManager : SceneSingleton<AvatarManager>
 
 	public void Load()
 	{
-		// The built-in avatars are added only once; the flag is reset below, so a later Reload
-		// adds them again to the same lists.
-		if( ! m_bLoadDone)
+		// The built-in avatars are added only once, by the first call; a later Reload only reads
+		// the editor saves again.
+		if(m_gameAvatarLists.m_avatars.Count == 0)
 		{
 			foreach(TextAsset avatar in m_gameAvatars)
 			{

@@ -110,12 +110,15 @@ public class AvatarLoadPanel : SceneSingleton<AvatarLoadPanel>
                         return;
                     }
 
-                    // When the last item was deleted, the marker steps back one slot, or back one
-                    // page if it sat on slot 0.
+                    // When the last item was deleted, the marker steps back one slot, or to the last
+                    // slot of the page before if it sat on slot 0.
                     if (m_currentPage * maxCols * maxRows + m_currentIndex >= m_allAvatars.Count)
                     {
                         if (m_currentIndex == 0)
+                        {
                             m_currentPage--;
+                            m_currentIndex = maxCols * maxRows - 1;
+                        }
                         else
                             m_currentIndex--;
                     }

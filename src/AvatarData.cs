@@ -16,7 +16,7 @@ public class AvatarData
     public void LoadFromBinary(String fullName)
     {
         var bf = new BinaryFormatter();
-        FileStream file = File.Open(fullName, FileMode.Open);
+        using FileStream file = File.Open(fullName, FileMode.Open);
         values = (ControlValue[])bf.Deserialize(file);
         file.Close();
         FixStuff();
@@ -34,7 +34,7 @@ public class AvatarData
 
     public void SaveToBinary(String fullName)
     {
-        FileStream file = File.Create(fullName);
+        using FileStream file = File.Create(fullName);
         var bf = new BinaryFormatter();
         bf.Serialize(file, values);
         file.Close();

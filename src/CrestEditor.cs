@@ -120,7 +120,9 @@ public class CrestEditor : SceneSingleton<CrestEditor>
 		m_oShape.layer = iLayer;
 		// The old canvas stays in undo memory because mixing returns a new texture instead of
 		// changing it.
-		Texture2D oTexture = mixTextures(m_oCanvasTexture, getCurrentStampAsTexture(), oMixOp);
+		Texture2D oStamp = getCurrentStampAsTexture();
+		Texture2D oTexture = mixTextures(m_oCanvasTexture, oStamp, oMixOp);
+		Destroy(oStamp);
 		m_oCanvasTexture = oTexture;
 		m_oCanvas.material.SetTexture("_MainTex", m_oCanvasTexture);
 	}

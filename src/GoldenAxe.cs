@@ -50,8 +50,7 @@ public class GoldenAxe : MonoBehaviour
 
 	public float GetProgress()
 	{
-		// Capped at 1 so the last frame lands exactly on the target; a duration of 0 gives
-		// infinity, which the cap also turns into 1.
-		return Mathf.Min(1.0f, (Time.time - m_fStartTime) / m_fDuration);
+		// Capped at 1 so the last frame lands exactly on the target; a duration of 0 is done at once.
+		return m_fDuration > 0.0f ? Mathf.Min(1.0f, (Time.time - m_fStartTime) / m_fDuration) : 1.0f;
 	}
 }

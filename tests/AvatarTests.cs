@@ -318,4 +318,135 @@ public class AvatarTests
         TestWorld.step(4);
         Assert.True(avatars.ExistsEditorAvatar("Ana Ruiz"));
     }
+
+    [Fact]
+    public void TheRightStickTurnsAndZoomsAsFarEachWay()
+    {
+        TestWorld.boot();
+        open(null, 0, AvatarEditor.Section.Avatar);
+        TestWorld.step(20);
+        Player oPlayer = ReInput.players.GetPlayer(0);
+        foreach (float f in new[] { -0.5f, 0.5f, -1f, 1f })
+        {
+            oPlayer.SetAxis("right horizontal", f);
+            oPlayer.SetAxis("right vertical", f);
+            TestWorld.step();
+        }
+        oPlayer.SetAxis("right horizontal", 0f);
+        oPlayer.SetAxis("right vertical", 0f);
+        Assert.Equal(0f, avatar.transform.parent.localRotation.y, 4);
+        Assert.Equal(0f, avatar.GetComponentInParent<GoldenAxe>().transform.localPosition.z, 4);
+    }
+
+    [Fact]
+    public void ACrestNotInTheListIsNotMarked()
+    {
+        TestWorld.boot();
+        open(SceneSingleton<SoccerTeamManager>.Instance.getTeams()[0], 10, AvatarEditor.Section.Outfit);
+        click(editor.m_mainScreen.transform, "KitButtons/Crest");
+        AssetPanel oPanel = category(CustomizableCategoriesEnum.Crest).GetComponent<AssetPanel>();
+        Assert.True(oPanel.selected.gameObject.activeSelf);
+        press("UICancel");
+        press("UICancel");
+        TestWorld.step(40);
+        open(SceneSingleton<SoccerTeamManager>.Instance.createRandomTeam(), 10, AvatarEditor.Section.Outfit);
+        click(editor.m_mainScreen.transform, "KitButtons/Crest");
+        Assert.Equal("", avatar.GetAsset(SuperAvatar.kTeamCrest));
+        Assert.False(oPanel.selected.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AColourPaletteWithAShortLastRowWrapsWithinIt()
+    {
+        TestWorld.boot();
+        AvatarResources oResources = SceneSingleton<AvatarResources>.Instance;
+        // Fourteen colours in rows of four: the last row holds the 13th and 14th (siblings 13 and 14 after the template).
+        oResources.m_aoPickerColors = System.Array.FindAll(oResources.m_aoPickerColors, c => c != palette(15) && c != palette(14));
+        open(null, 0, AvatarEditor.Section.Avatar);
+        click(editor.m_mainScreen.transform, "AvatarButtons/Hair");
+        SceneSingleton<TopButtons>.Instance.OnColorsButtonPressed();
+        click(category(CustomizableCategoriesEnum.Hair), "Colors/hairColor");
+        Transform oGrid = SceneSingleton<ColorPicker>.Instance.m_oCanvas.transform.Find("Grid");
+        EventSystem.current.SetSelectedGameObject(oGrid.GetChild(14).gameObject);
+        press("UIRight");
+        Assert.Equal(13, EventSystem.current.currentSelectedGameObject.transform.GetSiblingIndex());
+        press("UILeft");
+        Assert.Equal(14, EventSystem.current.currentSelectedGameObject.transform.GetSiblingIndex());
+    }
+
+    // A copy of the editor's player under a hidden root, so its controls can be changed before it wakes (show).
+    static SuperAvatar copyAvatar()
+    {
+        GameObject oRoot = new GameObject("Root");
+        oRoot.SetActive(false);
+        return Object.Instantiate(editor.m_oAvatarPlayer, oRoot.transform);
+    }
+
+    static SuperAvatar show(SuperAvatar _oAvatar)
+    {
+        _oAvatar.transform.parent.gameObject.SetActive(true);
+        return _oAvatar;
+    }
+
+    static void near(Color _oExpected, Color _oActual)
+    {
+        Assert.Equal(new[] { _oExpected.r, _oExpected.g, _oExpected.b }, new[] { _oActual.r, _oActual.g, _oActual.b }, (a, b) => Mathf.Abs(a - b) < 1e-4f);
+    }
+
+    [Fact]
+    public void APartlyStoredPlayerKeepsItsRandomLookAndAMorphFinishesEveryTarget()
+    {
+        TestWorld.boot();
+        SuperAvatar oRandom = show(copyAvatar()), oStored = show(copyAvatar());
+        // A name whose random look has hair; the stored data has none.
+        string sName;
+        int i = 0;
+        do SceneSingleton<AvatarRandomizer>.Instance.RandomAvatarByName(sName = "Ana " + i++, oRandom);
+        while (oRandom.GetAsset("hair") == "");
+        avatars.SetEditorAvatar(sName, new AvatarData { values = new[] { new SuperAvatar.ControlValue("skinColor", palette(13)) } });
+        SoccerTeam.setAvatar(oStored, sName);
+        Assert.Equal(oRandom.GetAsset("hair"), oStored.GetAsset("hair"));
+        near(palette(13), oStored.GetColor("skinColor"));
+
+        oStored.SetAvatarData(new AvatarData { values = new[] { new SuperAvatar.ControlValue("hairColor", palette(8)) } });
+        TestWorld.step();
+        oStored.SetAvatarData(new AvatarData { values = new[] { new SuperAvatar.ControlValue("skinColor", palette(12)) } });
+        TestWorld.step(20);
+        near(palette(8), oStored.GetColor("hairColor"));
+        near(palette(12), oStored.GetColor("skinColor"));
+    }
+
+    [Fact]
+    public void EachMovedObjectKeepsItsOwnRestAndAChildPastAShorterListIsCleared()
+    {
+        TestWorld.boot();
+        SuperAvatar oAvatar = copyAvatar();
+        int iMove = oAvatar.m_controlList.FindIndex(o => o.m_name == "hairHeight");
+        SuperAvatar.CustomizationControl oMove = oAvatar.m_controlList[iMove];
+        Transform tAccessory = oAvatar.transform.Find("Head/HeadAccessory");
+        tAccessory.localPosition = new Vector3(0f, 0.2f, 0f);
+        oMove.m_controlObjects = new[] { oMove.m_controlObjects[0], tAccessory };
+        oAvatar.m_controlList[iMove] = oMove;
+        show(oAvatar).SetFloat("hairHeight", 1f);
+        Assert.Equal(0.05f, oAvatar.transform.Find("Head/Hair").localPosition.y, 4);
+        Assert.Equal(0.25f, tAccessory.localPosition.y, 4);
+
+        // A child control whose list depends on a parent's asset: the third under "a", and "b" has one.
+        GameObject oKits = new GameObject("Kits");
+        oKits.SetActive(false);
+        AvatarResources oResources = oKits.AddComponent<AvatarResources>();
+        var oNone = new AvatarResources.Thumbnail[0];
+        oResources.m_aAssetResources = new[]
+        {
+            new AvatarResources.AvatarResource { m_avatarControlName = "kit", m_parentControl = "", m_resources = new Object[] { new Mesh { name = "a" }, new Mesh { name = "b" } },
+                m_dependantResources = new AvatarResources.DependantResource[0], m_resourcesThumbnails = oNone },
+            new AvatarResources.AvatarResource { m_avatarControlName = "playerNumber", m_parentControl = "kit", m_resourcesThumbnails = oNone, m_dependantResources = new[] {
+                new AvatarResources.DependantResource { m_keyValue = "a", m_resources = new Object[] { new Mesh { name = "1" }, new Mesh { name = "2" }, new Mesh { name = "3" } } },
+                new AvatarResources.DependantResource { m_keyValue = "b", m_resources = new Object[] { new Mesh { name = "9" } } } } },
+        };
+        oResources.Initialize();
+        oAvatar.SetAsset("playerNumber", "3");
+        oResources.UpdateParentAsset("playerNumber", "b", oAvatar);
+        Assert.Equal("", oAvatar.GetAsset("playerNumber"));
+    }
 }

@@ -97,26 +97,26 @@ public class AchievementsBehavior : Behavior
 	/// </summary>
 	public void CheckCompletedAchievements()
 	{
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
+		int score = 0;
+		int totalScore = 0;
+		int completedCount = 0;
 		for (int i = 0; i < StateMachineSingleton<AchievementsManager>.Instance.m_achievements.Length; i++)
 		{
 			Achievement achievement = StateMachineSingleton<AchievementsManager>.Instance.m_achievements[i];
 			this.m_achievements[i].m_image.enabled = !achievement.IsCompleted();
 			this.m_achievements[i].m_completedImage.enabled = achievement.IsCompleted();
-			num += ((!achievement.IsCompleted()) ? 0 : achievement.m_score);
-			num2 += achievement.m_score;
-			num3 += ((!achievement.IsCompleted()) ? 0 : 1);
+			score += ((!achievement.IsCompleted()) ? 0 : achievement.m_score);
+			totalScore += achievement.m_score;
+			completedCount += ((!achievement.IsCompleted()) ? 0 : 1);
 		}
 		this.m_sliderTotal.minValue = 0f;
-		this.m_sliderTotal.maxValue = (float)StateMachineSingleton<AchievementsManager>.Instance.m_achievements.Length;
-		this.m_sliderTotal.value = (float)num3;
-		this.m_sliderTotalProgress.text = string.Format("{0}/{1}", num3, StateMachineSingleton<AchievementsManager>.Instance.m_achievements.Length);
+		this.m_sliderTotal.maxValue = StateMachineSingleton<AchievementsManager>.Instance.m_achievements.Length;
+		this.m_sliderTotal.value = completedCount;
+		this.m_sliderTotalProgress.text = string.Format("{0}/{1}", completedCount, StateMachineSingleton<AchievementsManager>.Instance.m_achievements.Length);
 		this.m_sliderTotalScore.minValue = 0f;
-		this.m_sliderTotalScore.maxValue = (float)num2;
-		this.m_sliderTotalScore.value = (float)num;
-		this.m_sliderTotalScoreProgress.text = string.Format("{0}/{1}", num, num2);
+		this.m_sliderTotalScore.maxValue = totalScore;
+		this.m_sliderTotalScore.value = score;
+		this.m_sliderTotalScoreProgress.text = string.Format("{0}/{1}", score, totalScore);
 	}
 
 	/// <summary>
@@ -135,11 +135,11 @@ public class AchievementsBehavior : Behavior
 			if (achievement.HasProgress())
 			{
 				this.m_slider.minValue = 0f;
-				this.m_slider.maxValue = (float)achievement.m_requirement;
+				this.m_slider.maxValue = achievement.m_requirement;
 				int progress = achievement.GetProgress();
 				// Progress is capped so the text never reads past the requirement, such as 12/10.
 				progress = global::UnityEngine.Mathf.Min(progress, achievement.m_requirement);
-				this.m_slider.value = (float)progress;
+				this.m_slider.value = progress;
 				this.m_sliderProgress.text = string.Format("{0}/{1}", progress, achievement.m_requirement);
 			}
 		}

@@ -317,7 +317,7 @@ public class SpawnParticles : TimedEvent
 
         GameObject _oClone = UnityUtils.clone(m_oParticles, null, true);
 
-        if ((bool)m_oParent)
+        if (m_oParent)
         {
             // Parenting happens before positioning, so the world position set next is the one
             // kept.

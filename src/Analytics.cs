@@ -44,9 +44,9 @@ public static class Analytics
             Type type = obj.GetType();
             var dic = new Dictionary<string, object>();
 
-            var fileds = type.GetFields(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public);
+            var fields = type.GetFields(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public);
 
-            foreach (FieldInfo field in fileds)
+            foreach (FieldInfo field in fields)
             {
                 dic.Add(field.Name, field.GetValue(obj));
             }

@@ -40,7 +40,7 @@ public class ButtonSelector : MonoBehaviour
 	{
 		if (EventSystem.current.currentSelectedGameObject == base.gameObject && base.isActiveAndEnabled && this.m_aoOptions != null && this.m_aoOptions.Count > 0)
 		{
-			bool flag = false;
+			bool bChanged = false;
 			if (SceneSingleton<RewiredManager>.Instance.GetMenuPlayerActionDown("UILeft"))
 			{
 				this.m_iSelectedOption--;
@@ -51,7 +51,7 @@ public class ButtonSelector : MonoBehaviour
 					this.m_iSelectedOption = (this.m_bCycleOptions ? (this.m_aoOptions.Count - 1) : (this.m_iSelectedOption % this.m_aoOptions.Count));
 					this.m_iSelectedOption = UnityUtils.clamp(this.m_iSelectedOption, this.m_vClamp.x, this.m_vClamp.y);
 				}
-				flag = true;
+				bChanged = true;
 			}
 			else if (SceneSingleton<RewiredManager>.Instance.GetMenuPlayerActionDown("UIRight"))
 			{
@@ -63,9 +63,9 @@ public class ButtonSelector : MonoBehaviour
 					this.m_iSelectedOption = (this.m_bCycleOptions ? 0 : (this.m_aoOptions.Count - 1));
 					this.m_iSelectedOption = UnityUtils.clamp(this.m_iSelectedOption, this.m_vClamp.x, this.m_vClamp.y);
 				}
-				flag = true;
+				bChanged = true;
 			}
-			if (flag)
+			if (bChanged)
 			{
 				this.updateText();
 				this.m_oOptionChangeEvent.Invoke(this.m_aoOptions[this.m_iSelectedOption]);
@@ -75,30 +75,30 @@ public class ButtonSelector : MonoBehaviour
 
 	public void updateText()
 	{
-		string text = null;
-		int num = 0;
+		string sText = null;
+		int iCount = 0;
 		if (this.m_aoOptions != null)
 		{
-			num = this.m_aoOptions.Count;
+			iCount = this.m_aoOptions.Count;
 			// An out-of-range index shows empty text rather than throwing.
-			text = ((this.m_iSelectedOption >= 0 && this.m_iSelectedOption < num) ? this.m_aoOptions[this.m_iSelectedOption] : null);
+			sText = ((this.m_iSelectedOption >= 0 && this.m_iSelectedOption < iCount) ? this.m_aoOptions[this.m_iSelectedOption] : null);
 		}
 		if (this.m_oText != null)
 		{
-			if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(this.m_sTranslateWithGroup))
+			if (!string.IsNullOrEmpty(sText) && !string.IsNullOrEmpty(this.m_sTranslateWithGroup))
 			{
 				// Falls back to the raw option when no translation exists for group/option.
-				text = (LocalizationManager.GetTranslation(string.Format("{0}/{1}", this.m_sTranslateWithGroup, text), true, 0, true, false, null, null) ?? text);
+				sText = (LocalizationManager.GetTranslation(string.Format("{0}/{1}", this.m_sTranslateWithGroup, sText), true, 0, true, false, null, null) ?? sText);
 			}
-			this.m_oText.text = text;
+			this.m_oText.text = sText;
 		}
 		if (this.m_oArrowRight != null)
 		{
-			this.m_oArrowRight.SetActive(num > 1 && (this.m_bCycleOptions || (this.m_iSelectedOption < num - 1 && this.m_iSelectedOption < this.m_vClamp.y)));
+			this.m_oArrowRight.SetActive(iCount > 1 && (this.m_bCycleOptions || (this.m_iSelectedOption < iCount - 1 && this.m_iSelectedOption < this.m_vClamp.y)));
 		}
 		if (this.m_oArrowLeft != null)
 		{
-			this.m_oArrowLeft.SetActive(num > 1 && (this.m_bCycleOptions || (this.m_iSelectedOption > 0 && this.m_iSelectedOption > this.m_vClamp.x)));
+			this.m_oArrowLeft.SetActive(iCount > 1 && (this.m_bCycleOptions || (this.m_iSelectedOption > 0 && this.m_iSelectedOption > this.m_vClamp.x)));
 		}
 	}
 

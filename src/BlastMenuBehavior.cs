@@ -60,7 +60,7 @@ public class BlastMenuBehavior : Behavior
 	public void ButtonSelected(BlastCategory blastCategory)
 	{
 		// The detail keys follow the same enum order as the image array.
-		string text = new string[]
+		string sTerm = new string[]
 		{
 			"menusSTB/SBLivingNetDetails",
 			"menusSTB/SBCrazyCourtDetails",
@@ -72,9 +72,9 @@ public class BlastMenuBehavior : Behavior
 			"menusSTB/SBBallSpeedDetails",
 			"menusSTB/SBMultiballDetails"
 		}[(int)blastCategory.m_SuperBlastElement];
-		if (text != null)
+		if (sTerm != null)
 		{
-			this.m_details.text = global::UnityUtils.getTranslation(text);
+			this.m_details.text = global::UnityUtils.getTranslation(sTerm);
 		}
 	}
 

@@ -182,11 +182,11 @@ public class PickTeamUI : MonoBehaviour
             {
                 // Group is an enum, so these add -1 or 0 and clamp at Left and Right instead of
                 // leaving the enum range.
-                iNewGroup += (int)(iNewGroup > 0 ? -1 : 0);
+                iNewGroup += (iNewGroup > Group.Left ? -1 : 0);
             }
             else if (SceneSingleton<RewiredManager>.Instance.GetActionDown(i, "UIRight"))
             {
-                iNewGroup += (int)(iNewGroup < Group.Right ? 1 : 0);
+                iNewGroup += (iNewGroup < Group.Right ? 1 : 0);
             }
             else if (SceneSingleton<RewiredManager>.Instance.GetActionDown(i, "UIRandom"))
             {
@@ -220,7 +220,7 @@ public class PickTeamUI : MonoBehaviour
             m_aoPlayerData[i].m_oControlModeFEEFA.gameObject.SetActive(m_aoPlayerData[i].m_iControlMode == SoccerMatchSettings.eControlMode.Standard);
             // Arrows show only when the neighbouring slot exists and is selectable; the end checks
             // keep the index inside the array.
-            m_aoPlayerData[i].m_oCanGoLeft.gameObject.SetActive(iNewGroup != 0 ? m_abGroupIsSelectable[(int)iNewGroup - 1] : false);
+            m_aoPlayerData[i].m_oCanGoLeft.gameObject.SetActive(iNewGroup != Group.Left ? m_abGroupIsSelectable[(int)iNewGroup - 1] : false);
             m_aoPlayerData[i].m_oCanGoRight.gameObject.SetActive(iNewGroup != Group.Right ? m_abGroupIsSelectable[(int)iNewGroup + 1] : false);
         }
 

@@ -54,7 +54,7 @@ public class MenuScreenState : State
 
         // Memory is swapped for a new list so saves made during the replay cannot alter the path
         // being walked.
-        List<string> list = m_aoCheckpointMemory;
+        List<string> checkpointPath = m_aoCheckpointMemory;
         m_aoCheckpointMemory = new List<string>();
 
         MenuScreenState currentState = this;
@@ -73,9 +73,9 @@ public class MenuScreenState : State
         {
             // Each entry is looked up as a sibling of the current screen by name, so every screen
             // in the path must share one parent.
-            if (currentState.gameObject.name != list[0])
+            if (currentState.gameObject.name != checkpointPath[0])
             {
-                MenuScreenState nextState = UnityUtils.findChild(currentState.transform.parent.gameObject, list[0]).GetComponent<MenuScreenState>();
+                MenuScreenState nextState = UnityUtils.findChild(currentState.transform.parent.gameObject, checkpointPath[0]).GetComponent<MenuScreenState>();
 
                 currentState.ChangeState(nextState, null, true, true);
 
@@ -86,9 +86,9 @@ public class MenuScreenState : State
                 savedState = currentState;
 
             // Consumes entries from the front; the loop ends when the path is used up.
-            list.RemoveAt(0);
+            checkpointPath.RemoveAt(0);
         }
-        while (list.Count > 0);
+        while (checkpointPath.Count > 0);
 
         m_bRestoringStates = false;
 

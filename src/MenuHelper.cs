@@ -73,9 +73,9 @@ public class MenuHelper : SceneSingleton<MenuHelper>
         SceneSingleton<AudioManager>.Instance.playSoundUnitByName(sound, 1.0f, false);
     }
 
-    public void SetStage(string _s)
+    public void SetStage(string scene)
     {
-        SceneSingleton<GameCommon>.Instance.setScene(_s);
+        SceneSingleton<GameCommon>.Instance.setScene(scene);
     }
 
     public void SetRandomStage()

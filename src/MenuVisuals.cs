@@ -87,13 +87,13 @@ public class MenuVisuals : SceneSingleton<MenuVisuals>
         SceneSingleton<GameCommon>.Instance.SetAvatarQM(playerIndex, avatarName, m_avatars[playerIndex].GetAvatarData());
     }
 
-    public void SetAvatar(int playerIndex, string avatarName, AvatarData controls, bool anim = true)
+    public void SetAvatar(int playerIndex, string avatarName, AvatarData avatarData, bool anim = true)
     {
         m_names[playerIndex].SetName(avatarName);
-        m_names[playerIndex].SetFlag(controls.GetFlagIndex());
+        m_names[playerIndex].SetFlag(avatarData.GetFlagIndex());
 
-        m_avatars[playerIndex].SetAvatarData(controls, anim);
-        SceneSingleton<GameCommon>.Instance.SetAvatarQM(playerIndex, avatarName, controls);
+        m_avatars[playerIndex].SetAvatarData(avatarData, anim);
+        SceneSingleton<GameCommon>.Instance.SetAvatarQM(playerIndex, avatarName, avatarData);
     }
 
     public void SetAI(int playerIndex)

@@ -11,7 +11,7 @@ public class VSScreenBehavior : Behavior
 	public GameObject[] m_customControllers;
 	public GameObject[] m_doublesStuff;
 
-	ControlRemapper[] m_remappers = new ControlRemapper[4];
+	ControlRemapper[] m_remappers = new ControlRemapper[RewiredManager.MAX_PLAYERS];
 
 	public override void activate()
 	{

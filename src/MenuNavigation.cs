@@ -87,7 +87,7 @@ public class MenuNavigation : SceneSingleton<MenuNavigation>
                 continue;
             }
 
-            bool bActive = (((int)1 << i) & (int)iButtonFlags) != 0;
+            bool bActive = ((1 << i) & (int)iButtonFlags) != 0;
 
             m_aoButtons[i].gameObject.SetActive(bActive);
         }

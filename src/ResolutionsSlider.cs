@@ -21,7 +21,7 @@ public class ResolutionsSlider : MonoBehaviour
         int currentWidth = SceneSingleton<DataManager>.Instance.m_saveData.m_resolutionWidth;
         int currentHeigth = SceneSingleton<DataManager>.Instance.m_saveData.m_resolutionHeight;
         int valueSlider = 0;
-        StringBuilder text = new StringBuilder();
+        StringBuilder label = new StringBuilder();
 
         var resolutions = SceneSingleton<DataManager>.Instance.GetResolutions();
         for(int i = 0; i < resolutions.Count; i++)
@@ -29,15 +29,15 @@ public class ResolutionsSlider : MonoBehaviour
             Resolution res = resolutions[i];
             
             // Resets the builder so each label is rebuilt, e.g. "1920x1080".
-            text.Length = 0;
-            text.Append(res.width);
-            text.Append("x");
-            text.Append(res.height);
+            label.Length = 0;
+            label.Append(res.width);
+            label.Append("x");
+            label.Append(res.height);
 
             // Resolutions differing only in refresh rate give the same label and are listed once.
-            if (!m_texts.Contains(text.ToString()))
+            if (!m_texts.Contains(label.ToString()))
             {
-                m_texts.Add(text.ToString());
+                m_texts.Add(label.ToString());
                 if ((res.width == currentWidth) && (res.height == currentHeigth))
                 {
                     // Uses the index in the full list, not in m_texts, so it points at the right

@@ -15,7 +15,7 @@ public class MatchRulesBehavior : Behavior
 		{
 			if (SceneSingleton<TennisTweaks>.Instance.m_difficulties[i] >= SceneSingleton<GameCommon>.Instance.GetAIDifficulty())
 			{
-				this.m_sliderDifficulty.value = (float)i;
+				this.m_sliderDifficulty.value = i;
 				break;
 			}
 		}

@@ -296,15 +296,15 @@ public class PickTeamUI : MonoBehaviour
     /// <summary>
     /// Fills in input-index order and stops once the array is full, so extra matches are ignored.
     /// </summary>
-    private void fillArrayWithPlayerInputsFor(Group iGroup, SoccerMatchSettings.PlayerInput[] aiPlayerInputInputs)
+    private void fillArrayWithPlayerInputsFor(Group iGroup, SoccerMatchSettings.PlayerInput[] aoPlayerInputs)
     {
         int i, j;
-        for (i = j = 0; j < m_aoPlayerData.Length && i < aiPlayerInputInputs.Length; ++j)
+        for (i = j = 0; j < m_aoPlayerData.Length && i < aoPlayerInputs.Length; ++j)
         {
             if (m_aoPlayerData[j].m_iGroup == iGroup)
             {
-                aiPlayerInputInputs[i].m_iInputId = j;
-                aiPlayerInputInputs[i].m_iControlMode = m_aoPlayerData[j].m_iControlMode;
+                aoPlayerInputs[i].m_iInputId = j;
+                aoPlayerInputs[i].m_iControlMode = m_aoPlayerData[j].m_iControlMode;
                 ++i;
             }
         }

@@ -182,11 +182,11 @@ public class PickTeamUI : MonoBehaviour
             {
                 // Group is an enum, so these add -1 or 0 and clamp at Left and Right instead of
                 // leaving the enum range.
-                iNewGroup += (int)(iNewGroup > 0 ? -1 : 0);
+                iNewGroup += (iNewGroup > Group.Left ? -1 : 0);
             }
             else if (SceneSingleton<RewiredManager>.Instance.GetActionDown(i, "UIRight"))
             {
-                iNewGroup += (int)(iNewGroup < Group.Right ? 1 : 0);
+                iNewGroup += (iNewGroup < Group.Right ? 1 : 0);
             }
             else if (SceneSingleton<RewiredManager>.Instance.GetActionDown(i, "UIRandom"))
             {
@@ -220,7 +220,7 @@ public class PickTeamUI : MonoBehaviour
             m_aoPlayerData[i].m_oControlModeFEEFA.gameObject.SetActive(m_aoPlayerData[i].m_iControlMode == SoccerMatchSettings.eControlMode.Standard);
             // Arrows show only when the neighbouring slot exists and is selectable; the end checks
             // keep the index inside the array.
-            m_aoPlayerData[i].m_oCanGoLeft.gameObject.SetActive(iNewGroup != 0 ? m_abGroupIsSelectable[(int)iNewGroup - 1] : false);
+            m_aoPlayerData[i].m_oCanGoLeft.gameObject.SetActive(iNewGroup != Group.Left ? m_abGroupIsSelectable[(int)iNewGroup - 1] : false);
             m_aoPlayerData[i].m_oCanGoRight.gameObject.SetActive(iNewGroup != Group.Right ? m_abGroupIsSelectable[(int)iNewGroup + 1] : false);
         }
 
@@ -296,15 +296,15 @@ public class PickTeamUI : MonoBehaviour
     /// <summary>
     /// Fills in input-index order and stops once the array is full, so extra matches are ignored.
     /// </summary>
-    private void fillArrayWithPlayerInputsFor(Group iGroup, SoccerMatchSettings.PlayerInput[] aiPlayerInputInputs)
+    private void fillArrayWithPlayerInputsFor(Group iGroup, SoccerMatchSettings.PlayerInput[] aoPlayerInputs)
     {
         int i, j;
-        for (i = j = 0; j < m_aoPlayerData.Length && i < aiPlayerInputInputs.Length; ++j)
+        for (i = j = 0; j < m_aoPlayerData.Length && i < aoPlayerInputs.Length; ++j)
         {
             if (m_aoPlayerData[j].m_iGroup == iGroup)
             {
-                aiPlayerInputInputs[i].m_iInputId = j;
-                aiPlayerInputInputs[i].m_iControlMode = m_aoPlayerData[j].m_iControlMode;
+                aoPlayerInputs[i].m_iInputId = j;
+                aoPlayerInputs[i].m_iControlMode = m_aoPlayerData[j].m_iControlMode;
                 ++i;
             }
         }

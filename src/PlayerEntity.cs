@@ -291,8 +291,7 @@ public class PlayerEntity : GameEntity
 
     public bool updateVelocityToPoint(Vector2 _vCurrentPos, Vector2 _vPoint, float _fMaxSpeed, bool _bArriveStopped, float _fRadiusToPoint)
     {
-        Vector2 vReachedPoint;
-        return updateVelocityToPoint(_vCurrentPos, _vPoint, _fMaxSpeed, _bArriveStopped, _fRadiusToPoint, out vReachedPoint);
+        return updateVelocityToPoint(_vCurrentPos, _vPoint, _fMaxSpeed, _bArriveStopped, _fRadiusToPoint, out _);
     }
 
     /// <summary>
@@ -460,9 +459,8 @@ public class PlayerEntity : GameEntity
         }
         float fDelayedTime = 0f;
         Vector2 vDelayedPosition = Vector2.zero;
-        Vector2 vAfterDirection = Vector2.zero;
         Vector2 vPosition = UnityUtils.toVector2xz(transform.position);
-        if (getDelayedStuff(out fDelayedTime, out vDelayedPosition, out vAfterDirection))
+        if (getDelayedStuff(out fDelayedTime, out vDelayedPosition, out _))
         {
             // The _fPassedTime is taken off the pending delay, clamped at zero. This lets callers
             // ask about a moment in the future.
@@ -474,8 +472,7 @@ public class PlayerEntity : GameEntity
 
     public float timeToReachTarget(Vector2 _vTarget, float _fRadius, float _fMaxSpeed, bool _bArriveStopped = false, float _fPassedTime = 0f, float _fMaxTime = -1f)
     {
-        Vector2 vReachedTarget;
-        return timeToReachTarget(_vTarget, _fRadius, _fMaxSpeed, out vReachedTarget, _bArriveStopped, _fPassedTime, _fMaxTime);
+        return timeToReachTarget(_vTarget, _fRadius, _fMaxSpeed, out _, _bArriveStopped, _fPassedTime, _fMaxTime);
     }
 
     /// <summary>
@@ -489,9 +486,8 @@ public class PlayerEntity : GameEntity
         Vector2 vSavedVelocity = m_vVelocity;
         float fDelayedTime = 0f;
         Vector2 vDelayedPosition = Vector2.zero;
-        Vector2 vAfterDirection = Vector2.zero;
         Vector2 vPosition = UnityUtils.toVector2xz(transform.position);
-        if (getDelayedStuff(out fDelayedTime, out vDelayedPosition, out vAfterDirection))
+        if (getDelayedStuff(out fDelayedTime, out vDelayedPosition, out _))
         {
             fDelayedTime = Mathf.Max(0f, fDelayedTime - _fPassedTime);
             vPosition = vDelayedPosition;
@@ -1385,7 +1381,7 @@ public class PlayerEntity : GameEntity
         if (m_bChargingKick)
         {
             m_bChargingKick = false;
-            if (m_iHitTypeStored == default(eHitBall))
+            if (m_iHitTypeStored == eHitBall.None)
             {
                 StartKick(-1f);
             }
@@ -1445,7 +1441,7 @@ public class PlayerEntity : GameEntity
         {
             lookAt(oDestination.position, false);
         }
-        if (iHit == default(eHitBall))
+        if (iHit == eHitBall.None)
         {
             HOCUtils.changeLonelyState(m_oPlayerMoveBall.m_oState, null, false, true);
             m_oPlayerMoveBall.driveHit();
@@ -1566,7 +1562,7 @@ public class PlayerEntity : GameEntity
     {
         StateMachineSingleton<GameplayManager>.Instance.unregisterAutomatedPlayer(this);
         m_iHitTypeStored = eHitBall.None;
-        if (_iTarget == default(eTargetAfterCancelAutomated))
+        if (_iTarget == eTargetAfterCancelAutomated.Move)
         {
             toMove(false);
             cancelCharge();

@@ -68,7 +68,7 @@ public abstract class PlayerMotionContact : PlayerMotionBehavior
 
                 m_bContacted = true;
 
-                EventManager.Instance.TriggerEvent("MotionSuccedeed");
+                EventManager.Instance.TriggerEvent(PlayerMotion.m_sMotionSuccededEvent);
 
                 m_oPlayerMotion.Log("Contact", true, m_oPlayer.m_bDebugState);
             }

@@ -251,14 +251,14 @@ public class BallEntity : GameEntity
 		}
 		// When no point fits the window it returns false with the last in-field point and its time
 		// from the hit.
-		_fTime = (float)this.m_iLastPointInsideField * this.PERIOD;
+		_fTime = this.m_iLastPointInsideField * this.PERIOD;
 		_vBallPos = this.m_avPoints[this.m_iLastPointInsideField];
 		return false;
 	}
 	public bool getBallPosAtGoal(out float _fTime, out UnityEngine.Vector3 _vBallPos, PlayerEntity _oGK, out UnityEngine.Vector3 _vBallPosSafe)
 	{
 		UnityEngine.Vector3 position = _oGK.transform.position;
-		UnityEngine.Vector3 a = position + UnityEngine.Vector3.up * 1f;
+		UnityEngine.Vector3 vRayOrigin = position + UnityEngine.Vector3.up * 1f;
 		UnityEngine.Vector3 forward = _oGK.GetForward();
 		UnityEngine.Bounds ownGoalBounds = GameUtils.GetOwnGoalBounds(_oGK);
 		_vBallPosSafe = UnityEngine.Vector3.zero;
@@ -267,72 +267,71 @@ public class BallEntity : GameEntity
 		// above the keeper toward it misses the own goal bounds.
 		for (int i = currentPoint; i <= this.m_iLastPredictedPoint; i++)
 		{
-			UnityEngine.Vector3 a2 = this.m_avPoints[i] - position;
-			UnityEngine.Vector3 direction = UnityUtils.toYAt(a2, 0f) + UnityEngine.Vector3.up * 1f;
-			bool flag = !ownGoalBounds.IntersectRay(new UnityEngine.Ray(a, direction));
-			if (flag)
+			UnityEngine.Vector3 vToPoint = this.m_avPoints[i] - position;
+			UnityEngine.Vector3 direction = UnityUtils.toYAt(vToPoint, 0f) + UnityEngine.Vector3.up * 1f;
+			bool bSafe = !ownGoalBounds.IntersectRay(new UnityEngine.Ray(vRayOrigin, direction));
+			if (bSafe)
 			{
 				_vBallPosSafe = this.m_avPoints[i];
 			}
-			bool flag2 = ownGoalBounds.Contains(this.m_avPoints[i]);
-			if (!flag2)
+			bool bReached = ownGoalBounds.Contains(this.m_avPoints[i]);
+			if (!bReached)
 			{
 				// Points behind the keeper, more than 90° from his forward on the XZ plane, are
 				// also treated as reaching the goal.
-				flag2 = (UnityUtils.angleFrom0to360ClockwiseXZ(a2, forward) > 90f && UnityUtils.angleFrom0to360ClockwiseXZ(a2, forward) < 270f);
+				bReached = (UnityUtils.angleFrom0to360ClockwiseXZ(vToPoint, forward) > 90f && UnityUtils.angleFrom0to360ClockwiseXZ(vToPoint, forward) < 270f);
 			}
-			if (flag2)
+			if (bReached)
 			{
 				// Returns the step just before the goal or behind-keeper point, where he should
 				// still intercept; index 0 is used as is.
-				int num = (i > 0) ? (i - 1) : i;
-				_vBallPos = this.m_avPoints[num];
-				_fTime = (float)(num - currentPoint) * this.PERIOD;
-				if (flag)
+				int iPoint = (i > 0) ? (i - 1) : i;
+				_vBallPos = this.m_avPoints[iPoint];
+				_fTime = (iPoint - currentPoint) * this.PERIOD;
+				if (bSafe)
 				{
 					_vBallPosSafe = _vBallPos;
 				}
 				return true;
 			}
 		}
-		_fTime = (float)this.m_iLastPointInsideField * this.PERIOD;
+		_fTime = this.m_iLastPointInsideField * this.PERIOD;
 		_vBallPos = this.m_avPoints[this.m_iLastPointInsideField];
 		return false;
 	}
 	public UnityEngine.Vector3 getNearestPointInTrajectory(UnityEngine.Vector3 _vPoint, float _fVerticalReach = 100f)
 	{
-		float num;
-		return this.getNearestPointInTrajectory(_vPoint, out num, _fVerticalReach, 0);
+		return this.getNearestPointInTrajectory(_vPoint, out _, _fVerticalReach, 0);
 	}
 	public UnityEngine.Vector3 getNearestPointInTrajectory(UnityEngine.Vector3 _vPoint, out float fBallTime, float _fVerticalReach, int _iIndexDelta = 0)
 	{
-		int num = UnityEngine.Mathf.RoundToInt((GameplayManager.GameTime - this.m_fHitTime) / this.PERIOD);
-		if (num > this.m_iLastPointInsideField)
+		int iFirstPoint = UnityEngine.Mathf.RoundToInt((GameplayManager.GameTime - this.m_fHitTime) / this.PERIOD);
+		if (iFirstPoint > this.m_iLastPointInsideField)
 		{
 			fBallTime = -1f;
 			return this.m_avPoints[this.m_iLastPointInsideField];
 		}
-		float num2 = float.MaxValue;
-		int num3 = 0;
-		bool flag = false;
-		for (int i = num; i <= this.m_iLastPointInsideField; i++)
+		float fMinSqrDistance = float.MaxValue;
+		int iNearestPoint = 0;
+		bool bFound = false;
+		for (int i = iFirstPoint; i <= this.m_iLastPointInsideField; i++)
 		{
 			if (this.m_avPoints[i].y < _fVerticalReach)
 			{
-				float num4 = UnityUtils.sqrDistanceXZ(_vPoint, this.m_avPoints[i]);
-				if (num4 < num2)
+				float fSqrDistance = UnityUtils.sqrDistanceXZ(_vPoint, this.m_avPoints[i]);
+				if (fSqrDistance < fMinSqrDistance)
 				{
-					num2 = num4;
-					num3 = i;
-					flag = true;
+					fMinSqrDistance = fSqrDistance;
+					iNearestPoint = i;
+					bFound = true;
 				}
 			}
 		}
-		if (flag)
+		if (bFound)
 		{
-			num3 = UnityEngine.Mathf.Clamp(num3 + _iIndexDelta, 0, this.m_iLastPointInsideField);
-			fBallTime = (float)num3 * this.PERIOD + this.m_fHitTime;
-			return this.m_avPoints[num3];
+			iNearestPoint = UnityEngine.Mathf.Clamp(iNearestPoint + _iIndexDelta, 0, this.m_iLastPointInsideField);
+			fBallTime = iNearestPoint * this.PERIOD + this.m_fHitTime;
+			return this.m_avPoints[iNearestPoint];
 		}
 		fBallTime = -1f;
 		return this.m_avPoints[this.m_iLastPointInsideField];
@@ -384,20 +383,20 @@ public class BallEntity : GameEntity
 		UnityEngine.Vector3 direction = base.transform.position - position;
 		UnityEngine.Vector3 origin = position;
 		float magnitude = direction.magnitude;
-		bool flag = false;
+		bool bHit = false;
 		// Player body hits are checked only in live simulation and only above
 		// m_fCheckBodyCollisionsSpeed, so the prediction ignores players.
 		if (!_bPrediction && this.m_vVelocity.magnitude > this.m_fCheckBodyCollisionsSpeed)
 		{
-			PlayerEntity playerEntity = GameUtils.ballCollidesWithPlayer();
-			if (playerEntity != null && !playerEntity.isGoingToHitBall())
+			PlayerEntity oPlayer = GameUtils.ballCollidesWithPlayer();
+			if (oPlayer != null && !oPlayer.isGoingToHitBall())
 			{
-				this.bodyBounce(playerEntity.m_oPlayerCollisions.m_vCollisionPoint, playerEntity.m_oPlayerCollisions.m_vCollisionNormal);
-				this.executeShot(playerEntity, eChargeBarState.None);
-				flag = true;
+				this.bodyBounce(oPlayer.m_oPlayerCollisions.m_vCollisionPoint, oPlayer.m_oPlayerCollisions.m_vCollisionNormal);
+				this.executeShot(oPlayer, eChargeBarState.None);
+				bHit = true;
 			}
 		}
-		if (!flag)
+		if (!bHit)
 		{
 			RaycastHit oLastHitInfo;
 			// The sphere cast runs only when the ball falls through its radius height or is beyond
@@ -409,28 +408,28 @@ public class BallEntity : GameEntity
 					return false;
 				}
 				this.m_oLastHitInfo = oLastHitInfo;
-				float y = this.m_vVelocity.y;
+				float fVelocityY = this.m_vVelocity.y;
 				Vector3 point = oLastHitInfo.point;
 				base.transform.position = point + oLastHitInfo.normal * (this.m_fRadius + 0.01f);
 				// Fraction of the step covered before contact; the remaining dT is simulated after
 				// the bounce by the recursive call below.
-				float num = UnityUtils.distance(base.transform.position, origin) / magnitude;
-				float num2 = _fDT * num;
-				float dT = _fDT - num2;
-				float bounciness = this.m_fBounceRestitutionXZ;
-				float bounciness2 = this.m_fBounceRestitutionY;
+				float fFraction = UnityUtils.distance(base.transform.position, origin) / magnitude;
+				float fDTBeforeHit = _fDT * fFraction;
+				float dT = _fDT - fDTBeforeHit;
+				float fBouncinessXZ = this.m_fBounceRestitutionXZ;
+				float fBouncinessY = this.m_fBounceRestitutionY;
 				if (oLastHitInfo.collider.material != null)
 				{
-					bounciness *= oLastHitInfo.collider.material.bounciness;
-					bounciness2 *= oLastHitInfo.collider.material.bounciness;
+					fBouncinessXZ *= oLastHitInfo.collider.material.bounciness;
+					fBouncinessY *= oLastHitInfo.collider.material.bounciness;
 				}
-				this.m_vVelocity = UnityUtils.bounceVelocity(this.m_vVelocity, oLastHitInfo.normal, bounciness, bounciness2);
+				this.m_vVelocity = UnityUtils.bounceVelocity(this.m_vVelocity, oLastHitInfo.normal, fBouncinessXZ, fBouncinessY);
 				this.m_vEffectForce *= 0.5f;
 				if (oLastHitInfo.collider.gameObject.layer == LayerManager.groundLayer)
 				{
 					// A shallow landing, vertical speed above -m_fToRollVelocityY, switches to
 					// rolling; a harder one bounces.
-					if (y > -this.m_fToRollVelocityY)
+					if (fVelocityY > -this.m_fToRollVelocityY)
 					{
 						toRoll(point, dT);
 					}
@@ -470,11 +469,11 @@ public class BallEntity : GameEntity
 				// simulated from it in the same step.
 				this.resetHit(base.transform.position, this.m_vVelocity);
 				updateStep(dT, _bPrediction);
-				flag = true;
+				bHit = true;
 			}
 		}
-		flag |= this.checkNetTension(_fDT);
-		return flag;
+		bHit |= this.checkNetTension(_fDT);
+		return bHit;
 	}
 	public void updateRollingStep(float _fDT)
 	{
@@ -482,8 +481,8 @@ public class BallEntity : GameEntity
 		{
 			// Deceleration scales by a curve over horizontal speed / m_fRollingThresholdSpeed;
 			// below a squared speed of 0.01 the ball stops.
-			float num = this.m_oVelocityToNormalizedRollingDecelerationMultiplier.Evaluate(UnityUtils.toVector2xz(this.m_vVelocity).magnitude / this.m_fRollingThresholdSpeed) * this.m_fRollingDeceleration;
-			this.m_vVelocity = UnityUtils.applyAcceleration(this.m_vVelocity, num, _fDT);
+			float fDeceleration = this.m_oVelocityToNormalizedRollingDecelerationMultiplier.Evaluate(UnityUtils.toVector2xz(this.m_vVelocity).magnitude / this.m_fRollingThresholdSpeed) * this.m_fRollingDeceleration;
+			this.m_vVelocity = UnityUtils.applyAcceleration(this.m_vVelocity, fDeceleration, _fDT);
 			if (this.m_vVelocity.sqrMagnitude < 0.01f)
 			{
 				this.m_vVelocity = UnityEngine.Vector3.zero;
@@ -516,7 +515,7 @@ public class BallEntity : GameEntity
 			if (!this.m_aoPoints[i].m_bFound && this.m_aoPoints[i].check(this.m_avPoints[_iCurrentIndex - 1], this.m_avPoints[_iCurrentIndex], this.m_vVelocity))
 			{
 				this.m_aoPoints[i].m_bFound = true;
-				this.m_aoPoints[i].m_fTime = this.m_fHitTime + (float)_iCurrentIndex * this.PERIOD;
+				this.m_aoPoints[i].m_fTime = this.m_fHitTime + _iCurrentIndex * this.PERIOD;
 				this.m_aoPoints[i].m_vPosition = this.m_avPoints[_iCurrentIndex];
 			}
 		}
@@ -554,8 +553,8 @@ public class BallEntity : GameEntity
 		Vector3 vEffectForce = this.m_vEffectForce;
 		Vector3 vLastPosition = this.m_vLastPosition;
 		this.m_fHitTime = GameplayManager.GameTime;
-		bool flag = false;
-		bool flag2 = false;
+		bool bBounced = false;
+		bool bStopped = false;
 		// -1 means not yet set; it becomes the step before the first point outside the field.
 		this.m_iLastPointInsideField = -1;
 		this.m_iLastPredictedPoint = 0;
@@ -563,7 +562,7 @@ public class BallEntity : GameEntity
 		this.m_avPoints[0] = base.transform.position;
 		for (int j = 1; j < this.m_avPoints.Length; j++)
 		{
-			bool flag3 = this.updateStep(this.PERIOD, true);
+			bool bHit = this.updateStep(this.PERIOD, true);
 			this.m_avPoints[j] = base.transform.position;
 			this.m_fMaxHeight = UnityEngine.Mathf.Max(this.m_fMaxHeight, this.m_avPoints[j].y);
 			this.DrawSegment(this.m_avPoints[j - 1], this.m_avPoints[j], UnityEngine.Color.red, 8f, false);
@@ -571,10 +570,10 @@ public class BallEntity : GameEntity
 			{
 				this.m_iLastPointInsideField = j - 1;
 			}
-			if (flag3 && !flag && this.m_oLastHitInfo.collider.gameObject.layer == LayerManager.groundLayer)
+			if (bHit && !bBounced && this.m_oLastHitInfo.collider.gameObject.layer == LayerManager.groundLayer)
 			{
 				this.m_vFirstBounce = UnityUtils.toVector2xz(base.transform.position);
-				flag = true;
+				bBounced = true;
 			}
 			this.CheckPredictionPoints(j);
 			// Prediction ends when the ball comes to rest; if it never does within 1000 points,
@@ -583,11 +582,11 @@ public class BallEntity : GameEntity
 			{
 				this.m_vVelocity = UnityEngine.Vector3.zero;
 				this.m_iLastPredictedPoint = j;
-				flag2 = true;
+				bStopped = true;
 				break;
 			}
 		}
-		if (!flag2)
+		if (!bStopped)
 		{
 			Debug.Log("executeShot: Couldn't predict all the points. Ball Speed: " + UnityUtils.Print(this.m_vVelocity));
 		}
@@ -646,59 +645,59 @@ public class BallEntity : GameEntity
 		}
 		Vector3 position = base.transform.position;
 		Collider goalCollider = SceneSingleton<FieldManager>.Instance.getGoalCollider(position.x < 0f);
-		Collider collider = null;
-		Collider collider2 = null;
-		Collider collider3 = null;
-		Transform child = UnityUtils.getChild(goalCollider.transform, "tensionMin");
-		collider = ((child != null) ? child.GetComponent<MeshCollider>() : null);
-		Transform child2 = UnityUtils.getChild(goalCollider.transform, "tensionMax");
-		collider2 = ((child2 != null) ? child2.GetComponent<MeshCollider>() : null);
-		Transform child3 = UnityUtils.getChild(goalCollider.transform, "tensionMaxOut");
-		collider3 = ((child3 != null) ? child3.GetComponent<MeshCollider>() : null);
-		if (collider == null || collider2 == null)
+		Collider oMinCollider = null;
+		Collider oMaxCollider = null;
+		Collider oMaxOutCollider = null;
+		Transform oMinChild = UnityUtils.getChild(goalCollider.transform, "tensionMin");
+		oMinCollider = ((oMinChild != null) ? oMinChild.GetComponent<MeshCollider>() : null);
+		Transform oMaxChild = UnityUtils.getChild(goalCollider.transform, "tensionMax");
+		oMaxCollider = ((oMaxChild != null) ? oMaxChild.GetComponent<MeshCollider>() : null);
+		Transform oMaxOutChild = UnityUtils.getChild(goalCollider.transform, "tensionMaxOut");
+		oMaxOutCollider = ((oMaxOutChild != null) ? oMaxOutChild.GetComponent<MeshCollider>() : null);
+		if (oMinCollider == null || oMaxCollider == null)
 		{
 			return false;
 		}
-		Bounds bounds = collider.bounds;
-		bounds = UnityUtils.addBounds(bounds, collider2.bounds);
+		Bounds bounds = oMinCollider.bounds;
+		bounds = UnityUtils.addBounds(bounds, oMaxCollider.bounds);
 		bounds.Expand(this.m_fRadius * 8f);
-		Vector3 vector = this.m_vVelocity.normalized;
-		float magnitude = this.m_vVelocity.magnitude;
-		Vector3 origin = collider.bounds.center;
+		Vector3 vDirection = this.m_vVelocity.normalized;
+		float fSpeed = this.m_vVelocity.magnitude;
+		Vector3 origin = oMinCollider.bounds.center;
 		// Origin is the mouth-side edge of the inner net collider at ground height; a ball still
 		// in front of the mouth is left alone.
-		origin.x = (origin.x > 0f) ? collider.bounds.min.x : collider.bounds.max.x;
+		origin.x = (origin.x > 0f) ? oMinCollider.bounds.min.x : oMinCollider.bounds.max.x;
 		origin.y = 0f;
-		float d = Mathf.Max(bounds.size.x, bounds.size.y) * 2f;
+		float fRayLength = Mathf.Max(bounds.size.x, bounds.size.y) * 2f;
 		if ((origin.x > 0f && position.x < origin.x) || (origin.x < 0f && position.x > origin.x))
 		{
 			return false;
 		}
-		Vector3 zero;
-		Vector3 zero2;
-		Vector3 zero3;
+		Vector3 vInnerPoint;
+		Vector3 vOuterPoint;
+		Vector3 vOuterNormal;
 		if (this.m_bGoal)
 		{
-			Vector3 vector2 = position - origin;
-			Ray ray = new Ray(origin + vector2 * 50f, -vector2.normalized);
+			Vector3 vFromOrigin = position - origin;
+			Ray ray = new Ray(origin + vFromOrigin * 50f, -vFromOrigin.normalized);
 			RaycastHit hitInfo;
-			if (!collider.Raycast(ray, out hitInfo, float.MaxValue))
+			if (!oMinCollider.Raycast(ray, out hitInfo, float.MaxValue))
 			{
 				return false;
 			}
-			Debug.DrawRay(ray.origin, vector2 * 50f, Color.cyan);
+			Debug.DrawRay(ray.origin, vFromOrigin * 50f, Color.cyan);
 			// A ball still short of the inner net surface along the ray from the origin gets no
 			// tension.
-			if (vector2.magnitude < (hitInfo.point - origin).magnitude)
+			if (vFromOrigin.magnitude < (hitInfo.point - origin).magnitude)
 			{
 				return false;
 			}
-			zero = hitInfo.point;
+			vInnerPoint = hitInfo.point;
 			ray.origin = origin;
 			ray.direction *= -1f;
-			collider2.Raycast(ray, out hitInfo, float.MaxValue);
-			zero2 = hitInfo.point;
-			zero3 = hitInfo.normal;
+			oMaxCollider.Raycast(ray, out hitInfo, float.MaxValue);
+			vOuterPoint = hitInfo.point;
+			vOuterNormal = hitInfo.normal;
 		}
 		else
 		{
@@ -706,39 +705,39 @@ public class BallEntity : GameEntity
 			{
 				return false;
 			}
-			Ray ray2 = default(Ray);
-			ray2.direction = (origin - position).normalized;
-			ray2.origin = origin + ray2.direction * -1f * d;
-			RaycastHit hitInfo2;
-			if (!collider.Raycast(ray2, out hitInfo2, d))
+			Ray ray = default(Ray);
+			ray.direction = (origin - position).normalized;
+			ray.origin = origin + ray.direction * -1f * fRayLength;
+			RaycastHit hitInfo;
+			if (!oMinCollider.Raycast(ray, out hitInfo, fRayLength))
 			{
 				return false;
 			}
-			zero = hitInfo2.point;
-			collider3.Raycast(ray2, out hitInfo2, d);
-			zero2 = hitInfo2.point;
-			zero3 = hitInfo2.normal;
+			vInnerPoint = hitInfo.point;
+			oMaxOutCollider.Raycast(ray, out hitInfo, fRayLength);
+			vOuterPoint = hitInfo.point;
+			vOuterNormal = hitInfo.normal;
 		}
 		// Reaching the outer net surface pushes the ball back out and keeps 30% of the bounced
 		// speed.
-		if ((position - zero2).magnitude < this.m_fRadius)
+		if ((position - vOuterPoint).magnitude < this.m_fRadius)
 		{
-			position = zero2 + zero3 * this.m_fRadius * 1.1f;
+			position = vOuterPoint + vOuterNormal * this.m_fRadius * 1.1f;
 			base.transform.position = position;
-			this.m_vVelocity = UnityUtils.bounceVelocity(this.m_vVelocity, zero3, this.m_fBounceRestitutionXZ, this.m_fBounceRestitutionY);
+			this.m_vVelocity = UnityUtils.bounceVelocity(this.m_vVelocity, vOuterNormal, this.m_fBounceRestitutionXZ, this.m_fBounceRestitutionY);
 			this.m_vVelocity *= 0.3f;
 		}
-		else if (Vector3.Dot(vector, zero3.normalized) <= 0f)
+		else if (Vector3.Dot(vDirection, vOuterNormal.normalized) <= 0f)
 		{
 			// Between the inner and outer surfaces, the push along the net normal grows with
 			// depth: t = 0 at the inner net, 1 at the outer.
-			float t = Mathf.Clamp01((position - zero).magnitude / (zero - zero2).magnitude);
-			this.m_vVelocity += zero3 * (magnitude * t);
+			float t = Mathf.Clamp01((position - vInnerPoint).magnitude / (vInnerPoint - vOuterPoint).magnitude);
+			this.m_vVelocity += vOuterNormal * (fSpeed * t);
 		}
 		if (!this.m_bRolling)
 		{
-			Vector3 a = Vector3.up * this.m_fGravity;
-			this.m_vVelocity += a * _fDT;
+			Vector3 vGravity = Vector3.up * this.m_fGravity;
+			this.m_vVelocity += vGravity * _fDT;
 		}
 		else if (position.y > this.m_fRadius * 1.25f)
 		{
@@ -779,12 +778,12 @@ public class BallEntity : GameEntity
 	}
 	public void setAppearance(SoccerMatchSettings.eBallType iBallType)
 	{
-		MeshFilter componentInChildren = base.GetComponentInChildren<MeshFilter>();
-		if (componentInChildren == null || this.m_aoBallMeshes == null || this.m_aoBallMeshes.Length == 0)
+		MeshFilter oMeshFilter = base.GetComponentInChildren<MeshFilter>();
+		if (oMeshFilter == null || this.m_aoBallMeshes == null || this.m_aoBallMeshes.Length == 0)
 		{
 			return;
 		}
-		int num = UnityUtils.clamp((int)iBallType, 0, this.m_aoBallMeshes.Length - 1);
-		componentInChildren.mesh = this.m_aoBallMeshes[num];
+		int iMesh = UnityUtils.clamp((int)iBallType, 0, this.m_aoBallMeshes.Length - 1);
+		oMeshFilter.mesh = this.m_aoBallMeshes[iMesh];
 	}
 }

@@ -917,7 +917,7 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
         }
 
         // The corner is always taken by the last player in the team array.
-        PlayerEntity oKickingTeller = oTeam.m_aoPlayers[oTeam.m_aoPlayers.Length - 1];
+        PlayerEntity oKicker = oTeam.m_aoPlayers[oTeam.m_aoPlayers.Length - 1];
 
         Vector3 vCornerPos = GameUtils.ball.transform.position;
         Transform oCorner;
@@ -929,13 +929,11 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
             if (vCornerPos.z > 0.0f)
             {
                 oCorner = SceneSingleton<FieldManager>.Instance.m_oCornerFarRight;
-                Vector3 vCornerTarget = oCorner.position;
                 vDir = (Vector3.left + Vector3.back).normalized;
             }
             else
             {
                 oCorner = SceneSingleton<FieldManager>.Instance.m_oCornerNearRight;
-                Vector3 vCornerTarget = oCorner.position;
                 vDir = (Vector3.left + Vector3.forward).normalized;
             }
         }
@@ -944,19 +942,17 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
             if (vCornerPos.z > 0.0f)
             {
                 oCorner = SceneSingleton<FieldManager>.Instance.m_oCornerFarLeft;
-                Vector3 vCornerTarget = oCorner.position;
                 vDir = (Vector3.right + Vector3.back).normalized;
             }
             else
             {
                 oCorner = SceneSingleton<FieldManager>.Instance.m_oCornerNearLeft;
-                Vector3 vCornerTarget = oCorner.position;
                 vDir = (Vector3.right + Vector3.forward).normalized;
             }
         }
 
-        m_oUpdateCornerKick.setup(oKickingTeller, oCorner, vDir);
-        changeMatchState(m_oCornerKick, oKickingTeller);
+        m_oUpdateCornerKick.setup(oKicker, oCorner, vDir);
+        changeMatchState(m_oCornerKick, oKicker);
 
         m_oMatchState.addEvent( MatchState.Event.ID.CORNER_KICK, oCulpritPlayer );
 
@@ -1140,9 +1136,9 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
 
         // The penalty taker is the rival team's nearest human to the ball, so the foul side is
         // passed separately as the goal to use.
-        PlayerEntity oRevealer = getRivalTeam(oCulpritPlayer.m_oMyTeam).getNearestHumanToBall();
+        PlayerEntity oTaker = getRivalTeam(oCulpritPlayer.m_oMyTeam).getNearestHumanToBall();
 
-        m_oUpdatePenalty.setup(bLeftOrRightGoal, oRevealer);
+        m_oUpdatePenalty.setup(bLeftOrRightGoal, oTaker);
         // Calls changeState directly, not changeMatchState, so the possession prediction is not
         // seeded for penalties.
         changeState(m_oPenalty);
@@ -1186,16 +1182,16 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
 	/// </summary>
 	public float getPressureFactorForTeam(int iTeamIndex, int iMaxDifference = UNACEPTABLE_DIFFERENCE)
 	{
-        float posDifference = 0.0f, negDifference = 0.0f;
+        float fScoreTeam0 = 0.0f, fScoreTeam1 = 0.0f;
         if( m_aoTeams != null && m_aoTeams.Count > 1 )
         {
-            posDifference = m_aoTeams[ 0 ].m_iScore ;
-            negDifference = m_aoTeams[ 1 ].m_iScore ;
+            fScoreTeam0 = m_aoTeams[ 0 ].m_iScore ;
+            fScoreTeam1 = m_aoTeams[ 1 ].m_iScore ;
         }
         // The score gap is seen from iTeamIndex and divided by iMaxDifference, clamped to -1..1,
         // then scaled by time pressure. For example, team 0 trailing 1-3 with the default 5 gives
         // (3-1)/5 = 0.4; team 1 gets -0.4. An iMaxDifference of 0 divides by zero.
-        return Mathf.Clamp( (negDifference - posDifference) * (iTeamIndex == 1 ? -1.0f : 1.0f) / iMaxDifference, -1.0f, 1.0f ) * m_oMatchState.getTimePressureMultiplier();
+        return Mathf.Clamp( (fScoreTeam1 - fScoreTeam0) * (iTeamIndex == 1 ? -1.0f : 1.0f) / iMaxDifference, -1.0f, 1.0f ) * m_oMatchState.getTimePressureMultiplier();
 	}
 
     struct PassData
@@ -1258,9 +1254,8 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
                     // 0. At 0, an opponent only counts when the segment passes through its exact
                     // position.
                     float fTackleRadius = 2.5f * StateMachineSingleton<GameplayManager>.Instance.m_oMatchState.m_fDifficulty;
-                    Pair<Vector2, Vector2> br;
 
-                    int hits = vOpponentPos.checkCircleIntersectionWithSegment(fTackleRadius, vBallPos, vReceiverPos, out br);
+                    int hits = vOpponentPos.checkCircleIntersectionWithSegment(fTackleRadius, vBallPos, vReceiverPos, out _);
                     
                     numOpponentsBetweenPass += hits > 0 ? 1 : 0;
                 }

@@ -193,7 +193,7 @@ public class AIManager : StateMachineSingleton<AIManager> {
 		Pair<PlayerEntity, float> oRes2;
 		float fTime = m_fPredictedPossessionStartingTime;
 		m_oPrediction.reset();
-		int iNumQuickerCats = 0;
+		int iNumOneSidedSteps = 0;
 		ePredictedReachability iReach1 = ePredictedReachability.No;
 		ePredictedReachability iReach2 = ePredictedReachability.No;
 		float fTime1 = 0f;
@@ -222,7 +222,7 @@ public class AIManager : StateMachineSingleton<AIManager> {
 			// Both sides sure on the first hit makes a contested ball, stored as Uncertain. After
 			// an earlier one-sided hit, the earlier result is kept.
 			if (iReach1 == ePredictedReachability.Yes && iReach2 == ePredictedReachability.Yes) {
-				if (iNumQuickerCats > 0) {
+				if (iNumOneSidedSteps > 0) {
 					break;
 				} else {
 					m_oPrediction.set(ePredictedPossession.Uncertain, fTime, vBallPos, oP1, iReach1, fTime1, oP2, iReach2, fTime2);
@@ -234,11 +234,11 @@ public class AIManager : StateMachineSingleton<AIManager> {
 				ePredictedPossession iPossession;
 				if (iReach1 == ePredictedReachability.Yes) { iPossession = ePredictedPossession.Team1; } else { iPossession = ePredictedPossession.Team2; }
 				m_oPrediction.set(iPossession, fTime, vBallPos, oP1, iReach1, fTime1, oP2, iReach2, fTime2);
-				iNumQuickerCats++;
+				iNumOneSidedSteps++;
 			}
 			// A second one-sided hit ends the search, so the stored result is the later of the
 			// first two.
-			if (iNumQuickerCats > 1) { break; }
+			if (iNumOneSidedSteps > 1) { break; }
 			float fTimeIncrease = 0.3f;
 			// Steps are a fixed distance along the ball's path. At 15 m/s and 1.5 m the step is
 			// 0.1 s. A still ball steps 0.3 s.
@@ -520,14 +520,14 @@ public class AIManager : StateMachineSingleton<AIManager> {
 		// The cover target is a point 0.3 s ahead of the player plus 4 m toward the goal he
 		// attacks.
 		Vector2 vToCoverPos = _oToCover.m_vPosXZ + _oToCover.m_vVelocity * 0.3f + GameUtils.getRivalGoalDirection(_oToCover) * 4f;
-		PlayerEntity[] avPlayersSortedByDistance = _oDefendingTeam.getPlayersSortedBy(TeamEntity.Sort.ByDistance, vToCoverPos);
-		PlayerEntity[] avDefendingPlayers = _oDefendingTeam.m_aoPlayers;
+		PlayerEntity[] aoPlayersSortedByDistance = _oDefendingTeam.getPlayersSortedBy(TeamEntity.Sort.ByDistance, vToCoverPos);
+		PlayerEntity[] aoDefendingPlayers = _oDefendingTeam.m_aoPlayers;
 
 		// limita a quantidade de jogadores que podem na posição
 		aoPlayersCovering.Clear();
-		for (int i = 0; i < avDefendingPlayers.Length; i++) {
-			if (avDefendingPlayers[i].m_oAICover.m_oState.isActiveAndEnabled) {
-				aoPlayersCovering.Add(avDefendingPlayers[i]);
+		for (int i = 0; i < aoDefendingPlayers.Length; i++) {
+			if (aoDefendingPlayers[i].m_oAICover.m_oState.isActiveAndEnabled) {
+				aoPlayersCovering.Add(aoDefendingPlayers[i]);
 			}
 		}
 
@@ -537,16 +537,16 @@ public class AIManager : StateMachineSingleton<AIManager> {
 		int iCoveringPlayers = Mathf.FloorToInt(m_oBallToEndFieldNToPlayersCovering.Evaluate(fBallDistanceToEndNormalized));
 		for (int i = 0; i < _oDefendingTeam.m_aoPlayers.Length; i++) {
 			if (i < iCoveringPlayers) {
-				if (!aoPlayersCovering.Contains(avPlayersSortedByDistance[i]) && !avPlayersSortedByDistance[i].m_oPlayerReceivingBall.m_oState.isActiveAndEnabled) {
+				if (!aoPlayersCovering.Contains(aoPlayersSortedByDistance[i]) && !aoPlayersSortedByDistance[i].m_oPlayerReceivingBall.m_oState.isActiveAndEnabled) {
 					// Defenders other than the nearest are sent only when at least
 					// m_fMaxDistanceToPlayerGoCovering away from the target.
-					if (i == 0 || GameUtils.distance(avPlayersSortedByDistance[i], vToCoverPos) >= m_fMaxDistanceToPlayerGoCovering) {
-						avPlayersSortedByDistance[i].cover(_oToCover, (m_oShotPlayer != null ? m_oShotPlayer.m_iLastHitType : eHitBall.None), null, i == 0);
+					if (i == 0 || GameUtils.distance(aoPlayersSortedByDistance[i], vToCoverPos) >= m_fMaxDistanceToPlayerGoCovering) {
+						aoPlayersSortedByDistance[i].cover(_oToCover, (m_oShotPlayer != null ? m_oShotPlayer.m_iLastHitType : eHitBall.None), null, i == 0);
 					}
 				}
 			} else {
-				if (avPlayersSortedByDistance[i].m_oAICover.m_oState.isActiveAndEnabled) {
-					avPlayersSortedByDistance[i].toMove(false);
+				if (aoPlayersSortedByDistance[i].m_oAICover.m_oState.isActiveAndEnabled) {
+					aoPlayersSortedByDistance[i].toMove(false);
 				}
 			}
 		}

@@ -102,7 +102,7 @@ public class MatchState {
 	public float getRelativePossesionForTeam( int iTeamIndex ) {
 		float fTotalPossesion0 = 0;
 		float fTotalPossesion1 = 0;
-		for (int i = 0; i < 6; ++i) {
+		for (int i = 0; i < (int)Period.MAX; ++i) {
 			fTotalPossesion0 += m_fPossesionTime[0][i];
 			fTotalPossesion1 += m_fPossesionTime[1][i];
 		}
@@ -142,7 +142,7 @@ public class MatchState {
 
 		// After the second half, extra time is played only when draws are not allowed and the
 		// score is level; penalty shootouts are always skipped.
-		Period iPeriod = (Period)(m_iPeriod < Period.END_MATCH ?  m_iPeriod + 1 : Period.END_MATCH);
+		Period iPeriod = (m_iPeriod < Period.END_MATCH ?  m_iPeriod + 1 : Period.END_MATCH);
 
 		if (iPeriod == Period.FIRST_EXTRA) {
 			iPeriod = (StateMachineSingleton<GameplayManager>.Instance.m_bAllowDrawMatch || iPointTeam0 != iPointTeam1) ? Period.END_MATCH : iPeriod;

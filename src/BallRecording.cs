@@ -65,7 +65,7 @@ public class BallRecording {
 			m_aoPositions[m_iPositionsCount].First = oBall.m_avPoints[i];
 			// Timestamp of the sampled point: with RESOLUTION 30 and a 0.02 step, entry 2 sits at
 			// 1.2 seconds.
-			m_aoPositions[m_iPositionsCount].Second = (float)RESOLUTION * (float)m_iPositionsCount * fTimeStep;
+			m_aoPositions[m_iPositionsCount].Second = (float)RESOLUTION * m_iPositionsCount * fTimeStep;
 			m_iPositionsCount++;
 		}
 
@@ -76,7 +76,7 @@ public class BallRecording {
             m_aoPositions[m_iPositionsCount].First = oBall.m_avPoints[oBall.m_iLastPointInsideField - 1];
             // Uses the same spacing formula as the sampled entries, so this time is a multiple of
             // the sample interval rather than the exact time of that point.
-            m_aoPositions[m_iPositionsCount].Second = (float)RESOLUTION * (float)m_iPositionsCount * fTimeStep;
+            m_aoPositions[m_iPositionsCount].Second = (float)RESOLUTION * m_iPositionsCount * fTimeStep;
             m_iPositionsCount++;
 
         }

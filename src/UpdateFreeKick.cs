@@ -24,7 +24,7 @@ public class UpdateFreeKick : UpdateMatchState
     /// Indices into the defending team's players, used in this order for the wall; the count must
     /// not exceed six entries.
     /// </summary>
-    int[] m_aoPlayerOrder = new[] { 7, 9, 6, 10, 8, 5 };
+    int[] m_aiPlayerOrder = new[] { 7, 9, 6, 10, 8, 5 };
     Vector3 m_vShotPosition;
     TeamEntity m_oAttackTeam;
     TeamEntity m_oDefendTeam;
@@ -43,7 +43,7 @@ public class UpdateFreeKick : UpdateMatchState
         m_iKick = eHitBall.None;
         m_oAttackTeam = oAttackTeam;
         m_oDefendTeam = GameplayManager.Instance.getRivalTeam(oAttackTeam);
-        Vector3 vDefenceGoalPosition = FieldManager.Instance.getGoalPosition((FieldManager.eSide)((m_oDefendTeam.m_bLeftOrRightSide) ? FieldManager.eSide.Left : FieldManager.eSide.Right));
+        Vector3 vDefenceGoalPosition = FieldManager.Instance.getGoalPosition((m_oDefendTeam.m_bLeftOrRightSide) ? FieldManager.eSide.Left : FieldManager.eSide.Right);
         m_vShotDirection = vDefenceGoalPosition - vShotPosition;
         float fShotMagnitude = m_vShotDirection.magnitude;
         m_vShotDirection.Normalize();
@@ -101,7 +101,7 @@ public class UpdateFreeKick : UpdateMatchState
     {
         // Only the x distance to the goal is used, so a foul wide on the touchline can still count
         // as close.
-        float fDistanceToShotPosition = Mathf.Abs(FieldManager.Instance.getGoalPosition((FieldManager.eSide)((m_oDefendTeam.m_bLeftOrRightSide) ? FieldManager.eSide.Left : FieldManager.eSide.Right)).x - m_vShotPosition.x);
+        float fDistanceToShotPosition = Mathf.Abs(FieldManager.Instance.getGoalPosition((m_oDefendTeam.m_bLeftOrRightSide) ? FieldManager.eSide.Left : FieldManager.eSide.Right).x - m_vShotPosition.x);
 
         if (fDistanceToShotPosition < m_fDistanceToSetBarrier)
         {
@@ -139,8 +139,8 @@ public class UpdateFreeKick : UpdateMatchState
             else
             {
                 Vector3 vGoalPostPosition = FieldManager.Instance.getGoalSidePosition(
-                    (FieldManager.eSide)(((m_vShotDirection.x < 0) ? FieldManager.eSide.Left : FieldManager.eSide.Right) |
-                                         ((m_vShotPosition.z > 0) ? FieldManager.eSide.Far : FieldManager.eSide.Near)));
+                    ((m_vShotDirection.x < 0) ? FieldManager.eSide.Left : FieldManager.eSide.Right) |
+                    ((m_vShotPosition.z > 0) ? FieldManager.eSide.Far : FieldManager.eSide.Near));
                 // Otherwise the wall starts on the line to the nearer post and extends away from
                 // it, covering the post side.
                 vBarrierStartPosition = m_vShotPosition + (vGoalPostPosition - m_vShotPosition).normalized * BARRIER_DISTANCE;
@@ -150,8 +150,8 @@ public class UpdateFreeKick : UpdateMatchState
             Bounds oValidBounds = GameplayManager.Instance.getValidBoundsForBall(false);
             for (int i = 0; i < m_iBarrierCount; ++i)
             {
-                var player_index = m_aoPlayerOrder[i];
-                var p = m_oDefendTeam.m_aoPlayers[player_index];
+                var iPlayerIndex = m_aiPlayerOrder[i];
+                var p = m_oDefendTeam.m_aoPlayers[iPlayerIndex];
                 // Each wall position is clamped into the valid ball bounds, so walls near the
                 // touchline can bunch up.
                 p.transform.position = oValidBounds.ClosestPoint(vBarrierStartPosition);

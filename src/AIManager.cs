@@ -173,7 +173,7 @@ public class AIManager : StateMachineSingleton<AIManager> {
 	/// reach it and the other cannot. Masks are per-player bit sets. 2047 covers indices 0 to 10.
 	/// Unless forced, it only runs in idle or kick-off.
 	/// </summary>
-	public void updatePredictedPossession(bool _bForcePrediction = false, int iMaskTeam0 = 2047, int iMaskTeam1 = 2047) {
+	public void updatePredictedPossession(bool _bForcePrediction = false, int iMaskTeam0 = PlayerEntity.MASK_ALL_PLAYERS, int iMaskTeam1 = PlayerEntity.MASK_ALL_PLAYERS) {
 		if (!_bForcePrediction && !StateMachineSingleton<GameplayManager>.Instance.isInIdle() && !StateMachineSingleton<GameplayManager>.Instance.isInKickOff()) { return; }
 		if (m_oThroughReceiver != null) { 
 			if (m_oThroughReceiver.m_oMyTeam.m_iTeamIndex == 0) {

@@ -13,7 +13,7 @@ public class BallEntity : GameEntity
 	public float PERIOD;
 	private const int TRAJECTORY_POINT = 1000;
 	[NonSerialized]
-	public UnityEngine.Vector3[] m_avPoints = new UnityEngine.Vector3[1000];
+	public UnityEngine.Vector3[] m_avPoints = new UnityEngine.Vector3[TRAJECTORY_POINT];
 	[NonSerialized]
 	public UnityEngine.Vector3 m_vVelocity;
 	[NonSerialized]

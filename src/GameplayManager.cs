@@ -893,7 +893,7 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
         // Falls back to the culprit's own team when there is no rival.
         oPickTeam = (oPickTeam == null ? oCulpritPlayer.m_oMyTeam : oPickTeam);
         // 2046 sets bits 1 to 10 and leaves out index 0, so player 0 can never throw in.
-        int iPlayerMask = 2046;
+        int iPlayerMask = PlayerEntity.MASK_NO_GOALKEEPER;
         PlayerEntity oThrower = oPickTeam.getNearestPlayerToPosition(vPositionThrows, PlayerEntity.ControlledBy.Any, iPlayerMask);
         // The thrower's bit is removed so the receiver is a different player.
         iPlayerMask &= ~(1 << oThrower.m_iIndexInTeam);
@@ -1206,7 +1206,7 @@ public class GameplayManager : StateMachineSingleton<GameplayManager>
     /// Picks the teammate with the lowest cost and the hit type to reach them. The cost combines
     /// distance to the rival goal, opponents in the way and a difficulty-based random factor.
     /// </summary>
-    public Pair<eHitBall, PlayerEntity> getBestPass(PlayerEntity oPlayer, int iPlayerMask = 2047)
+    public Pair<eHitBall, PlayerEntity> getBestPass(PlayerEntity oPlayer, int iPlayerMask = PlayerEntity.MASK_ALL_PLAYERS)
     {
         // The passer is always removed from the candidates. The default mask 2047 sets bits 0 to
         // 10.

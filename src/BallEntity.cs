@@ -382,7 +382,7 @@ public class BallEntity : GameEntity
 		this.DrawSegment(position, base.transform.position, UnityEngine.Color.black, 5f, true);
 		UnityEngine.Vector3 direction = base.transform.position - position;
 		UnityEngine.Vector3 origin = position;
-		float magnitude = direction.magnitude;
+		float fStepDistance = direction.magnitude;
 		bool bHit = false;
 		// Player body hits are checked only in live simulation and only above
 		// m_fCheckBodyCollisionsSpeed, so the prediction ignores players.
@@ -401,7 +401,7 @@ public class BallEntity : GameEntity
 			RaycastHit oLastHitInfo;
 			// The sphere cast runs only when the ball falls through its radius height or is beyond
 			// |x| > 45 or |z| > 33, where posts and nets stand.
-			if (((position.y > this.m_fRadius && base.transform.position.y <= this.m_fRadius && direction.y < 0f) || Mathf.Abs(base.transform.position.x) > 45f || Mathf.Abs(base.transform.position.z) > 33f) && UnityEngine.Physics.SphereCast(origin, this.m_fRadius, direction.normalized, out oLastHitInfo, magnitude, LayerManager.sceneCollisions))
+			if (((position.y > this.m_fRadius && base.transform.position.y <= this.m_fRadius && direction.y < 0f) || Mathf.Abs(base.transform.position.x) > 45f || Mathf.Abs(base.transform.position.z) > 33f) && UnityEngine.Physics.SphereCast(origin, this.m_fRadius, direction.normalized, out oLastHitInfo, fStepDistance, LayerManager.sceneCollisions))
 			{
 				if (_bPrediction && oLastHitInfo.collider.gameObject.layer == LayerManager.woodLayer)
 				{
@@ -413,7 +413,7 @@ public class BallEntity : GameEntity
 				base.transform.position = point + oLastHitInfo.normal * (this.m_fRadius + 0.01f);
 				// Fraction of the step covered before contact; the remaining dT is simulated after
 				// the bounce by the recursive call below.
-				float fFraction = UnityUtils.distance(base.transform.position, origin) / magnitude;
+				float fFraction = UnityUtils.distance(base.transform.position, origin) / fStepDistance;
 				float fDTBeforeHit = _fDT * fFraction;
 				float dT = _fDT - fDTBeforeHit;
 				float fBouncinessXZ = this.m_fBounceRestitutionXZ;

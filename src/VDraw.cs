@@ -313,7 +313,7 @@ public class VDraw : MonoBehaviour
             }
         }
 
-        m_verticalSize = 9800f / Mathf.Pow(2f, (float)(7 - m_showingRoundCount));
+        m_verticalSize = 9800f / Mathf.Pow(2f, 7 - m_showingRoundCount);
 
         if(SceneSingleton<GameCommon>.Instance.IsDoubles())
             m_verticalSize *= 1.1f;

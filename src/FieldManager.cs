@@ -221,14 +221,12 @@ public class FieldManager : SceneSingleton<FieldManager> {
         // on and handed to the team index.
         m_aoForbiddenZone[0].offset = _vPos;
         m_aoForbiddenZone[0].radius = _fRadius;
-        var collidersToEnable = m_aoForbiddenZone;
-        collidersToEnable.enableAndAssign(_iTeamIndex);
+        m_aoForbiddenZone.enableAndAssign(_iTeamIndex);
     }
 
     public void DisableForbiddenZones()
     {
-        var collidersToEnable = m_aoForbiddenZone;
-        collidersToEnable.disable();
+        m_aoForbiddenZone.disable();
     }
 
 }

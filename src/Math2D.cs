@@ -125,8 +125,8 @@ public static class Math2D
     public static Vector2 projectPointOnLine(Vector2 _vP, Vector2 _v1, Vector2 _v2)
     {
         // Slope form; a vertical line gives a zero divisor here.
-        float m = (float)(_v2.y - _v1.y) / (float)(_v2.x - _v1.x);
-        float q = (float)_v1.y - (m * _v1.x);
+        float m = (_v2.y - _v1.y) / (_v2.x - _v1.x);
+        float q = _v1.y - (m * _v1.x);
 
         float x = (m * _vP.y + _vP.x - m * q) / (m * m + 1);
         float y = (m * m * _vP.y + m * _vP.x + q) / (m * m + 1);

@@ -31,7 +31,7 @@ public static class ParabolaUtils {
         _a += _vEffectForce * _fFrictionMass;
         // Closed-form solution of motion under constant acceleration with linear drag;
         // _fFrictionMass must be nonzero and fTime positive.
-        float ta = (float)Mathf.Exp(-_fFrictionMass * fTime) - 1;
+        float ta = Mathf.Exp(-_fFrictionMass * fTime) - 1;
         Vector3 _vm = _a * (ta / _fFrictionMass + fTime) / _fFrictionMass;
         float tm = ta / _fFrictionMass;
         return (_vm + _vOrigin - _vTarget) / tm;
@@ -48,7 +48,7 @@ public static class ParabolaUtils {
         float fFrameTime = Time.fixedDeltaTime;
         float fTime = fFrameTime;
         Vector3 vVelocity = Vector3.zero;
-        float fLastSpeedDiff = float.PositiveInfinity;
+        float fLastSpeed = float.PositiveInfinity;
         float fTimeBase = 0f;
 
 
@@ -65,12 +65,12 @@ public static class ParabolaUtils {
 
                 // Stops and falls back to the previous time once the speed stops converging or
                 // undershoots the target.
-                if (fLastSpeedDiff < fSpeed || fLastSpeedDiff > fSpeed && fSpeed < _fSpeed) {
+                if (fLastSpeed < fSpeed || fLastSpeed > fSpeed && fSpeed < _fSpeed) {
                     vVelocity = getInitialVelocity(_vOrigin, _vTarget, fTimeBase, _fGravity, _vEffectForce, _fFrictionMass);
                     break;
                 }
 
-                var fNextTime = UnityUtils.applyPercentageProgress(fLastSpeedDiff, fSpeed, _fSpeed, fTimeBase, fTime);
+                var fNextTime = UnityUtils.applyPercentageProgress(fLastSpeed, fSpeed, _fSpeed, fTimeBase, fTime);
                 fTimeBase = fTime;
                 fTime = fNextTime;
             }
@@ -81,9 +81,9 @@ public static class ParabolaUtils {
                 fTime += fFrameTime;
             }
 
-            // Holds the last speed, not the difference, despite the name; the tests above compare
+            // Holds the last speed, not the difference; the tests above compare
             // against it as a speed.
-            fLastSpeedDiff = fSpeed;
+            fLastSpeed = fSpeed;
         }
 
         // If no try got close enough, returns the last velocity computed rather than failing.
@@ -95,7 +95,7 @@ public static class ParabolaUtils {
 		_a.y += _fGravity;
 		_a += _vEffectForce * _fFrictionMass;
 
-		float t0 = (float)Mathf.Exp(-_fFrictionMass * _fTime) - 1;
+		float t0 = Mathf.Exp(-_fFrictionMass * _fTime) - 1;
 		return _vOrigin + _a * _fTime / _fFrictionMass - ((_vInitialVelocity - _a / _fFrictionMass) * t0) / _fFrictionMass;
 	}
 }

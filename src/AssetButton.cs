@@ -24,11 +24,11 @@ public class AssetButton : MonoBehaviour
         // Different materials of projector between each other affect the behaviour. They must share tha same material or not alter it partially
         if (assetType == AssetType.Texture)
         {
-            foreach (GameObject obj in target)
+            foreach (GameObject targetObject in target)
             {
-                if (obj.GetComponent<Projector>())
+                if (targetObject.GetComponent<Projector>())
                 {
-                    obj.GetComponent<Projector>().material = new Material(obj.GetComponent<Projector>().material);
+                    targetObject.GetComponent<Projector>().material = new Material(targetObject.GetComponent<Projector>().material);
                 }
             }
         }
@@ -66,18 +66,18 @@ public class AssetButton : MonoBehaviour
                 if (assetToShow != null)
                     asTexture = (Texture2D)assetToShow;
 
-                foreach (GameObject obj in target)
+                foreach (GameObject targetObject in target)
                 {
-                    obj.SetActive(asTexture != null);
+                    targetObject.SetActive(asTexture != null);
                     if (asTexture != null)
                     {
-                        if (obj.GetComponent<MeshRenderer>())
+                        if (targetObject.GetComponent<MeshRenderer>())
                         {
-                            obj.GetComponent<MeshRenderer>().material.SetTexture(m_shaderParam, asTexture);                            
+                            targetObject.GetComponent<MeshRenderer>().material.SetTexture(m_shaderParam, asTexture);                            
                         }
-                        else if (obj.GetComponent<Projector>())
+                        else if (targetObject.GetComponent<Projector>())
                         {
-                            obj.GetComponent<Projector>().material.SetTexture(m_shaderParam, asTexture);
+                            targetObject.GetComponent<Projector>().material.SetTexture(m_shaderParam, asTexture);
                         }
                     }
                 }
@@ -86,18 +86,18 @@ public class AssetButton : MonoBehaviour
             case AssetType.Sprite:
                 asSprite = (Sprite)assetToShow;
 
-                foreach (GameObject obj in target)
+                foreach (GameObject targetObject in target)
                 {
-                    obj.SetActive(asSprite != null);
+                    targetObject.SetActive(asSprite != null);
                     if (asSprite != null)
                     {
-                        if (obj.GetComponent<SpriteRenderer>())
+                        if (targetObject.GetComponent<SpriteRenderer>())
                         {
-                            obj.GetComponent<SpriteRenderer>().sprite = asSprite;
+                            targetObject.GetComponent<SpriteRenderer>().sprite = asSprite;
                         }
                         else
                         {
-                            obj.GetComponent<Image>().sprite = asSprite;
+                            targetObject.GetComponent<Image>().sprite = asSprite;
                         }
                     }
                 }
@@ -106,19 +106,19 @@ public class AssetButton : MonoBehaviour
             case AssetType.Mesh:
                 asMesh = assetToShow as Mesh;
 
-                foreach (GameObject obj in target)
+                foreach (GameObject targetObject in target)
                 {
-                    obj.SetActive(asMesh != null);
+                    targetObject.SetActive(asMesh != null);
                     if (asMesh != null)
                     {
-                        if (obj.GetComponent<MeshFilter>() != null)
+                        if (targetObject.GetComponent<MeshFilter>() != null)
                         {
-                            obj.GetComponent<MeshFilter>().mesh = asMesh;
+                            targetObject.GetComponent<MeshFilter>().mesh = asMesh;
                         }
-                        else if (obj.GetComponent<SkinnedMeshRenderer>() != null)
+                        else if (targetObject.GetComponent<SkinnedMeshRenderer>() != null)
                         {
-                            obj.GetComponent<SkinnedMeshRenderer>().enabled = true;
-                            obj.GetComponent<SkinnedMeshRenderer>().sharedMesh = asMesh;
+                            targetObject.GetComponent<SkinnedMeshRenderer>().enabled = true;
+                            targetObject.GetComponent<SkinnedMeshRenderer>().sharedMesh = asMesh;
                         }
                     }
                 }

@@ -82,7 +82,7 @@ public class AssetPanel : MonoBehaviour
 
         // Setup the page variables
         m_iButtonsPerPage = maxRows * maxColumns;
-        m_iNumPages = Mathf.CeilToInt((float)m_oAssetResource.GetResourceListCount() / (float)m_iButtonsPerPage);
+        m_iNumPages = Mathf.CeilToInt((float)m_oAssetResource.GetResourceListCount() / m_iButtonsPerPage);
         CreateButtons();
     }
 
@@ -109,9 +109,9 @@ public class AssetPanel : MonoBehaviour
     private void UpdateButtons()
     {
         selected.gameObject.SetActive(false);
-        foreach (var button1 in m_aoButtonList)
+        foreach (var button in m_aoButtonList)
         {
-            button1.gameObject.SetActive(false);
+            button.gameObject.SetActive(false);
         }
 
         int pageAssetIndex = m_iCurrentPage * m_iButtonsPerPage; //start at 0 offset of our page
@@ -365,12 +365,12 @@ public class AssetPanel : MonoBehaviour
     }
 
     /// Called when an item is highlighted.
-    public void OnHighlighted(AssetButton b)
+    public void OnHighlighted(AssetButton button)
     {
-        if (m_oHighlightedButton != b)
+        if (m_oHighlightedButton != button)
             m_bJustHighlighted = true;
 
-        m_oHighlightedButton = b;
+        m_oHighlightedButton = button;
     }
 
     /// Clears and sets a new highlighted button.

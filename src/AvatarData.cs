@@ -59,10 +59,10 @@ public class AvatarData
             {
                 didFind = true;
                 var temp = UnityUtils.toList(values);
-                var e = temp[i];
+                var headAccesoryValue = temp[i];
 
                 temp.RemoveAt(i);
-                temp.Insert(1, e);
+                temp.Insert(1, headAccesoryValue);
                 values = temp.ToArray();
             }
             if (didFind)

@@ -79,11 +79,11 @@ public class AvatarEditor : SceneSingleton<AvatarEditor>
     private static SoccerTeam m_oSoccerTeam = null;
     private static int m_iSoccerTeamMemberIndex = 0;
 
-    public static void loadWithConfig(SoccerTeam oTeam, int iMemberIndex, Section iEnabledSections)
+    public static void loadWithConfig(SoccerTeam oTeam, int iMemberIndex, Section eSection)
     {
         m_oSoccerTeam = oTeam;
         m_iSoccerTeamMemberIndex = iMemberIndex;
-        m_eCurrentSection = iEnabledSections;
+        m_eCurrentSection = eSection;
     }
 
     /// <summary>

@@ -79,11 +79,10 @@ public class AvatarRandomizer : SceneSingleton<AvatarRandomizer> {
         //Floats
         foreach (FloatControl floatControl in ((bFemale) ? m_randomizableFloats_female: m_randomizableFloats))
         {
-            FloatControl forlambda = floatControl;
-            float fValue = Random.Range(forlambda.m_limits.x, forlambda.m_limits.y);
-            m_controlValues.Add(new SuperAvatar.ControlValue(forlambda.m_avatarControlName, fValue));
+            float fValue = Random.Range(floatControl.m_limits.x, floatControl.m_limits.y);
+            m_controlValues.Add(new SuperAvatar.ControlValue(floatControl.m_avatarControlName, fValue));
 
-            foreach (string sControlName in forlambda.m_linkedControlNames)
+            foreach (string sControlName in floatControl.m_linkedControlNames)
             {
                 m_controlValues.Add(new SuperAvatar.ControlValue(sControlName, fValue));
             }
@@ -153,11 +152,9 @@ public class AvatarRandomizer : SceneSingleton<AvatarRandomizer> {
 
     private string AddRandomAssetControlValue(string _sControlName, bool _bFemale = false, bool removeEmpty = false)
     {
-        int iControlIndex;
-        string controlValue = GetRandomAsset(_sControlName, out iControlIndex, _bFemale, removeEmpty);
+        string controlValue = GetRandomAsset(_sControlName, out int iControlIndex, _bFemale, removeEmpty);
 
-        SuperAvatar.ControlValue colorControlValue = new SuperAvatar.ControlValue(_sControlName, controlValue);
-        m_controlValues.Add(colorControlValue);
+        m_controlValues.Add(new SuperAvatar.ControlValue(_sControlName, controlValue));
 
         UpdateLinked(_sControlName, iControlIndex, _bFemale);
         return controlValue;
@@ -179,8 +176,7 @@ public class AvatarRandomizer : SceneSingleton<AvatarRandomizer> {
 
     private string GetRandomAsset(string controlName, bool female = false, bool removeEmpty = false)
     {
-        int iControlIndex;
-        return GetRandomAsset(controlName, out iControlIndex, female, removeEmpty);
+        return GetRandomAsset(controlName, out _, female, removeEmpty);
     }
 
     private string GetRandomAsset(string controlName, out int _iSelectedIndex, bool female =false, bool removeEmpty = false)

@@ -287,9 +287,9 @@ public class AvatarResources : SceneSingleton<AvatarResources>
 
 		if (_oAvatar != null)
 		{
-			string _sCurrentAsset = _oAvatar.GetAsset(_sControlName);
+			string sCurrentAsset = _oAvatar.GetAsset(_sControlName);
 			// An empty current asset clears the control instead of searching.
-			if (_sCurrentAsset.isNullOrEmpty())
+			if (sCurrentAsset.isNullOrEmpty())
 			{
 				reset = true;
 			}
@@ -297,7 +297,7 @@ public class AvatarResources : SceneSingleton<AvatarResources>
 			{
 				Object[] resources = m_aAssetResources[m_assetsIndexByControlName[_sControlName]].GetResourceList();
 
-				keep = GetAssetIndex(resources, _sCurrentAsset);
+				keep = GetAssetIndex(resources, sCurrentAsset);
 
 				if (keep == -1)
 				{
@@ -307,7 +307,7 @@ public class AvatarResources : SceneSingleton<AvatarResources>
 					{
 						resources = aoDependantResources[i].m_resources;
 
-						keep = GetAssetIndex(resources, _sCurrentAsset);
+						keep = GetAssetIndex(resources, sCurrentAsset);
 
 						if (keep != -1)
 						{
@@ -318,7 +318,7 @@ public class AvatarResources : SceneSingleton<AvatarResources>
 
 				if (keep == -1)
 				{
-					Debug.LogWarning("WOT: " + _sControlName + ", " + _sParentAsset + ", " + _sCurrentAsset);
+					Debug.LogWarning("WOT: " + _sControlName + ", " + _sParentAsset + ", " + sCurrentAsset);
 					reset = true;
 				}
 			}

@@ -19,11 +19,11 @@ public class CharacterSelectionBehavior : Behavior
 	/// Per-player arrays indexed 0..3; player 0 is the menu player who can go back and drive other
 	/// slots.
 	/// </summary>
-	int[] m_cursors = new int[4];
-	int[] m_currentPages = new int[4];
-	int[] m_buttonCount = new int[4];
-	int[] m_avatarIndex = new int[4];
-	ePlayerState[] m_playerStates = new ePlayerState[4];
+	int[] m_cursors = new int[RewiredManager.MAX_PLAYERS];
+	int[] m_currentPages = new int[RewiredManager.MAX_PLAYERS];
+	int[] m_buttonCount = new int[RewiredManager.MAX_PLAYERS];
+	int[] m_avatarIndex = new int[RewiredManager.MAX_PLAYERS];
+	ePlayerState[] m_playerStates = new ePlayerState[RewiredManager.MAX_PLAYERS];
 	bool m_initPage = true;
 
 	public State m_nextStateSingles;
@@ -98,7 +98,7 @@ public class CharacterSelectionBehavior : Behavior
 			}
 		}
 
-		for (int i = 0; i < 4; ++i)
+		for (int i = 0; i < RewiredManager.MAX_PLAYERS; ++i)
 		{
 			// Without a saved avatar, player i defaults to avatar i, so the four players start on
 			// different avatars.
@@ -148,7 +148,7 @@ public class CharacterSelectionBehavior : Behavior
 				Back();
 			}
 
-			for (int i = 0; i < 4; ++i)
+			for (int i = 0; i < RewiredManager.MAX_PLAYERS; ++i)
 			{
 				m_pressAToContinueTexts[i].enabled = m_playerStates[i] == ePlayerState.Ready && !IsAnyPlayerSelecting();
 
@@ -173,7 +173,7 @@ public class CharacterSelectionBehavior : Behavior
 				if (m_changingOtherIndex == i)
 					rewiredPlayerIndex = 0;
 
-				bool isUpDown = false;
+				bool hasMoved = false;
 
 				// A newly joined player goes straight to Selecting on the first frame they appear.
 				if (m_playerStates[i] == ePlayerState.NotJoined && m_changingOtherIndex != i)
@@ -206,7 +206,7 @@ public class CharacterSelectionBehavior : Behavior
 							m_cursors[i]--;
 						}
 
-						isUpDown = true;
+						hasMoved = true;
 					}
 					else if (SceneSingleton<RewiredManager>.Instance.GetActionRepeating(rewiredPlayerIndex, "UIRight"))
 					{
@@ -223,7 +223,7 @@ public class CharacterSelectionBehavior : Behavior
 							}
 						}
 
-						isUpDown = true;
+						hasMoved = true;
 					}
 
 					else if (SceneSingleton<RewiredManager>.Instance.GetActionRepeating(rewiredPlayerIndex, "UIDown"))
@@ -245,7 +245,7 @@ public class CharacterSelectionBehavior : Behavior
 							m_cursors[i] = Mathf.Min(m_cursors[i] + m_maxCols, m_buttonCount[i] - 1);
 						}
 
-						isUpDown = true;
+						hasMoved = true;
 					}
 					else if (SceneSingleton<RewiredManager>.Instance.GetActionRepeating(rewiredPlayerIndex, "UIUp"))
 					{
@@ -263,21 +263,21 @@ public class CharacterSelectionBehavior : Behavior
 							m_cursors[i] = (m_cursors[i] - m_maxCols + m_buttonCount[i]) % m_buttonCount[i];
 						}
 
-						isUpDown = true;
+						hasMoved = true;
 					}
 
 					else if (SceneSingleton<RewiredManager>.Instance.GetActionDown(rewiredPlayerIndex, "UIPageDown"))
 					{
 						if (PageDown(i))
 						{
-							isUpDown = true;
+							hasMoved = true;
 						}
 					}
 					else if (SceneSingleton<RewiredManager>.Instance.GetActionDown(rewiredPlayerIndex, "UIPageUp"))
 					{
 						if (PageUp(i))
 						{
-							isUpDown = true;
+							hasMoved = true;
 						}
 					}
 					else if (m_playerStates[i] == ePlayerState.Selecting)
@@ -318,7 +318,7 @@ public class CharacterSelectionBehavior : Behavior
 					}
 				}
 
-				if (isUpDown)
+				if (hasMoved)
 				{
 					UpdateMarker(i);
 					SetPlayerAvatarToCursor(i);
@@ -348,7 +348,7 @@ public class CharacterSelectionBehavior : Behavior
 				{
 					if (SceneSingleton<RewiredManager>.Instance.GetMenuPlayerActionDown("UIRandom"))
 					{
-						for (int i = 1; i < 4; ++i)
+						for (int i = 1; i < RewiredManager.MAX_PLAYERS; ++i)
 						{
 							if (m_playerStates[i] == ePlayerState.NotJoined)
 							{
@@ -443,7 +443,7 @@ public class CharacterSelectionBehavior : Behavior
 
 	bool IsAnyPlayerSelecting()
 	{
-		for (int i = 0; i < 4; ++i)
+		for (int i = 0; i < RewiredManager.MAX_PLAYERS; ++i)
 		{
 			if (m_playerStates[i] == ePlayerState.Selecting)
 				return true;
@@ -607,9 +607,9 @@ public class CharacterSelectionBehavior : Behavior
 
 	private void CreateButtons()
 	{
-		m_buttons = new GameObject[4, m_maxCols, m_maxRows];
+		m_buttons = new GameObject[RewiredManager.MAX_PLAYERS, m_maxCols, m_maxRows];
 
-		for (int k = 0; k < 4; ++k)
+		for (int k = 0; k < RewiredManager.MAX_PLAYERS; ++k)
 		{
 			for (int i = 0; i < m_maxCols; ++i)
 			{

@@ -36,10 +36,10 @@ public class ColorPicker : SceneSingleton<ColorPicker>
 		for (int i=0; i<m_aoAllowedColors.Count; i++) 
 		{
 
-			Button b = Instantiate (m_oReferenceButton, m_oReferenceButton.transform.parent);
-			b.GetComponent<Image> ().color = m_aoAllowedColors [i];
+			Button oButton = Instantiate (m_oReferenceButton, m_oReferenceButton.transform.parent);
+			oButton.GetComponent<Image> ().color = m_aoAllowedColors [i];
 
-			m_aoButtons.Add (b);
+			m_aoButtons.Add (oButton);
 		}
 
 		m_oReferenceButton.gameObject.SetActive (false);
@@ -89,9 +89,9 @@ public class ColorPicker : SceneSingleton<ColorPicker>
 		HightlightButton (m_aoButtons [index]);
 	}
 
-	void MarkSelectedButton(Button t)
+	void MarkSelectedButton(Button _oButton)
 	{
-		m_oSelected.transform.position = t.transform.position;
+		m_oSelected.transform.position = _oButton.transform.position;
 	}
 
 	public void OnButtonPressed(Button _oButton)

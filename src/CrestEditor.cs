@@ -152,13 +152,13 @@ public class CrestEditor : SceneSingleton<CrestEditor>
 			Color newColor = Color.clear;
 			
 			//	ADD
-			float alpha3 = 1-origColor2.a;
+			float inverseStampAlpha = 1-origColor2.a;
 			if (iMixOp == MixOp.Add)
 			{
 				// Example: canvas red 1, stamp red 0 at alpha 0.5 gives 1*0.5 + 0*0.5 = 0.5.
-				newColor.r = origColor1.r * alpha3 + origColor2.r * origColor2.a;
-				newColor.g = origColor1.g * alpha3 + origColor2.g * origColor2.a;
-				newColor.b = origColor1.b * alpha3 + origColor2.b * origColor2.a;
+				newColor.r = origColor1.r * inverseStampAlpha + origColor2.r * origColor2.a;
+				newColor.g = origColor1.g * inverseStampAlpha + origColor2.g * origColor2.a;
+				newColor.b = origColor1.b * inverseStampAlpha + origColor2.b * origColor2.a;
 				// Alpha adds up and is capped at 1, unlike the colour channels, which are blended.
 				newColor.a = Mathf.Min(origColor1.a + origColor2.a, 1);
 			}
@@ -168,7 +168,7 @@ public class CrestEditor : SceneSingleton<CrestEditor>
 				newColor = origColor1;
 				// Remove keeps the colour and fades alpha only; a stamp alpha of 0.25 keeps 75% of
 				// it.
-				newColor.a *= alpha3;
+				newColor.a *= inverseStampAlpha;
 			}
 			
 			//	Return

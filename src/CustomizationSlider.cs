@@ -12,7 +12,7 @@ public class CustomizationSlider : MonoBehaviour {
 
     public void InitSlider() {
         slider = GetComponent<Slider>();
-        slider.onValueChanged.AddListener((float a) => { OnSliderValueChanged(); });
+        slider.onValueChanged.AddListener((float value) => { OnSliderValueChanged(); });
         // Reloads the slider whenever another avatar is loaded.
         AvatarEditor.Instance.m_oCurrentAvatar.OnAvatarLoaded += UpdateSliderValue;
         UpdateSliderValue();

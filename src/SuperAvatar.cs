@@ -317,11 +317,11 @@ public class SuperAvatar : MonoBehaviour
                 break;
 
             case ControlType.RotateAxis:
-                float _fUndo = GetFloat(oControl.m_name);
+                float fUndo = GetFloat(oControl.m_name);
                 foreach ( Transform oControlObject in oControl.m_controlObjects )
                 {
                     //To allow this when no control has changed, it's important we never use the undo values for this rotation
-                    oControlObject.Rotate(oControl.m_vector3, Mathf.Lerp(oControl.m_vector2.x, oControl.m_vector2.y, _fValue) - Mathf.Lerp(oControl.m_vector2.x, oControl.m_vector2.y, _fUndo), Space.Self);
+                    oControlObject.Rotate(oControl.m_vector3, Mathf.Lerp(oControl.m_vector2.x, oControl.m_vector2.y, _fValue) - Mathf.Lerp(oControl.m_vector2.x, oControl.m_vector2.y, fUndo), Space.Self);
                 }
                 break;
 
@@ -340,8 +340,8 @@ public class SuperAvatar : MonoBehaviour
             case ControlType.AnimationLayer:
                 foreach ( Transform oControlObject in oControl.m_controlObjects )
                 {
-                    Animator _oAnimator = oControlObject.GetComponent<Animator>();
-                    _oAnimator.SetLayerWeight(_oAnimator.GetLayerIndex(oControl.m_string), Mathf.Lerp(oControl.m_vector2.x, oControl.m_vector2.y, _fValue));
+                    Animator oAnimator = oControlObject.GetComponent<Animator>();
+                    oAnimator.SetLayerWeight(oAnimator.GetLayerIndex(oControl.m_string), Mathf.Lerp(oControl.m_vector2.x, oControl.m_vector2.y, _fValue));
                 }
                 break;
 
@@ -374,9 +374,9 @@ public class SuperAvatar : MonoBehaviour
 
         // Linked controls are the renamed duplicates that share this name, and they get the same
         // value so that every object set under that name moves together.
-        foreach ( string _sLinkedControl in oControl.m_linkedControls )
+        foreach ( string sLinkedControl in oControl.m_linkedControls )
         {
-            SetFloat(_sLinkedControl, _fValue);
+            SetFloat(sLinkedControl, _fValue);
         }
 
         CheckMiniCrestChanged(_sControlName);
@@ -679,26 +679,26 @@ public class SuperAvatar : MonoBehaviour
                 return Mathf.InverseLerp(oControl.m_vector2.x, oControl.m_vector2.y, oControlObject.GetComponent<ProjectorScaler>().OrtographicSize);
 
             case ControlType.Scale:
-                float iValues = 0;
+                float fAxisCount = 0;
                 float fValue = 0;
                 if ( oControl.m_vector3.x != 0 )
                 {
-                    iValues++;
+                    fAxisCount++;
                     fValue += oControlObject.localScale.x;
                 }
                 if ( oControl.m_vector3.y != 0 )
                 {
-                    iValues++;
+                    fAxisCount++;
                     fValue += oControlObject.localScale.y;
                 }
                 if ( oControl.m_vector3.z != 0 )
                 {
-                    iValues++;
+                    fAxisCount++;
                     fValue += oControlObject.localScale.z;
                 }
                 // The scale is averaged over the enabled axes only. If no axis is enabled, this
                 // divides by zero.
-                fValue /= iValues;
+                fValue /= fAxisCount;
                 return Mathf.InverseLerp(oControl.m_vector2.x, oControl.m_vector2.y, fValue);
 
             case ControlType.RotateAxis:
@@ -711,16 +711,16 @@ public class SuperAvatar : MonoBehaviour
                 
             case ControlType.Blendshape:
 
-                SkinnedMeshRenderer _oMesh = oControlObject.GetComponent<SkinnedMeshRenderer>();
-                return Mathf.InverseLerp(oControl.m_vector2.x, oControl.m_vector2.y, _oMesh.GetBlendShapeWeight(oControl.m_ints[0]));
+                SkinnedMeshRenderer oMesh = oControlObject.GetComponent<SkinnedMeshRenderer>();
+                return Mathf.InverseLerp(oControl.m_vector2.x, oControl.m_vector2.y, oMesh.GetBlendShapeWeight(oControl.m_ints[0]));
 
             case ControlType.AnimationLayer:
-                Animator _oAnimator = oControlObject.GetComponent<Animator>();
-                return Mathf.InverseLerp(oControl.m_vector2.x, oControl.m_vector2.y, _oAnimator.GetLayerWeight(_oAnimator.GetLayerIndex(oControl.m_string)));
+                Animator oAnimator = oControlObject.GetComponent<Animator>();
+                return Mathf.InverseLerp(oControl.m_vector2.x, oControl.m_vector2.y, oAnimator.GetLayerWeight(oAnimator.GetLayerIndex(oControl.m_string)));
 
             case ControlType.AnimatorParameterFloat:
-                Animator _oAnimator2 = oControlObject.GetComponent<Animator>();
-                return Mathf.InverseLerp(oControl.m_vector2.x, oControl.m_vector2.y, _oAnimator2.GetFloat(oControl.m_string));
+                Animator oAnimator2 = oControlObject.GetComponent<Animator>();
+                return Mathf.InverseLerp(oControl.m_vector2.x, oControl.m_vector2.y, oAnimator2.GetFloat(oControl.m_string));
                 
                 // This returns the index of the first active object, or 0 when none is active.
                 // With no objects at all, it falls back to the stored value.
@@ -733,19 +733,19 @@ public class SuperAvatar : MonoBehaviour
                         return 0;
                 }
 
-                int _iActiveIndex = 0;
+                int iActiveIndex = 0;
                 for (int i = 0; i < oControl.m_controlObjects.Length; i++)
                 {
                     if(oControl.m_controlObjects[i] != null)
                     {
                         if (oControl.m_controlObjects[i].gameObject.activeSelf)
                         {
-                            _iActiveIndex = i;
+                            iActiveIndex = i;
                             break;
                         }
                     }
                 }
-                return _iActiveIndex;
+                return iActiveIndex;
 
             default:
                 if ( m_controlValuesDict.ContainsKey(name) )
@@ -1104,16 +1104,16 @@ public class SuperAvatar : MonoBehaviour
             m_fMorphingTime += Time.deltaTime;
             // This is the morph progress from 0 to 1. For example, with a 0.2 s duration, a time
             // of 0.05 s gives 0.25.
-            float value = Mathf.Min(1f, m_fMorphingTime / morphingDuration);
+            float fProgress = Mathf.Min(1f, m_fMorphingTime / morphingDuration);
             foreach (ControlValue controlValue in m_odAnimatedValues.Values) {
                 if (m_controlValuesDict.ContainsKey(controlValue.m_name)) {
                     ControlValue controlValueTo = m_controlValuesDict[controlValue.m_name];
                     switch (controlValueTo.m_controlValueType) {
                         case ControlValueType.Float:
-                            SetFloat(controlValueTo.m_name, Mathf.Lerp(controlValue.m_float, controlValueTo.m_float, value));
+                            SetFloat(controlValueTo.m_name, Mathf.Lerp(controlValue.m_float, controlValueTo.m_float, fProgress));
                             break;
                         case ControlValueType.Color:
-                            SetColor(controlValueTo.m_name, new Color(Mathf.Lerp(controlValue.m_color[0], controlValueTo.m_color[0], value), Mathf.Lerp(controlValue.m_color[1], controlValueTo.m_color[1], value), Mathf.Lerp(controlValue.m_color[2], controlValueTo.m_color[2], value), Mathf.Lerp(controlValue.m_color[3], controlValueTo.m_color[3], value)));
+                            SetColor(controlValueTo.m_name, new Color(Mathf.Lerp(controlValue.m_color[0], controlValueTo.m_color[0], fProgress), Mathf.Lerp(controlValue.m_color[1], controlValueTo.m_color[1], fProgress), Mathf.Lerp(controlValue.m_color[2], controlValueTo.m_color[2], fProgress), Mathf.Lerp(controlValue.m_color[3], controlValueTo.m_color[3], fProgress)));
                             break;
                         default:
                             break;
@@ -1121,7 +1121,7 @@ public class SuperAvatar : MonoBehaviour
                 }
             }
             SetAnimating(false);
-            if ( value >= 1f ) 
+            if ( fProgress >= 1f ) 
             {
                 m_bIsMorphing = false;
                 if (OnAvatarLoaded != null)

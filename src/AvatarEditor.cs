@@ -725,9 +725,9 @@ public class AvatarEditor : SceneSingleton<AvatarEditor>
         {
             m_fSavedTextAnimTime -= Time.deltaTime;
             m_oSavedText.gameObject.SetActive(m_fSavedTextAnimTime > 0);
-            Color color = m_oSavedText.color;
-            color.a = m_fSavedTextAnimTime * 2.0f;
-            m_oSavedText.color = color;
+            Color cTextColor = m_oSavedText.color;
+            cTextColor.a = m_fSavedTextAnimTime * 2.0f;
+            m_oSavedText.color = cTextColor;
         }
 
         // Edits in one kit copy the shared controls to the other two previews and re-render them,

@@ -66,13 +66,13 @@ public class AvatarRandomizer : SceneSingleton<AvatarRandomizer> {
         //Colors
         foreach (ColorControl colorControl in ((bFemale) ? m_randomizableColors_female : m_randomizableColors))
         {
-            Color color = colorControl.m_colors.Length == 0 ?
+            Color cColor = colorControl.m_colors.Length == 0 ?
                    UnityUtils.getRandom(SceneSingleton<AvatarResources>.Instance.m_aoPickerColors)
                     : UnityUtils.getRandom(colorControl.m_colors);
                     
             foreach (string sControlName in colorControl.m_avatarControlName)
             {
-                m_controlValues.Add(new SuperAvatar.ControlValue(sControlName, color));
+                m_controlValues.Add(new SuperAvatar.ControlValue(sControlName, cColor));
             }
         }
 

@@ -79,11 +79,11 @@ public class AvatarEditor : SceneSingleton<AvatarEditor>
     private static SoccerTeam m_oSoccerTeam = null;
     private static int m_iSoccerTeamMemberIndex = 0;
 
-    public static void loadWithConfig(SoccerTeam oTeam, int iMemberIndex, Section iEnabledSections)
+    public static void loadWithConfig(SoccerTeam oTeam, int iMemberIndex, Section eSection)
     {
         m_oSoccerTeam = oTeam;
         m_iSoccerTeamMemberIndex = iMemberIndex;
-        m_eCurrentSection = iEnabledSections;
+        m_eCurrentSection = eSection;
     }
 
     /// <summary>
@@ -725,9 +725,9 @@ public class AvatarEditor : SceneSingleton<AvatarEditor>
         {
             m_fSavedTextAnimTime -= Time.deltaTime;
             m_oSavedText.gameObject.SetActive(m_fSavedTextAnimTime > 0);
-            Color color = m_oSavedText.color;
-            color.a = m_fSavedTextAnimTime * 2.0f;
-            m_oSavedText.color = color;
+            Color cTextColor = m_oSavedText.color;
+            cTextColor.a = m_fSavedTextAnimTime * 2.0f;
+            m_oSavedText.color = cTextColor;
         }
 
         // Edits in one kit copy the shared controls to the other two previews and re-render them,

@@ -22,11 +22,11 @@ public class TournamentPlayersSlider : SliderPlus
     public override void OnSliderValueChanged()
     {
         int nPlayers = (int)slider.value + 1;
-        int nTeams = (int)teams.slider.value + 2;
+        int nRounds = (int)teams.slider.value + 2;
 
         // The draw holds 2^(rounds slider + 2) slots, doubled in doubles. For example, a slider
         // value of 1 gives 8 slots, or 16 in doubles.
-        int maxTeams = (int)Mathf.Pow(2f, nTeams) * (SceneSingleton<GameCommon>.Instance.IsDoubles() ? 2 : 1);
+        int maxTeams = (int)Mathf.Pow(2f, nRounds) * (SceneSingleton<GameCommon>.Instance.IsDoubles() ? 2 : 1);
 
         if (!m_justEnabled && nPlayers > maxTeams)
         {

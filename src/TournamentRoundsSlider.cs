@@ -22,9 +22,9 @@ public class TournamentRoundsSlider : SliderPlus
     public override void OnSliderValueChanged()
     {
         int nPlayers = (int)players.slider.value + 1;
-        int nTeams = (int)slider.value + 2;
+        int nRounds = (int)slider.value + 2;
 
-        int maxTeams = (int)Mathf.Pow(2f, nTeams) * (SceneSingleton<GameCommon>.Instance.IsDoubles() ? 2 : 1);
+        int maxTeams = (int)Mathf.Pow(2f, nRounds) * (SceneSingleton<GameCommon>.Instance.IsDoubles() ? 2 : 1);
 
         if (!m_justEnabled && maxTeams < nPlayers)
         {
@@ -33,7 +33,7 @@ public class TournamentRoundsSlider : SliderPlus
             players.slider.value = maxTeams - 1;
         }
 
-        text.text = nTeams.ToString();
+        text.text = nRounds.ToString();
 
         if (m_justEnabled)
         {
@@ -45,6 +45,6 @@ public class TournamentRoundsSlider : SliderPlus
         }
 
         SceneSingleton<DataManager>.Instance.m_saveData.m_tnmtRounds = (int)slider.value;
-        SceneSingleton<GameCommon>.Instance.SetTournamentRounds(nTeams);
+        SceneSingleton<GameCommon>.Instance.SetTournamentRounds(nRounds);
     }
 }

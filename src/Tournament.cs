@@ -249,7 +249,7 @@ public class Tournament : ICloneable
 			{
 				// Uses the next match index, which jumps between groups in GroupsPlusKnockout, so
 				// progress may not rise evenly there.
-				progress = (float)m_iNextMatchIndex / (float)m_aoMatches.Length;
+				progress = (float)m_iNextMatchIndex / m_aoMatches.Length;
 			}
 			return progress;
 		}
@@ -315,10 +315,10 @@ public class Tournament : ICloneable
 
 		public int getMatchesPerGroupCount()
 		{
-			int matchesPerGroup = getGroupSize();
+			int iGroupSize = getGroupSize();
 			// Double round robin: each team meets every other twice, so 4 teams give 4*4-4 = 12
 			// matches.
-			return matchesPerGroup * matchesPerGroup - matchesPerGroup;
+			return iGroupSize * iGroupSize - iGroupSize;
 		}
 
 		//-----------------------------------------------------------------------------------------------------------
@@ -875,7 +875,7 @@ public class Tournament : ICloneable
 
 	public int m_iGroupToKnockoutWinners = 1;
 	public SoccerMatchSettings.eDifficulty m_iDifficulty = SoccerMatchSettings.eDifficulty.Medium;     // override tournament game level
-	public int m_iMatchLength = 10;    // override tournament game length
+	public int m_iMatchLength = MATCH_TIME;    // override tournament game length
 	public int m_iStadiumType;
 	public int m_iBallType;
 

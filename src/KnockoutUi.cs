@@ -161,7 +161,7 @@ public class KnockoutUI : MonoBehaviour
                 {
                     SoccerMatchSettings oSoccerMatchSettings = GameplayManager.getSoccerMatchSettings(true);
                     // Overwritten a few lines below by the tournament's match length.
-                    oSoccerMatchSettings.m_iMatchLength = 10;
+                    oSoccerMatchSettings.m_iMatchLength = Tournament.MATCH_TIME;
                     // Knockout matches must produce a winner.
                     oSoccerMatchSettings.m_bAllowDrawMatch = false;
                     oSoccerMatchSettings.m_oSoccerTeam0 = oMatchState.m_oTeam0;

@@ -179,7 +179,7 @@ public class LeaguePlusKnockoutUI : MonoBehaviour
                 if(oMatchState != null)
                 {
                     SoccerMatchSettings oSoccerMatchSettings = GameplayManager.getSoccerMatchSettings(true);
-                    oSoccerMatchSettings.m_iMatchLength = 10;
+                    oSoccerMatchSettings.m_iMatchLength = Tournament.MATCH_TIME;
                     // The victory rule is copied into the match settings.
                     oSoccerMatchSettings.m_iVictory = (int)oTournament.getTournament().m_iVictory;
                     Tournament.Victory eVictory = (Tournament.Victory)oSoccerMatchSettings.m_iVictory;

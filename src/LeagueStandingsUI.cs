@@ -162,7 +162,7 @@ public class LeagueStandingsUI : MonoBehaviour
 					SoccerMatchSettings oMatchSetting = GameplayManager.getSoccerMatchSettings(true);
 
 					// This length is replaced below by the state's own match length.
-					oMatchSetting.m_iMatchLength = 10;
+					oMatchSetting.m_iMatchLength = Tournament.MATCH_TIME;
 					oMatchSetting.m_iVictory = (int)oState.getTournament().m_iVictory;
 					Tournament.Victory eVictory = (Tournament.Victory)oMatchSetting.m_iVictory;
 					// Golden goal never allows a draw; otherwise only knockout matches forbid one.

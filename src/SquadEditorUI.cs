@@ -83,14 +83,14 @@ public class SquadEditorUI : MonoBehaviour
   }
 
   //----------------------------------------------------
-  int [] m_aiNumbersBackup = new int[11];
+  int [] m_aiNumbersBackup = new int[SoccerTeam.MEMBERS];
   /// <summary>
   /// Only the first 11 members are backed up; the team must have at least 11 members.
   /// </summary>
   void backupNumbers()
   {
     // guardamos los numeros por si cambiamos un numero y queremos revertir los cambios
-    for (int i = 0; i < 11; ++i)
+    for (int i = 0; i < SoccerTeam.MEMBERS; ++i)
       m_aiNumbersBackup[i] = m_oSoccerTeam.m_aoMembers[i].m_iShirtNumber;
   }
 
@@ -98,7 +98,7 @@ public class SquadEditorUI : MonoBehaviour
   void restoreNumbersBackup()
   {
     // se cambio un numero pero no era valido y queremos revertir los cambios
-    for (int i = 0; i < 11; ++i)
+    for (int i = 0; i < SoccerTeam.MEMBERS; ++i)
       m_oSoccerTeam.m_aoMembers[i].m_iShirtNumber = m_aiNumbersBackup[i];
   }
 

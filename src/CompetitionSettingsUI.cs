@@ -71,7 +71,7 @@ public class CompetitionSettingsUI : SceneSingleton<CompetitionSettingsUI>
 
         // Human count options run 1 to 32, but pollValues clamps them to at most one less than the
         // team count.
-        for (int i = 1; i <= 32; i++)
+        for (int i = 1; i <= Tournament.TEAM_MAX; i++)
         {
             m_aoHumanTeamsCountOptions.Add(i.ToString());
         }

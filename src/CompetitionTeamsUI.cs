@@ -92,13 +92,13 @@ public class CompetitionTeamsUI : MonoBehaviour
         {
             // A fixed pool of 32 buttons is made once and reused; team counts above 32 would
             // overrun these arrays.
-            m_aoItems = new CompetitionTeamsUITemplateItem[32];
-            m_aoItemDestination = new Vector2[32];
+            m_aoItems = new CompetitionTeamsUITemplateItem[Tournament.TEAM_MAX];
+            m_aoItemDestination = new Vector2[Tournament.TEAM_MAX];
 
             // instansiate buttons just hide them at start
             UnityUtils.destroyAllChildrens(m_oItemsAnchor.gameObject);
 
-            for (int i = 0; i < 32; i++)
+            for (int i = 0; i < Tournament.TEAM_MAX; i++)
             {
                 m_aoItems[i] = GameObject.Instantiate<CompetitionTeamsUITemplateItem>(m_oTemplateItem);
                 m_aoItems[i].transform.SetParent(m_oItemsAnchor.transform);

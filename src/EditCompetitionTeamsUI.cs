@@ -18,8 +18,8 @@ public class EditCompetitionTeamsUI : MonoBehaviour
     /// </summary>
     public class Config
     {
-        public int m_iRequiredCount = 32;
-        public string[] m_aoTeamNames = new string[32];
+        public int m_iRequiredCount = Tournament.TEAM_MAX;
+        public string[] m_aoTeamNames = new string[Tournament.TEAM_MAX];
 
         public void clearNames()
         {
@@ -51,7 +51,7 @@ public class EditCompetitionTeamsUI : MonoBehaviour
 
     private int m_iTeamsCount;
 
-    private string[] m_aoTeamNamesTmp = new string[32];
+    private string[] m_aoTeamNamesTmp = new string[Tournament.TEAM_MAX];
 
     private GameObject m_oCurrentButton;
 
@@ -74,8 +74,8 @@ public class EditCompetitionTeamsUI : MonoBehaviour
         m_iTeamsCount = 0;
         // Copies then rewrites the names so removed slots close up, e.g. A, null, B becomes A, B,
         // null.
-        Array.Copy(m_oConfig.m_aoTeamNames, m_aoTeamNamesTmp, 32);
-        for (int i = 0; i < 32; i++)
+        Array.Copy(m_oConfig.m_aoTeamNames, m_aoTeamNamesTmp, Tournament.TEAM_MAX);
+        for (int i = 0; i < Tournament.TEAM_MAX; i++)
         {
             
             if (!string.IsNullOrEmpty(m_aoTeamNamesTmp[i]))
@@ -86,14 +86,14 @@ public class EditCompetitionTeamsUI : MonoBehaviour
         }
 
         // remove if deleted one
-        for (int i = m_iTeamsCount; i < 32; i++)
+        for (int i = m_iTeamsCount; i < Tournament.TEAM_MAX; i++)
         {
             m_oConfig.m_aoTeamNames[i] = null;
         }
 
         if (m_aoItems == null)
         {
-            m_aoItems = new CompetitionTeamsUITemplateItem[32];
+            m_aoItems = new CompetitionTeamsUITemplateItem[Tournament.TEAM_MAX];
             // One extra slot holds the add button's position, which sits right after the last
             // team.
             m_aoItemDestination = new Vector2[33]; // +1 for the add button we loop over
@@ -101,7 +101,7 @@ public class EditCompetitionTeamsUI : MonoBehaviour
             // instansiate buttons just hide them at start
             UnityUtils.destroyAllChildrens(m_oItemsAnchor.gameObject);
 
-            for (int i = 0; i < 32; i++)
+            for (int i = 0; i < Tournament.TEAM_MAX; i++)
             {
                 m_aoItems[i] = GameObject.Instantiate<CompetitionTeamsUITemplateItem>(m_oTemplateItem);
                 m_aoItems[i].transform.SetParent(m_oItemsAnchor.transform);
@@ -116,7 +116,7 @@ public class EditCompetitionTeamsUI : MonoBehaviour
     private void updateScreen(bool _bSetPositionsToDestinationNow = true)
     {
         int iPrevEmpty = -1;
-        for (int i = 0; i < 32 && iPrevEmpty == -1; i++)
+        for (int i = 0; i < Tournament.TEAM_MAX && iPrevEmpty == -1; i++)
         {
             iPrevEmpty = m_oConfig.m_aoTeamNames[i] == null ? i : iPrevEmpty;
         }

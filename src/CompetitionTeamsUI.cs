@@ -50,7 +50,7 @@ public class CompetitionTeamsUI : MonoBehaviour
         // teams on a 6x6 limit: 10/6 is not whole, 10/5 is 2 rows, so 5x2.
         for (int x = m_vGridSizeMax.x; x > 0; x--)
         {
-            float fCalc = (float)m_iTeamsCount / (float)x;
+            float fCalc = (float)m_iTeamsCount / x;
             // Float division and comparison to its cast detect an exact split, such as 12/4 = 3.
             if(fCalc == (int)fCalc && fCalc < m_vGridSizeMax.y)
             {
@@ -117,7 +117,7 @@ public class CompetitionTeamsUI : MonoBehaviour
         // Teams fill column by column, top to bottom, using the grid's row count; e.g. 10 teams
         // with 2 rows gives 5 columns.
         int iRows = System.Math.Min(iTeamsCount, m_vGridSize.y);
-        int iColumns = System.Math.Max(Mathf.CeilToInt((float)iTeamsCount / (float)m_vGridSize.y), 1);
+        int iColumns = System.Math.Max(Mathf.CeilToInt((float)iTeamsCount / m_vGridSize.y), 1);
 
         int iCounter = 0;
         m_vAreaSize = m_vTeamButtonSize;

@@ -134,7 +134,7 @@ public class EditCompetitionTeamsUI : MonoBehaviour
         // slots keep their place.
         for (int x = m_vGridSizeMax.x; x > 0; x--)
         {
-            float fCalc = (float)m_oConfig.m_iRequiredCount / (float)x;
+            float fCalc = (float)m_oConfig.m_iRequiredCount / x;
             if (fCalc == (int)fCalc && fCalc < m_vGridSizeMax.y)
             {
                 m_vGridSize.x = x;

@@ -642,7 +642,7 @@ public class TournamentCharacterSelectionBehavior : Behavior
         m_allAvatars = SceneSingleton<AvatarManager>.Instance.GetAllAvatars();
         // Rounds up, so a partial final page still counts. For example, 20 avatars on a 3x3 grid
         // gives 3 pages.
-        m_numPages = Mathf.CeilToInt((float)m_allAvatars.Count / (float)(m_maxRows * m_maxCols));
+        m_numPages = Mathf.CeilToInt((float)m_allAvatars.Count / (m_maxRows * m_maxCols));
     }
 
     private void FillButtons(int page)

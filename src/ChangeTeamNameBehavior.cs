@@ -23,7 +23,6 @@ public class ChangeTeamNameBehavior : Behavior
 
     public void OnNameEntered()
     {
-        string newName = SceneSingleton<VirtualKeyboard>.Instance.GetInputText();
         // The name is saved right away, unlike the group screen, which only sets the field.
         SceneSingleton<SoccerTeamManager>.Instance.getTeamInEditMode().m_oName = SceneSingleton<VirtualKeyboard>.Instance.GetInputText();
         SceneSingleton<SoccerTeamManager>.Instance.saveTeamInEditMode();

@@ -62,7 +62,7 @@ public class TeamSelectionBehavior : Behavior
 	{
 		// Whether every joined player was placed before this frame's input, used to detect a
 		// change in that state.
-		var numPlayersBefore = m_numPlayersInTeams == m_numPlayers;
+		var allPlacedBefore = m_numPlayersInTeams == m_numPlayers;
 
 		for (int i = 0; i < 8; ++i)
 		{
@@ -102,7 +102,7 @@ public class TeamSelectionBehavior : Behavior
 		if (m_numPlayersInTeams == m_numPlayers)
 		{
 			// once all joined players are placed, fill the free slots with players that have not joined
-			if (!numPlayersBefore)
+			if (!allPlacedBefore)
 			{
 				for (int i = 0; i < 8; ++i)
 				{
@@ -123,7 +123,7 @@ public class TeamSelectionBehavior : Behavior
 		}
 		// check if a player has left the game and remove him from the team selection
 		else 
-		if (numPlayersBefore)
+		if (allPlacedBefore)
 		{
 			for (int i = 0; i < 8; ++i)
 			{

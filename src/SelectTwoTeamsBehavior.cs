@@ -12,7 +12,7 @@ public class SelectTwoTeamsBehavior : Behavior
     public State m_oNextState;
     public SelectTeamUI[] m_aoTeamSelector;
 
-    private string m_sOldTeam0, m_sOldTeam1;
+    private string m_sPickedTeam0, m_sPickedTeam1;
 
     private int m_iTeamSelectorIndex;
     private int m_iWantedSelectorIndex;
@@ -123,18 +123,18 @@ public class SelectTwoTeamsBehavior : Behavior
         {
             case 0:
                 matchSettings.m_oSoccerTeam0 = oTeam;
-                m_sOldTeam0 = string.Format("{0}/{1}", oTeam.m_oGroup, oTeam.m_oName);
+                m_sPickedTeam0 = string.Format("{0}/{1}", oTeam.m_oGroup, oTeam.m_oName);
                 m_iWantedSelectorIndex = 1;
                 break;
 
             case 1:
                 matchSettings.m_oSoccerTeam1 = oTeam;
-                m_sOldTeam1 = string.Format("{0}/{1}", oTeam.m_oGroup, oTeam.m_oName);
+                m_sPickedTeam1 = string.Format("{0}/{1}", oTeam.m_oGroup, oTeam.m_oName);
 
                 // Names are saved only after both picks, so a cancelled second pick leaves the
                 // saved pair unchanged.
-                SceneSingleton<DataManager>.Instance.m_saveData.m_matchSettings.m_sVsTeamName0 = m_sOldTeam0;
-                SceneSingleton<DataManager>.Instance.m_saveData.m_matchSettings.m_sVsTeamName1 = m_sOldTeam1;
+                SceneSingleton<DataManager>.Instance.m_saveData.m_matchSettings.m_sVsTeamName0 = m_sPickedTeam0;
+                SceneSingleton<DataManager>.Instance.m_saveData.m_matchSettings.m_sVsTeamName1 = m_sPickedTeam1;
                 SceneSingleton<DataManager>.Instance.SaveGame();
 
                 m_oState.ChangeState(m_oNextState, null, false, false);

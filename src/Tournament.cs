@@ -611,7 +611,7 @@ public class Tournament : ICloneable
 			m_iKnockoutLevelsCount = 0;
 
 			// defaults
-			int iTieBreakTeamCount = 0;
+			int iKnockoutMatchCount = 0;
 
 			// setup, declare and initialize
 			m_oTournament = oTournament;                            // tournament definition
@@ -637,7 +637,7 @@ public class Tournament : ICloneable
 					// team count is expected to be a power of two
 					m_iKnockoutLevelsCount = (int)Mathf.Log(oTournament.m_aoTeams.Length, 2);
 					// A single elimination bracket of n teams needs n-1 matches.
-					iTieBreakTeamCount = iTotalTeams - 1;
+					iKnockoutMatchCount = iTotalTeams - 1;
 					iFreshTeamsKnockout = iTotalTeams / 2;
 					break;
 
@@ -646,7 +646,7 @@ public class Tournament : ICloneable
 					// the knockout has groups-1 matches.
 					m_iGroupsCount = iTotalTeams / GROUP_TEAMS_MAX;
 					m_iKnockoutLevelsCount = (int)Mathf.Log(m_iGroupsCount, 2);
-					iTieBreakTeamCount = m_iGroupsCount - 1;
+					iKnockoutMatchCount = m_iGroupsCount - 1;
 					iFreshTeamsKnockout = 0;
 					break;
 			}
@@ -655,10 +655,10 @@ public class Tournament : ICloneable
 			int iMatchesPerGroup = iGroupSize * iGroupSize - iGroupSize;        // round robin
 
 			// how many matches
-			int iMatchCount = iMatchesPerGroup * m_iGroupsCount + iTieBreakTeamCount;
+			int iMatchCount = iMatchesPerGroup * m_iGroupsCount + iKnockoutMatchCount;
 
 			// first match knockout
-			m_iKnockoutStartIndex = m_iKnockoutLevelsCount > 0 ? iMatchCount - iTieBreakTeamCount : int.MaxValue;
+			m_iKnockoutStartIndex = m_iKnockoutLevelsCount > 0 ? iMatchCount - iKnockoutMatchCount : int.MaxValue;
 
 			// 1st time
 			if (m_iVersion == 0)

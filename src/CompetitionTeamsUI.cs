@@ -50,7 +50,7 @@ public class CompetitionTeamsUI : MonoBehaviour
         // teams on a 6x6 limit: 10/6 is not whole, 10/5 is 2 rows, so 5x2.
         for (int x = m_vGridSizeMax.x; x > 0; x--)
         {
-            float fCalc = (float)m_iTeamsCount / (float)x;
+            float fCalc = (float)m_iTeamsCount / x;
             // Float division and comparison to its cast detect an exact split, such as 12/4 = 3.
             if(fCalc == (int)fCalc && fCalc < m_vGridSizeMax.y)
             {
@@ -92,13 +92,13 @@ public class CompetitionTeamsUI : MonoBehaviour
         {
             // A fixed pool of 32 buttons is made once and reused; team counts above 32 would
             // overrun these arrays.
-            m_aoItems = new CompetitionTeamsUITemplateItem[32];
-            m_aoItemDestination = new Vector2[32];
+            m_aoItems = new CompetitionTeamsUITemplateItem[Tournament.TEAM_MAX];
+            m_aoItemDestination = new Vector2[Tournament.TEAM_MAX];
 
             // instansiate buttons just hide them at start
             UnityUtils.destroyAllChildrens(m_oItemsAnchor.gameObject);
 
-            for (int i = 0; i < 32; i++)
+            for (int i = 0; i < Tournament.TEAM_MAX; i++)
             {
                 m_aoItems[i] = GameObject.Instantiate<CompetitionTeamsUITemplateItem>(m_oTemplateItem);
                 m_aoItems[i].transform.SetParent(m_oItemsAnchor.transform);
@@ -117,7 +117,7 @@ public class CompetitionTeamsUI : MonoBehaviour
         // Teams fill column by column, top to bottom, using the grid's row count; e.g. 10 teams
         // with 2 rows gives 5 columns.
         int iRows = System.Math.Min(iTeamsCount, m_vGridSize.y);
-        int iColumns = System.Math.Max(Mathf.CeilToInt((float)iTeamsCount / (float)m_vGridSize.y), 1);
+        int iColumns = System.Math.Max(Mathf.CeilToInt((float)iTeamsCount / m_vGridSize.y), 1);
 
         int iCounter = 0;
         m_vAreaSize = m_vTeamButtonSize;

@@ -54,9 +54,9 @@ public abstract class PlayerMotionContact : PlayerMotionBehavior
 
             // The threshold is a squared distance; a motion that must reach the ball gets a 2.5x
             // larger squared radius, about 1.58x the distance.
-            float fPlayerMotionHitDistance = m_oPlayerMotion.m_bShouldReachBall ? m_oPlayer.stats.MOTION_HIT_DISTANCE_SQR * 2.5f : m_oPlayer.stats.MOTION_HIT_DISTANCE_SQR;
+            float fPlayerMotionHitSqrDistance = m_oPlayerMotion.m_bShouldReachBall ? m_oPlayer.stats.MOTION_HIT_DISTANCE_SQR * 2.5f : m_oPlayer.stats.MOTION_HIT_DISTANCE_SQR;
 
-            if (GetSqrDistance(true, CheckHeight()) < fPlayerMotionHitDistance)
+            if (GetSqrDistance(true, CheckHeight()) < fPlayerMotionHitSqrDistance)
             {
                 m_bContactDone = true;
                 m_oPlayerMotion.m_bMotionDone = true;

@@ -195,7 +195,7 @@ public class AvatarEditor : SceneSingleton<AvatarEditor>
         else
         {
             m_loadButton.interactable = false;
-            Singleton<EventManager>.Instance.StartListening("EditorAvatarsLoaded", EditorAvatarsLoaded);
+            Singleton<EventManager>.Instance.StartListening(AvatarManager.EVENT_EDITOR_AVATARS_LOADED, EditorAvatarsLoaded);
         }
 
         enableSections(m_eCurrentSection);
@@ -282,7 +282,7 @@ public class AvatarEditor : SceneSingleton<AvatarEditor>
         // Loading avatars above can fire "AvatarGetsDirty"; the listener is attached only after
         // the reset so a fresh session starts clean.
         ResetDirty();
-        Singleton<EventManager>.Instance.StartListening("AvatarGetsDirty", SetDirty);
+        Singleton<EventManager>.Instance.StartListening(SuperAvatar.AVATAR_GETS_DIRTY, SetDirty);
 
         m_fSavedTextAnimTime = 0.0f;
         m_oSavedText.gameObject.SetActive(false);
@@ -290,7 +290,7 @@ public class AvatarEditor : SceneSingleton<AvatarEditor>
 
     public void deactivate()
     {
-        Singleton<EventManager>.Instance.StopListening("AvatarGetsDirty", SetDirty);
+        Singleton<EventManager>.Instance.StopListening(SuperAvatar.AVATAR_GETS_DIRTY, SetDirty);
         ShowPlayerCamera(false);
     }
 
@@ -895,7 +895,7 @@ public class AvatarEditor : SceneSingleton<AvatarEditor>
     public void EditorAvatarsLoaded()
     {
         m_loadButton.interactable = SceneSingleton<AvatarManager>.Instance.GetEditorAvatarsCount() > 0;
-        Singleton<EventManager>.Instance.StopListening("EditorAvatarsLoaded", EditorAvatarsLoaded);
+        Singleton<EventManager>.Instance.StopListening(AvatarManager.EVENT_EDITOR_AVATARS_LOADED, EditorAvatarsLoaded);
     }
 
     private void SetTeamData()

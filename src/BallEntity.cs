@@ -528,7 +528,7 @@ public class BallEntity : GameEntity
 		this.m_eLastHitType = _oPlayer.m_iLastHitType;
 		this.m_oLastHitPlayerMotion = _oPlayer.m_oUsedMotion;
 		this.DrawPreviousTrajectory();
-		Singleton<EventManager>.Instance.TriggerEvent("MotionSuccedeed");
+		Singleton<EventManager>.Instance.TriggerEvent(PlayerMotion.m_sMotionSuccededEvent);
 		// Only kicking hit types count as a shot event. Tackles keep the current owner; other
 		// kicks clear it.
 		if (this.m_eLastHitType == eHitBall.Shot || this.m_eLastHitType == eHitBall.Through || this.m_eLastHitType == eHitBall.Pass || this.m_eLastHitType == eHitBall.LobPass || this.m_eLastHitType == eHitBall.Center || this.m_eLastHitType == eHitBall.Tackle)

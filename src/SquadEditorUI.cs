@@ -125,7 +125,7 @@ public class SquadEditorUI : MonoBehaviour
     backupNumbers();
     updateScreenWith(m_oSoccerTeam); 
     
-    Singleton<EventManager>.Instance.TriggerEvent("ENABLE_3D_CAMERAS");
+    Singleton<EventManager>.Instance.TriggerEvent(Camera3dDisabler.ENABLE_3D_CAMERAS);
   }
 
   //----------------------------------------------------

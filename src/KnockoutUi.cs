@@ -56,7 +56,7 @@ public class KnockoutUI : MonoBehaviour
         // One row more than the knockout levels; that row is the winner slot.
         int iOriginalKnockoutCount = 1+oTournament.getKnockoutLevelsCount();
         int iIndex = 0;
-        int iFeederIndex = 0;
+        int iMatchIndex = 0;
 
         // Total height of all match rows plus the winner row. vOffPos starts half of it below the
         // centre, moved up half a row, so the first row is centred in its slot.
@@ -100,10 +100,10 @@ public class KnockoutUI : MonoBehaviour
                 {
                     // Later rows sit midway between their two feeder matches; fWidth is the gap
                     // between them, which the item uses to stretch its connector lines.
-                    iFeederIndex = iObjectIndex + j*2;
-                    fWidth = aoMatches[iFeederIndex+1].transform.localPosition.x - aoMatches[iFeederIndex].transform.localPosition.x;
+                    iMatchIndex = iObjectIndex + j*2;
+                    fWidth = aoMatches[iMatchIndex+1].transform.localPosition.x - aoMatches[iMatchIndex].transform.localPosition.x;
                     //Ahora observamos las dos anteriores.
-                    vOffPos.x = aoMatches[iFeederIndex].transform.localPosition.x + fWidth * 0.5f;
+                    vOffPos.x = aoMatches[iMatchIndex].transform.localPosition.x + fWidth * 0.5f;
                 }
                 aoMatches[iIndex].setup(oTournament.getKnockoutState(iIndex),fWidth);
                 aoMatches[iIndex].gameObject.SetActive(true);
@@ -116,14 +116,14 @@ public class KnockoutUI : MonoBehaviour
         KnockoutUITemplateItemWinner oWinner = Instantiate(oTemplateItemWinner);
         // The last entry is the final, so the winner slot sits one winner height above it and
         // reads its result.
-        iFeederIndex = aoMatches.Length-1;
-        Vector3 vPosition = aoMatches[iFeederIndex].transform.localPosition;
+        iMatchIndex = aoMatches.Length-1;
+        Vector3 vPosition = aoMatches[iMatchIndex].transform.localPosition;
         vPosition.y += vWinnerSize.y;
         oWinner.transform.SetParent(oAnchor.transform);
         oWinner.transform.localScale = Vector3.one;
         oWinner.transform.localPosition = vPosition;
         oWinner.gameObject.SetActive(true);
-        oWinner.setup(oTournament.getKnockoutState(iFeederIndex));
+        oWinner.setup(oTournament.getKnockoutState(iMatchIndex));
     }
 
     void Update()
